@@ -1,0 +1,400 @@
+/*
+ * Holds the concrete weapons and the player's aiming controller. BaseWeapon.ProcessFire calls Fire
+ * at most once per fireDelay on each weapon. MachineGunWeapon spawns one spread projectile from
+ * the "Projectiles" pool per call, while MwNormalWeapon spawns several shells per call and spins a
+ * barrel node between OnStartFire and OnEndFire. Each spawned projectile is given the shooter's
+ * root id, the player flag, speed, range, per-shot damage and the searcher's target. Every frame,
+ * playerWeaponController leads a searched target, or else aims at whatever a ray from the screen
+ * centre hits.
+ */
+using System;
+using UnityEngine;
+public class DoNotDesoroyBulletImmediatly : MonoBehaviour
+{
+	public DoNotDesoroyBulletImmediatly()
+	{
+		return;
+	}
+	
+	private void Start()
+	{
+		return;
+	}
+
+	private void Update()
+	{
+		return;
+	}
+}
+public class MachineGunWeapon : BaseWeapon
+{
+	public MachineGunWeapon()
+	{
+		return;
+	}
+
+	private void Start()
+	{
+		base.Start();
+		return;
+	}
+
+	public override void Update()
+	{
+		base.Update();
+		return;
+	}
+
+	public override void Fire()
+	{
+		// Each shot gets random pitch and yaw, each in [-coneAngle, coneAngle]. The spread is
+		// applied after spawnPoint.rotation, so it deviates around the muzzle's own axes. For
+		// example, coneAngle 10 allows up to 10 degrees on both axes.
+		Quaternion localRotation = Quaternion.Euler(UnityEngine.Random.Range(-this.coneAngle, this.coneAngle), UnityEngine.Random.Range(-this.coneAngle, this.coneAngle), 0f);
+		Transform transform;
+		// Pooled objects are reused, so every field the projectile needs is reassigned on each
+		// shot.
+		transform = PoolManager.Pools["Projectiles"].Spawn(this.bulletPrefab.transform, this.spawnPoint.position, this.spawnPoint.rotation * localRotation);
+		GameObject gameObject = transform.gameObject;
+		BaseProjectile baseProjectile = gameObject.GetComponent(typeof(BaseProjectile)) as BaseProjectile;
+		// The root instance id is used, so every part of the same mech shares one shooter id.
+		baseProjectile.shooterInstanceID = base.transform.root.GetInstanceID();
+		baseProjectile.isControlPlayerProjectile = this.entityInfo.isControlPlayer;
+		baseProjectile.speed = this.speed;
+		baseProjectile.dist = this.range;
+		// Damage per bullet is damagePerSecond times fireDelay. For example, 20 * 0.1 gives 2 per
+		// bullet, which at ten shots a second delivers 20 per second.
+		baseProjectile.power = this.damagePerSecond * this.fireDelay;
+		baseProjectile.force = this.forcePerSecond * this.fireDelay;
+		BaseSearchTarget component = base.transform.root.GetComponent<BaseSearchTarget>();
+		if (component)
+		{
+			Transform target = component.GetTarget();
+			if (target)
+			{
+				baseProjectile.target = target;
+			}
+		}
+		return;
+	}
+}
+public class MwNormalWeapon : BaseWeapon
+{
+	public int shellCountPerShot = 1;
+	
+	/// <summary>
+	/// Spin rate, in degrees per second, that the barrel node jumps to when firing starts.
+	/// </summary>
+	public float rotSpeed = 1000f;
+	
+	/// <summary>
+	/// Deceleration of the spin, in degrees per second per second, once firing ends.
+	/// </summary>
+	public float decRotSpeed = 200f;
+	
+	public Transform rotationNode;
+	
+	/// <summary>
+	/// Current spin rate, which Update applies to rotationNode every frame.
+	/// </summary>
+	private float tempRot;
+	
+	/// <summary>
+	/// Starts at 0; set to 1 while firing holds a constant spin, and to 2 after firing ends so the
+	/// spin decays.
+	/// </summary>
+	private int rotState;
+	
+	private bool isRotate;
+	
+	/// <summary>
+	/// Set only when a BaseProjectile sits on this same object. In that case, shells copy the
+	/// shooter id, player flag and target from it instead of taking them from the mech root.
+	/// </summary>
+	private BaseProjectile baseProjectile;
+	
+	private BaseSearchTarget searcher;
+	
+	private SpawnPool spawnPool;
+	
+	private float power;
+	
+	private float force;
+	
+	public MwNormalWeapon()
+	{
+		return;
+	}
+	
+	private void Start()
+	{
+		base.Start();
+		this.baseProjectile = base.GetComponent<BaseProjectile>();
+		// A fire cycle's damage is split across all shells and fire groups. For example, 20 * 0.1
+		// / 4 shells / 1 group gives 0.5 per shell, so one cycle still totals 2. Force is split
+		// the same way.
+		this.power = this.damagePerSecond * this.fireDelay / (float)this.shellCountPerShot / (float)this.fireGroupCount;
+		this.force = this.forcePerSecond * this.fireDelay / (float)this.shellCountPerShot / (float)this.fireGroupCount;
+		try
+		{
+			// If the pool is absent, spawnPool stays null.
+			this.spawnPool = PoolManager.Pools["Projectiles"];
+		}
+		catch (System.Collections.Generic.KeyNotFoundException)
+		{
+		}
+		return;
+	}
+
+	public override void Fire()
+	{
+		this.isRotate = true;
+		if (this.searcher == null)
+		{
+			// The root's searcher is looked up on the first Fire and then reused.
+			this.searcher = base.transform.root.GetComponent<BaseSearchTarget>();
+		}
+		int i = 0;
+		while (i < this.shellCountPerShot)
+		{
+			this.FireShell();
+			i++;
+		}
+		return;
+	}
+	
+	private void FireShell()
+	{
+		Quaternion localRotation = Quaternion.Euler(UnityEngine.Random.Range(-this.coneAngle, this.coneAngle), UnityEngine.Random.Range(-this.coneAngle, this.coneAngle), 0f);
+		Transform transform;
+		transform = this.spawnPool.Spawn(this.bulletPrefab.transform, this.spawnPoint.position, this.spawnPoint.rotation * localRotation);
+		simpleProjectile simpleProjectile = transform.GetComponent<simpleProjectile>();
+		bool flag = this.baseProjectile == null;
+		int instanceID;
+		if (flag)
+		{
+			instanceID = base.transform.root.GetInstanceID();
+		}
+		else
+		{
+			instanceID = this.baseProjectile.shooterInstanceID;
+		}
+		simpleProjectile.shooterInstanceID = instanceID;
+		flag = (this.baseProjectile == null);
+		bool flag2;
+		if (flag)
+		{
+			flag2 = this.entityInfo.isControlPlayer;
+		}
+		else
+		{
+			flag2 = this.baseProjectile.isControlPlayerProjectile;
+		}
+		simpleProjectile.isControlPlayerProjectile = flag2;
+		simpleProjectile.speed = this.speed;
+		simpleProjectile.dist = this.range;
+		simpleProjectile.power = this.power;
+		simpleProjectile.force = this.force;
+		// Each shell that gets a target is also added to that target's
+		// MwEntityInfo.projectileList. The target is copied from the owning projectile when there
+		// is one, otherwise it is asked from the searcher on each shell.
+		bool flag3 = this.baseProjectile;
+		if (flag3)
+		{
+			simpleProjectile.target = this.baseProjectile.target;
+			bool target = this.baseProjectile.target;
+			if (target)
+			{
+				MwEntityInfo component = this.baseProjectile.target.GetComponent<MwEntityInfo>();
+				bool flag4 = component;
+				if (flag4)
+				{
+					component.projectileList.Add(simpleProjectile.transform);
+				}
+			}
+		}
+		else
+		{
+			bool searcher = this.searcher;
+			if (searcher)
+			{
+				Transform target2 = this.searcher.GetTarget();
+				bool flag5 = target2;
+				if (flag5)
+				{
+					simpleProjectile.target = target2;
+					MwEntityInfo component2 = target2.GetComponent<MwEntityInfo>();
+					bool flag6 = component2;
+					if (flag6)
+					{
+						component2.projectileList.Add(simpleProjectile.transform);
+					}
+				}
+			}
+		}
+		return;
+	}
+
+	public override void Update()
+	{
+		base.Update();
+		bool flag = this.rotationNode;
+		if (flag)
+		{
+			// Rotates the node about its own local Y axis by tempRot degrees per second. This runs
+			// every frame, and after firing ends tempRot shrinks to 0, so the spin stops.
+			this.rotationNode.rotation *= Quaternion.Euler(0f, this.tempRot * Time.deltaTime, 0f);
+			bool flag2 = this.rotState == 2;
+			if (flag2)
+			{
+				// For example, rotSpeed 1000 with decRotSpeed 200 slows to rest in 5 seconds. The
+				// Max call keeps the rate from going negative.
+				this.tempRot -= this.decRotSpeed * Time.deltaTime;
+				this.tempRot = Mathf.Max(0f, this.tempRot);
+			}
+		}
+		return;
+	}
+
+	public override void OnStartFire(BaseWeaponController wc)
+	{
+		base.OnStartFire(wc);
+		// Restarting fire snaps the spin straight back to full speed, with no ramp-up.
+		this.tempRot = this.rotSpeed;
+		this.rotState = 1;
+		return;
+	}
+
+	public override void OnEndFire()
+	{
+		base.OnEndFire();
+		this.rotState = 2;
+		return;
+	}
+}
+public class playerWeaponController : BaseWeaponController
+{
+	private bool oldFire;
+	
+	private PlayerSearchTarget searcher;
+	
+	private int ecLayer;
+	
+	private int mask1;
+	
+	private int mask2;
+	
+	public playerWeaponController()
+	{
+		return;
+	}
+
+	private void Awake()
+	{
+		base.Awake();
+		int val = LayerMask.NameToLayer("default");
+		int val2 = LayerMask.NameToLayer("bg static");
+		int val3 = LayerMask.NameToLayer("bg dynamic");
+		this.ecLayer = LayerMask.NameToLayer("entityCollision");
+		// The aim ray's mask covers the default, bg static, bg dynamic, entityCollision and T4MObj
+		// layers.
+		this.mask1 = 1 << this.ecLayer;
+		this.mask2 = 1 << val;
+		this.mask2 |= 1 << val2;
+		this.mask2 |= 1 << val3;
+		this.mask2 |= 1 << this.ecLayer;
+		this.mask2 |= 1 << LayerMask.NameToLayer("T4MObj");
+		// AimingWeapon calls GetTarget on this whenever a main camera exists, so a
+		// PlayerSearchTarget must be on the same object.
+		this.searcher = base.gameObject.GetComponent<PlayerSearchTarget>();
+		return;
+	}
+
+	private void FireButtonIsPressed()
+	{
+		// Starts fire on the whole weapon set; the call does nothing while enableInput is false.
+		base.StartFire();
+		return;
+	}
+
+	private void FireButtonIsReleased()
+	{
+		base.EndFire();
+		return;
+	}
+
+	private void Update()
+	{
+		// The shared weapon energy is recharged before the weapons are aimed.
+		base.Update();
+		bool flag = false;
+		this.AimingWeapon();
+		bool flag2 = flag && !this.oldFire;
+		if (flag2)
+		{
+			this.StartFire();
+		}
+		bool flag3 = !flag && this.oldFire;
+		if (flag3)
+		{
+			this.EndFire();
+		}
+		this.oldFire = flag;
+		return;
+	}
+
+	private void LateUpdate()
+	{
+		return;
+	}
+	
+	/// <summary>
+	/// Aiming goes by priority. A searched target gets predictive lead. Otherwise a 400-unit ray
+	/// from the screen centre is cast: a hit aims at the hit point, and a miss eases the weapons
+	/// back to forward. A hit on the player's own mech leaves the selected weapons' rotation
+	/// unchanged that frame.
+	/// </summary>
+	private void AimingWeapon()
+	{
+		bool flag = Camera.main == null;
+		if (!flag)
+		{
+			Transform target = this.searcher.GetTarget();
+			bool flag2 = target;
+			if (flag2)
+			{
+				base.WeaponPredictAiming(target);
+			}
+			else
+			{
+				bool main = Camera.main;
+				if (main)
+				{
+					// Takes the centre pixel of the screen; for example, a 1280x720 screen gives
+					// (640, 360).
+					Vector3 vector = new Vector3((float)Camera.main.pixelWidth / 2f, (float)Camera.main.pixelHeight / 2f, 0f);
+					Ray ray = Camera.mainCamera.ScreenPointToRay(vector);
+					RaycastHit raycastHit;
+					int hitRootID = 0;
+					if (Physics.Raycast(ray, out raycastHit, 400f, this.mask2))
+					{
+						hitRootID = raycastHit.transform.root.GetInstanceID();
+						bool flag3 = hitRootID != base.transform.root.GetInstanceID();
+						if (flag3)
+						{
+							base.WeaponAiming(raycastHit.point);
+						}
+					}
+					else
+					{
+						base.WeaponAmingDefault();
+					}
+				}
+			}
+			// Put-away weapons are eased back to forward on every frame, whichever branch ran
+			// above.
+			base.UnselectedWeaponAmingDefault();
+		}
+		return;
+	}
+}

@@ -1,0 +1,1041 @@
+/*
+ * Models each weapon's stats, selection state, fire timing and effects, and gives the weapon set
+ * one shared energy pool and one aiming controller. BaseWeaponController.StartFire calls
+ * OnStartFire on every weapon, which sets firing. After that, each weapon's LateUpdate runs
+ * ProcessFire, which checks that the weapon is firing, selected, has ammo and is allowed by the
+ * controller. When all hold, it calls FireGroupCount at most once per fireDelay. That runs
+ * FireGroup, possibly staggered with Invoke, which plays the effects, calls the subclass Fire and
+ * draws energy through UseWeaponEnergy. Emptying the energy starts a recharge lockout, during
+ * which IsEnableFire is false. ReverseSelectWeapon toggles selection, and ignoreState blocks
+ * firing, aiming and further toggles until the select or deselect animations finish.
+ */
+using System;
+using UnityEngine;
+public class BaseWeapon : MonoBehaviour
+{
+	[Serializable]
+	public enum EWeaponType
+	{
+		AMMO_TYPE,
+		
+		BEAM_TYPE,
+		
+		MISSILE_TYPE
+	}
+	
+	[Serializable]
+	public enum ETrembleType
+	{
+		NONE,
+		
+		WEAK,
+		
+		MEDIUM,
+		
+		STRONG
+	}
+	
+	public string weaponName;
+	
+	public GameObject bulletPrefab;
+	
+	public GameObject bulletPrefab_low;
+	
+	public GameObject muzzleFlashPrefab;
+	
+	public GameObject muzzleFlashPrefab_low;
+	
+	public GameObject shell;
+	
+	public Transform spawnPoint;
+	
+	public Transform shellPoint;
+	
+	/// <summary>
+	/// True while a select or deselect transition runs. It blocks firing, aiming and further calls
+	/// to ReverseSelectWeapon.
+	/// </summary>
+	public bool ignoreState;
+	
+	public bool useAccuracyVirtual;
+	
+	/// <summary>
+	/// When true, one persistent flash instance is switched on and off. When false, a flash is
+	/// spawned from the "Effect" pool for each fire group.
+	/// </summary>
+	public bool isMuzzleFlashLoop = true;
+	
+	/// <summary>
+	/// Applies to the controlled player's weapons only: true plays a Tremble recoil offset, false
+	/// plays the "fire" animation.
+	/// </summary>
+	public bool autoWeaponRecoil = true;
+	
+	public BaseWeapon.EWeaponType weaponType;
+	
+	public float fireDelay = 0.1f;
+	
+	public float coneAngle = 10f;
+	
+	[HideInInspector]
+	public float maxConeAngle = 10f;
+	
+	public float damagePerSecond = 20f;
+	
+	public float useOfEnergyPerSecond = 20f;
+	
+	public float forcePerSecond = 20f;
+	
+	public float speed = 50f;
+	
+	public float range = 100f;
+	
+	public int ammoCount = 30;
+	
+	public float reloadTime = 8f;
+	
+	public int accuracyVirtual = 80;
+	
+	public BaseWeapon.ETrembleType trembleType;
+	
+	[HideInInspector]
+	public bool firing;
+	
+	/// <summary>
+	/// Becomes true only through WeaponSelectOn, once the activation animations have finished.
+	/// </summary>
+	private bool isSelected;
+	
+	/// <summary>
+	/// Starting at -1 lets the first shot pass the delay check right away when fireDelay is under
+	/// one second.
+	/// </summary>
+	private float lastFireTime = -1f;
+	
+	private Tremble tremble = new Tremble();
+	
+	private static Quaternion localRot = Quaternion.Euler(90f, 0f, 0f);
+	
+	/// <summary>
+	/// Counts down in Update, and curAmmoCount is refilled when it reaches zero.
+	/// </summary>
+	private float curReloadTime;
+	
+	[HideInInspector]
+	public int curAmmoCount;
+	
+	private GameObject flash;
+	
+	private BaseWeaponController weaponController;
+	
+	private Light muzzleLight;
+	
+	[HideInInspector]
+	public GameObject joint;
+	
+	public int fireGroupCount = 1;
+	
+	public float fireBetweenTime;
+	
+	private PoolableReference<AudioObject> audioPoolObj;
+	
+	protected MwEntityInfo entityInfo;
+	
+	private bool isControlPlayer;
+	
+	/// <summary>
+	/// Energy drawn per FireGroup call, derived in Awake.
+	/// </summary>
+	private float useEnerge;
+	
+	public bool IsSelected
+	{
+		
+		get
+		{
+			return this.isSelected;
+		}
+	}
+	
+	public float Accuracy
+	{
+		
+		get
+		{
+			float result;
+			bool flag = this.useAccuracyVirtual;
+			if (flag)
+			{
+				result = (float)this.accuracyVirtual;
+			}
+			else
+			{
+				// For example, with maxConeAngle 10, a coneAngle of 10 gives 0, 5 gives 50 and 0
+				// gives 100.
+				result = (this.maxConeAngle - this.coneAngle) / this.maxConeAngle * 100f;
+			}
+			return result;
+		}
+	}
+	
+	private void Awake()
+	{
+		this.curReloadTime = 0f;
+		this.curAmmoCount = this.ammoCount;
+		// For example, 20 * 0.1 / 1 group gives 2 per group. Dividing by the group count keeps one
+		// fire cycle's total at useOfEnergyPerSecond * fireDelay.
+		this.useEnerge = this.useOfEnergyPerSecond * this.fireDelay / (float)this.fireGroupCount;
+		return;
+	}
+
+	public void Start()
+	{
+		bool flag = this.spawnPoint == null;
+		if (flag)
+		{
+			// Without a spawn point, the weapon's own transform is used and no muzzle light is
+			// looked for.
+			this.spawnPoint = base.transform;
+		}
+		else
+		{
+			this.muzzleLight = this.spawnPoint.GetComponent<Light>();
+			bool flag2 = this.muzzleLight;
+			if (flag2)
+			{
+				this.muzzleLight.enabled = false;
+			}
+		}
+		// At low quality, the muzzle light is dropped and no persistent loop flash is created.
+		bool flag3 = MaterialImpactManager.Instance && MaterialImpactManager.Instance.currentQuality == EffQuality.Low;
+		if (flag3)
+		{
+			this.muzzleLight = null;
+		}
+		else
+		{
+			bool flag4 = this.muzzleFlashPrefab && this.isMuzzleFlashLoop;
+			if (flag4)
+			{
+				this.flash = UnityEngine.Object.Instantiate(this.muzzleFlashPrefab, this.spawnPoint.position, Quaternion.identity) as GameObject;
+				// The flash is parented to the muzzle and snapped to its position, and it stays
+				// inactive until PlayLoopFX runs.
+				MwUtil.AttachKeepLocal(this.spawnPoint, this.flash.transform);
+				this.flash.transform.position = this.spawnPoint.position;
+				this.flash.active = false;
+				this.flash.SetActiveRecursively(false);
+			}
+		}
+		bool flag5 = this.weaponType == BaseWeapon.EWeaponType.BEAM_TYPE;
+		if (flag5)
+		{
+			this.ammoCount = 100;
+		}
+		// At quality 200 or below, the low prefabs are swapped in. muzzleFlashPrefab is replaced
+		// even when the low one is null, which switches off non-loop flashes.
+		bool flag6 = MaterialImpactManager.Instance != null && (int)MaterialImpactManager.Instance.currentQuality <= 200;
+		if (flag6)
+		{
+			bool flag7 = this.bulletPrefab_low != null;
+			if (flag7)
+			{
+				this.bulletPrefab = this.bulletPrefab_low;
+			}
+			this.muzzleFlashPrefab = this.muzzleFlashPrefab_low;
+			this.muzzleLight = null;
+		}
+		this.isSelected = false;
+		// Puts the weapon straight into its put-away pose: the deactivate clip is set to the
+		// activate clip's length and sampled.
+		bool flag8 = base.animation != null;
+		if (flag8)
+		{
+			base.animation.CrossFade("deactivate");
+			float length = base.animation["activate"].length;
+			base.animation["deactivate"].time = length;
+			base.animation["deactivate"].enabled = true;
+			base.animation.Sample();
+		}
+		return;
+	}
+	
+	public void FirstWeaponActivate()
+	{
+		// entityInfo is found only here. PlayLoopFX at low quality and MwNormalWeapon read it, so
+		// this must run before either of them.
+		bool flag = this.entityInfo == null;
+		if (flag)
+		{
+			this.entityInfo = base.transform.root.GetComponent<MwEntityInfo>();
+			bool flag2 = this.entityInfo;
+			if (flag2)
+			{
+				this.isControlPlayer = this.entityInfo.isControlPlayer;
+			}
+		}
+		// The toggle is skipped, with no other effect, while a transition holds ignoreState.
+		bool flag3 = this.isSelected;
+		if (!flag3)
+		{
+			this.ReverseSelectWeapon();
+		}
+		return;
+	}
+	
+	public void FirstWeaponDeactivate()
+	{
+		bool flag = !this.isSelected;
+		if (!flag)
+		{
+			this.ReverseSelectWeapon();
+		}
+		return;
+	}
+	
+	public virtual void Update()
+	{
+		Vector3 vector = this.tremble.Update(Time.deltaTime);
+		bool flag = this.isSelected;
+		if (flag)
+		{
+			Quaternion localRotation = base.transform.localRotation;
+			// While the weapon is selected, its local position is overwritten every frame with the
+			// tremble offset, rotated into its local orientation.
+			base.transform.localPosition = localRotation * vector;
+		}
+		bool flag2 = this.curReloadTime > 0f;
+		if (flag2)
+		{
+			this.curReloadTime -= Time.deltaTime;
+			bool flag3 = this.curReloadTime <= 0f;
+			if (flag3)
+			{
+				this.curReloadTime = 0f;
+				this.curAmmoCount = this.ammoCount;
+			}
+		}
+		return;
+	}
+	
+	private void LateUpdate()
+	{
+		// Firing runs in LateUpdate, so it happens after every controller's Update has aimed the
+		// weapons that frame.
+		this.ProcessFire();
+		return;
+	}
+
+	public float CurDelayRatio()
+	{
+		// For example, a shot 0.05 s ago with fireDelay 0.1 gives 0.5; the result is capped at 1.
+		float num = (Time.time - this.lastFireTime) / this.fireDelay;
+		num = Mathf.Min(1f, num);
+		return num;
+	}
+	
+	public void MakeMuzzleFlashNonLoop()
+	{
+		bool flag = this.muzzleFlashPrefab;
+		if (flag)
+		{
+			PoolManager.Pools["Effect"].Spawn(this.muzzleFlashPrefab.transform, this.spawnPoint.position, this.spawnPoint.rotation);
+		}
+		return;
+	}
+
+	public void FireGroup()
+	{
+		bool flag = this.muzzleFlashPrefab && !this.isMuzzleFlashLoop;
+		if (flag)
+		{
+			this.MakeMuzzleFlashNonLoop();
+		}
+		// At low quality, only the player's weapons play one-shot sounds, and there is no camera
+		// shake or recoil.
+		bool flag2 = MaterialImpactManager.Instance.currentQuality == EffQuality.Low;
+		if (flag2)
+		{
+			bool flag3 = base.audio && !base.audio.loop && this.isControlPlayer;
+			if (flag3)
+			{
+				AudioController.Play(base.audio.clip.name, this.spawnPoint.position);
+			}
+		}
+		else
+		{
+			bool flag4 = base.audio && !base.audio.loop;
+			if (flag4)
+			{
+				AudioController.Play(base.audio.clip.name, this.spawnPoint.position);
+			}
+			bool isControlPlayer = this.isControlPlayer;
+			if (isControlPlayer)
+			{
+				bool flag5 = this.trembleType == BaseWeapon.ETrembleType.WEAK;
+				if (flag5)
+				{
+					TrembleManager.instance.AddWeaponFireTest(base.transform.position, 2f, 10f, 0.5f);
+				}
+				bool flag6 = this.trembleType == BaseWeapon.ETrembleType.MEDIUM;
+				if (flag6)
+				{
+					TrembleManager.instance.AddExplosion(base.transform.position, 0.5f, 10f, 0.5f);
+				}
+				bool flag7 = this.trembleType == BaseWeapon.ETrembleType.STRONG;
+				if (flag7)
+				{
+					TrembleManager.instance.AddExplosion(base.transform.position, 1.5f, 10f, 0.5f);
+				}
+				bool flag8 = this.autoWeaponRecoil;
+				if (flag8)
+				{
+					this.tremble.StartTremble(Vector3.up, 30f, 0.3f, 1, 200f, 0.3f);
+				}
+				else
+				{
+					base.animation.CrossFade("fire");
+				}
+			}
+		}
+		bool flag9 = this.muzzleLight;
+		if (flag9)
+		{
+			this.muzzleLight.enabled = true;
+		}
+		// The subclass spawns its projectiles after the effects have played. Energy is then drawn
+		// from the controller stored by OnStartFire.
+		this.Fire();
+		bool flag10 = this.weaponController;
+		if (flag10)
+		{
+			this.weaponController.UseWeaponEnergy(this.useEnerge);
+		}
+		return;
+	}
+
+	public void ProcessFire()
+	{
+		// Fires only when the weapon is firing, selected, has ammo above zero and the controller
+		// allows it. During the energy lockout it instead stops the loop effects, and while a
+		// transition holds ignoreState it does nothing.
+		bool flag = !this.firing;
+		if (!flag)
+		{
+			bool flag2 = !this.isSelected;
+			if (!flag2)
+			{
+				bool flag3 = this.curAmmoCount <= 0;
+				if (!flag3)
+				{
+					bool flag4 = !this.weaponController.IsEnableFire();
+					if (flag4)
+					{
+						this.StopLoopFX();
+					}
+					else
+					{
+						bool ignoreState = this.ignoreState;
+						if (!ignoreState)
+						{
+							bool flag5 = this.isMuzzleFlashLoop && this.flash && !this.flash.activeSelf;
+							if (flag5)
+							{
+								this.PlayLoopFX();
+							}
+							// The comparison is strict and there is at most one check per frame,
+							// so frame rate caps the fire rate. For example, fireDelay 0.01 at 60
+							// fps fires 60 times a second.
+							bool flag6 = Time.time > this.lastFireTime + this.fireDelay;
+							if (flag6)
+							{
+								this.FireGroupCount();
+								this.lastFireTime = Time.time;
+							}
+							else
+							{
+								bool flag7 = this.muzzleLight;
+								if (flag7)
+								{
+									// Turning the light off on frames between shots makes the
+									// muzzle light flicker once per shot.
+									this.muzzleLight.enabled = false;
+								}
+							}
+						}
+					}
+				}
+			}
+		}
+		return;
+	}
+	
+	public void FireGroupCount()
+	{
+		bool flag = this.fireGroupCount == 1;
+		if (flag)
+		{
+			this.FireGroup();
+		}
+		else
+		{
+			// Groups are spread out over time. For example, 3 groups with fireBetweenTime 0.05
+			// fire at 0, 0.05 and 0.1 s. Invoked groups still run after OnEndFire, because nothing
+			// cancels them.
+			float num = 0f;
+			for (int i = 0; i < this.fireGroupCount; i++)
+			{
+				base.Invoke("FireGroup", num);
+				num += this.fireBetweenTime;
+			}
+		}
+		return;
+	}
+	
+	/// <summary>
+	/// Returns false while a transition is running. Otherwise it sets ignoreState, and OnSelect or
+	/// OnDeSelect schedule IgnoreStateOff for when their animations end.
+	/// </summary>
+	public bool ReverseSelectWeapon()
+	{
+		bool flag = this.ignoreState;
+		bool result;
+		if (flag)
+		{
+			result = false;
+		}
+		else
+		{
+			this.ignoreState = true;
+			bool flag2 = !this.isSelected;
+			if (flag2)
+			{
+				this.OnSelect();
+			}
+			else
+			{
+				this.OnDeSelect();
+			}
+			result = true;
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// The joint animates first and the weapon follows. For example, a weapon clip of 0.5 s and a
+	/// joint clip of 0.8 s start the weapon animation at 0.8 s and finish selection at 1.3 s.
+	/// </summary>
+	public virtual void OnSelect()
+	{
+		AudioController.Play("weaponEnable", base.transform.position);
+		float num = 0f;
+		bool flag = base.animation != null;
+		if (flag)
+		{
+			num = base.animation["activate"].length;
+		}
+		else
+		{
+			num = 0f;
+		}
+		bool flag2 = this.joint && this.joint.animation != null;
+		if (flag2)
+		{
+			this.joint.animation.CrossFade("activate");
+			float length = this.joint.animation["activate"].length;
+			base.Invoke("WeaponActivateAnimation", length);
+			num += length;
+		}
+		else
+		{
+			this.WeaponActivateAnimation();
+		}
+		// The weapon becomes usable and selected at the same moment, so it cannot aim or fire
+		// until it is fully out.
+		base.Invoke("IgnoreStateOff", num);
+		base.Invoke("WeaponSelectOn", num);
+		return;
+	}
+
+	/// <summary>
+	/// This runs in the reverse order of OnSelect: the weapon animates first, and the joint starts
+	/// after the weapon clip's length. isSelected is cleared at once, so firing stops immediately.
+	/// </summary>
+	public virtual void OnDeSelect()
+	{
+		this.StopLoopFX();
+		AudioController.Play("weaponEnable", base.transform.position);
+		float num = 0f;
+		bool flag = base.animation != null;
+		if (flag)
+		{
+			num = base.animation["deactivate"].length;
+		}
+		else
+		{
+			num = 0f;
+		}
+		this.WeaponDeactivateAnimation();
+		bool joint = this.joint;
+		if (joint)
+		{
+			bool flag2 = this.joint.animation != null;
+			if (flag2)
+			{
+				float length = this.joint.animation["deactivate"].length;
+				base.Invoke("JointDeactivateAnimation", num);
+				num += length;
+			}
+		}
+		this.isSelected = false;
+		base.Invoke("IgnoreStateOff", num);
+		return;
+	}
+	
+	public void JointDeactivateAnimation()
+	{
+		this.joint.animation.CrossFade("deactivate");
+		return;
+	}
+	
+	public void WeaponActivateAnimation()
+	{
+		bool flag = base.animation != null;
+		if (flag)
+		{
+			base.animation.CrossFade("activate");
+		}
+		return;
+	}
+	
+	public void WeaponDeactivateAnimation()
+	{
+		bool flag = base.animation != null;
+		if (flag)
+		{
+			base.animation.CrossFade("deactivate");
+		}
+		return;
+	}
+	
+	public void WeaponSelectOn()
+	{
+		this.isSelected = true;
+		return;
+	}
+	
+	public void IgnoreStateOn()
+	{
+		this.ignoreState = true;
+		return;
+	}
+	
+	public void IgnoreStateOff()
+	{
+		this.ignoreState = false;
+		return;
+	}
+	
+	public virtual void Fire()
+	{
+		return;
+	}
+
+	/// <summary>
+	/// The controller is stored for use by ProcessFire and FireGroup. firing is set even when the
+	/// weapon is unselected, so a weapon still coming out starts firing as soon as WeaponSelectOn
+	/// runs, if fire is held.
+	/// </summary>
+	public virtual void OnStartFire(BaseWeaponController wc)
+	{
+		this.weaponController = wc;
+		this.firing = true;
+		bool flag = !this.isSelected;
+		if (flag)
+		{
+			Debug.Log("Not yet select weapon!!!");
+		}
+		else
+		{
+			bool flag2 = this.curAmmoCount != 0;
+			if (flag2)
+			{
+				bool flag3 = !this.weaponController.IsEnableFire();
+				if (!flag3)
+				{
+					this.PlayLoopFX();
+				}
+			}
+		}
+		return;
+	}
+
+	public virtual void OnEndFire()
+	{
+		this.firing = false;
+		this.StopLoopFX();
+		return;
+	}
+	
+	private void PlayLoopFX()
+	{
+		bool flag = this.flash;
+		if (flag)
+		{
+			this.flash.SetActiveRecursively(true);
+		}
+		bool flag2 = MaterialImpactManager.Instance.currentQuality == EffQuality.Low;
+		if (flag2)
+		{
+			// The null check on audioPoolObj keeps looping sounds from stacking. At low quality,
+			// only the player's weapons loop a sound.
+			bool flag3 = base.audio && base.audio.loop && this.audioPoolObj == null && this.entityInfo.isControlPlayer;
+			if (flag3)
+			{
+				this.audioPoolObj = new PoolableReference<AudioObject>(AudioController.Play(base.audio.clip.name, base.transform));
+			}
+		}
+		else
+		{
+			bool flag4 = base.audio && base.audio.loop && this.audioPoolObj == null;
+			if (flag4)
+			{
+				this.audioPoolObj = new PoolableReference<AudioObject>(AudioController.Play(base.audio.clip.name, base.transform));
+			}
+		}
+		return;
+	}
+	
+	private void StopLoopFX()
+	{
+		bool flag = this.flash;
+		if (flag)
+		{
+			this.flash.active = false;
+			this.flash.SetActiveRecursively(false);
+		}
+		bool flag2 = base.audio && base.audio.loop && this.audioPoolObj != null;
+		if (flag2)
+		{
+			// The loop fades out over 0.3 s. Clearing the reference lets the next PlayLoopFX start
+			// a new loop.
+			AudioObject audioObject = this.audioPoolObj.Get();
+			bool flag3 = audioObject != null;
+			if (flag3)
+			{
+				audioObject.Stop(0.3f);
+			}
+			this.audioPoolObj = null;
+		}
+		bool flag4 = this.muzzleLight;
+		if (flag4)
+		{
+			this.muzzleLight.enabled = false;
+		}
+		return;
+	}
+}
+public class BaseWeaponController : MonoBehaviour
+{
+	public BaseWeapon[] weaponSet;
+	
+	public float maxWeaponEnergy = 100f;
+	
+	/// <summary>
+	/// Serves both as the lockout length after the energy empties and as the time a full refill
+	/// from zero takes.
+	/// </summary>
+	public float weaponEnergyRechargeTime = 5f;
+	
+	[HideInInspector]
+	public float curWeaponEnergy;
+	
+	/// <summary>
+	/// Any value above zero means the weapons are locked out from firing.
+	/// </summary>
+	public float curRechargeTime;
+	
+	public bool enableInput = true;
+	
+	private Quaternion tempQuat = default(Quaternion);
+	
+	private static Quaternion weaponRotQuat = Quaternion.Euler(270f, 0f, 0f);
+	
+	protected void Awake()
+	{
+		this.curWeaponEnergy = this.maxWeaponEnergy;
+		return;
+	}
+	
+	private void Start()
+	{
+		return;
+	}
+
+	protected void Update()
+	{
+		// During lockout, the countdown ends in an instant refill to full. Otherwise energy
+		// regenerates at max / rechargeTime per second; for example, 100 / 5 gives 20 per second.
+		bool flag = this.curRechargeTime > 0f;
+		if (flag)
+		{
+			this.curRechargeTime -= Time.deltaTime;
+			bool flag2 = this.curRechargeTime <= 0f;
+			if (flag2)
+			{
+				this.curRechargeTime = 0f;
+				this.curWeaponEnergy = this.maxWeaponEnergy;
+			}
+		}
+		else
+		{
+			this.curWeaponEnergy += Time.deltaTime * (this.maxWeaponEnergy / this.weaponEnergyRechargeTime);
+			this.curWeaponEnergy = Mathf.Min(this.maxWeaponEnergy, this.curWeaponEnergy);
+		}
+		return;
+	}
+	
+	public bool IsEnableFire()
+	{
+		bool result;
+		// An exact comparison works because Update and UseWeaponEnergy only ever store exactly 0f
+		// here.
+		if (this.curRechargeTime == 0f)
+		{
+			result = true;
+		}
+		else
+		{
+			result = false;
+		}
+		return result;
+	}
+	
+	/// <summary>
+	/// With default values, firing drains 20 per second and regeneration adds 20, so the pool holds
+	/// steady. With useOfEnergyPerSecond 40, the net loss is 20 per second, so the pool empties in
+	/// 5 s and then locks for 5 s.
+	/// </summary>
+	public void UseWeaponEnergy(float energy)
+	{
+		this.curWeaponEnergy -= energy;
+		bool flag = this.curWeaponEnergy <= 0f;
+		if (flag)
+		{
+			this.curRechargeTime = this.weaponEnergyRechargeTime;
+			this.curWeaponEnergy = 0f;
+		}
+		return;
+	}
+	
+	public void StartFire()
+	{
+		bool flag = !this.enableInput;
+		if (!flag)
+		{
+			// Unlike the activation loops, this does not skip null entries, so every weaponSet
+			// slot must be filled.
+			for (int i = 0; i < this.weaponSet.Length; i++)
+			{
+				this.weaponSet[i].OnStartFire(this);
+			}
+		}
+		return;
+	}
+	
+	public void EndFire()
+	{
+		bool flag = !this.enableInput;
+		if (!flag)
+		{
+			for (int i = 0; i < this.weaponSet.Length; i++)
+			{
+				this.weaponSet[i].OnEndFire();
+			}
+		}
+		return;
+	}
+	
+	public void OnFirstWeaponActivate(float time)
+	{
+		// The calls are delayed with Invoke by method name, so the private methods below must keep
+		// these names.
+		base.Invoke("FirstWeaponActivate", time);
+		return;
+	}
+	
+	public void OnFirstWeaponDeactivate(float time)
+	{
+		base.Invoke("FirstWeaponDeactivate", time);
+		return;
+	}
+	
+	private void FirstWeaponActivate()
+	{
+		BaseWeapon[] array = this.weaponSet;
+		for (int i = 0; i < array.Length; i++)
+		{
+			BaseWeapon baseWeapon = array[i];
+			bool flag = baseWeapon;
+			if (flag)
+			{
+				baseWeapon.FirstWeaponActivate();
+			}
+		}
+		return;
+	}
+	
+	private void FirstWeaponDeactivate()
+	{
+		BaseWeapon[] array = this.weaponSet;
+		for (int i = 0; i < array.Length; i++)
+		{
+			BaseWeapon baseWeapon = array[i];
+			bool flag = baseWeapon;
+			if (flag)
+			{
+				baseWeapon.FirstWeaponDeactivate();
+			}
+		}
+		return;
+	}
+
+	public virtual float GetAverageWeaponDistance()
+	{
+		float num = 0f;
+		BaseWeapon[] array = this.weaponSet;
+		for (int i = 0; i < array.Length; i++)
+		{
+			BaseWeapon baseWeapon = array[i];
+			bool isSelected = baseWeapon.IsSelected;
+			if (isSelected)
+			{
+				num += baseWeapon.range;
+			}
+		}
+		return num / (float)this.weaponSet.Length;
+	}
+	
+	/// <summary>
+	/// Each call rotates a weapon 20% of the remaining way toward its target rotation, so the
+	/// per-second turn speed depends on frame rate. weaponRotQuat turns the look rotation onto the
+	/// weapon model's firing axis.
+	/// </summary>
+	public void WeaponAiming(Vector3 pos)
+	{
+		BaseWeapon[] array = this.weaponSet;
+		for (int i = 0; i < array.Length; i++)
+		{
+			BaseWeapon baseWeapon = array[i];
+			bool flag = !baseWeapon.IsSelected;
+			if (!flag)
+			{
+				bool ignoreState = baseWeapon.ignoreState;
+				if (!ignoreState)
+				{
+					Vector3 vector = pos - baseWeapon.transform.position;
+					this.tempQuat.SetLookRotation(vector);
+					this.tempQuat = this.tempQuat * BaseWeaponController.weaponRotQuat;
+					baseWeapon.transform.rotation = Quaternion.Slerp(baseWeapon.transform.rotation, this.tempQuat, 0.2f);
+				}
+			}
+		}
+		return;
+	}
+	
+	private Vector3 GetTargetVelocity(Transform target)
+	{
+		// Velocity is taken from a CharacterController first, then a Rigidbody; with neither, the
+		// target is treated as still.
+		CharacterController component = target.GetComponent<CharacterController>();
+		bool flag = component;
+		Vector3 result;
+		if (flag)
+		{
+			result = component.velocity;
+		}
+		else
+		{
+			Rigidbody component2 = target.GetComponent<Rigidbody>();
+			bool flag2 = component2;
+			if (flag2)
+			{
+				result = component2.velocity;
+			}
+			else
+			{
+				result = Vector3.zero;
+			}
+		}
+		return result;
+	}
+	
+	public void WeaponPredictAiming(Transform target)
+	{
+		Vector3 a = MwUtil.MechCenterPos(target);
+		Vector3 targetVelocity = this.GetTargetVelocity(target);
+		float magnitude = targetVelocity.magnitude;
+		BaseWeapon[] array = this.weaponSet;
+		for (int i = 0; i < array.Length; i++)
+		{
+			BaseWeapon baseWeapon = array[i];
+			bool flag = !baseWeapon.IsSelected;
+			if (!flag)
+			{
+				bool ignoreState = baseWeapon.ignoreState;
+				if (!ignoreState)
+				{
+					Vector3 vector = target.position - baseWeapon.spawnPoint.position;
+					// Flight time is distance / (projectile speed + target speed). For example,
+					// 100 / (50 + 10) is about 1.67 s, and the aim point becomes the mech centre
+					// plus velocity times that time.
+					float num = vector.magnitude / (baseWeapon.speed + magnitude);
+					Vector3 a2 = a + targetVelocity * num;
+					Vector3 vector2 = a2 - baseWeapon.transform.position;
+					this.tempQuat.SetLookRotation(vector2);
+					this.tempQuat = this.tempQuat * BaseWeaponController.weaponRotQuat;
+					baseWeapon.transform.rotation = Quaternion.Slerp(baseWeapon.transform.rotation, this.tempQuat, 0.2f);
+				}
+			}
+		}
+		return;
+	}
+	
+	public void WeaponAmingDefault()
+	{
+		this.tempQuat.SetLookRotation(Vector3.forward);
+		BaseWeapon[] array = this.weaponSet;
+		for (int i = 0; i < array.Length; i++)
+		{
+			BaseWeapon baseWeapon = array[i];
+			bool flag = !baseWeapon.IsSelected;
+			if (!flag)
+			{
+				bool ignoreState = baseWeapon.ignoreState;
+				if (!ignoreState)
+				{
+					// Selected weapons ease toward the local identity rotation, with no
+					// weaponRotQuat applied.
+					baseWeapon.transform.localRotation = Quaternion.Slerp(baseWeapon.transform.localRotation, this.tempQuat, 0.2f);
+				}
+			}
+		}
+		return;
+	}
+	
+	public void UnselectedWeaponAmingDefault()
+	{
+		this.tempQuat.SetLookRotation(Vector3.forward);
+		BaseWeapon[] array = this.weaponSet;
+		for (int i = 0; i < array.Length; i++)
+		{
+			BaseWeapon baseWeapon = array[i];
+			bool isSelected = baseWeapon.IsSelected;
+			// ignoreState is not checked here, so weapons being put away also ease back.
+			if (!isSelected)
+			{
+				baseWeapon.transform.localRotation = Quaternion.Slerp(baseWeapon.transform.localRotation, this.tempQuat, 0.2f);
+			}
+		}
+		return;
+	}
+}

@@ -1,0 +1,127 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using mission_result = SessionMission.mission_result;
+
+public class stage12_2 : BaseStage 
+{
+	int destroyedWalker = 0;
+	
+	int phase = 0;
+	
+	private CameraPathBezierAnimator cameraPath1 = null;
+	private CameraPathBezierAnimator cameraPath2 = null;
+	private CameraPathBezierAnimator startCameraPath = null;
+	
+	IEnumerator Start ()
+	{	
+		base.Start();
+		
+		yield return null;
+	
+		IsCinemaMode = true;
+		
+		yield return StartCoroutine("AircraftEvent");
+		
+		IsCinemaMode = false;
+		FadeScreen.FadeTo (1.0f, 0.0f, 3.0f);
+
+		SetCamera(mainCamera);
+		
+		List<GameObject> spawnObjList = new List<GameObject>();
+		SpawnBotAtAllSpawnPoint(ref spawnObjList);
+		
+		MwUtil.AllMechEntityInputEnable(true);
+
+		yield return new WaitForSeconds(1.0f);		
+		
+		IsCinemaMode = false;
+		ActiveGameUI(true);
+		
+		rewardFastClearTime = 60;
+		rewardBestDestroyCount = 4;
+		
+		StartStage ();
+		
+		Invoke("ShowMissionList", 1.0f);		
+	}
+	
+	private IEnumerator StartEvent()
+	{
+		// Inactive GUI All
+		ActiveGameUI(false);
+		MwUtil.AllMechEntityInputEnable(false);
+				
+		FadeScreen.FadeTo (1.0f, 0.0f, 1.0f);
+			
+		startCameraPath.Play();
+        SetCamera(pathCamera);
+        yield return new WaitForSeconds(2.0f);
+
+		InGameCaption.Instance.ShowText(Localization.instance.Get("MISSION04_CAPTION"), 5);
+		yield return new WaitForSeconds(6.0f);
+
+		FadeScreen.FadeOut(1.0f);
+		yield return new WaitForSeconds(3.0f);
+
+		startCameraPath.Stop();
+	}
+	
+	void ShowMissionDialog()
+	{		
+		InGameDialog.Instance.ShowText(Localization.instance.Get("MISSION12_DIALOG1"), 5, InGameDialog.PORTRAIT_TYPE.OPERATOR);
+	}
+	
+	void ShowMissionList()
+	{
+		UIMissionManager.Instance.AddItem(1, Localization.instance.Get("MISSION12_OBJECTIVE1"), 1, false);
+		UIMissionManager.Instance.Show();	
+	}
+	
+	void SquadSpawnDialog()
+	{		
+		InGameDialog.Instance.ShowText(Localization.instance.Get("MISSION12_DIALOG2"), 4, InGameDialog.PORTRAIT_TYPE.OPERATOR);
+	}
+		
+	void Update()
+	{
+		base.Update();		
+	}
+	
+	protected override void DestroyObj(GameObject obj, MwEntityInfo info) 
+	{
+		switch (phase) {
+		case 0:
+			if (obj.name.Contains("walker") == true) {
+				destroyedWalker++;
+				if (destroyedWalker == 4) {
+					//success!				
+					phase++;
+					destroyedWalker = 0;
+					
+					UIMissionManager.Instance.ChangeAccomplishment(1, 1);
+								
+					curSquadSpawnerName = "SquadSpawner";
+					addSquadSpawnMissionString = Localization.instance.Get("MISSION12_OBJECTIVE2");
+					squadInvokeFunctionName = "SquadSpawnDialog";
+					
+					StartCoroutine("SquadSpawnWalkerInGamePhase");
+				}
+			}
+			break;
+		case 1:
+			if (obj.name.Contains("walker") == true) {
+				destroyedWalker++;
+				if (destroyedWalker == 3) {
+					phase++;
+					destroyedWalker = 0;
+					
+					UIMissionManager.Instance.ChangeAccomplishment(2, 1);
+					
+					MissionSuccess();
+				}
+			}
+			break;
+		}	
+	}	
+}

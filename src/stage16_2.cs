@@ -1,0 +1,172 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+public class stage16_2 : BaseStage
+{
+	#region MISSION LOGIC CODE
+
+	// 복사&붙여넣기한 변수
+	private int destroyedWalker = 0;
+
+	private int phase;
+	
+	private CameraPathBezierAnimator cameraPath1;
+	private CameraPathBezierAnimator cameraPath2;
+	private CameraPathBezierAnimator startCameraPath;
+	
+	private IEnumerator Start()
+	{
+		base.Start();
+		
+		yield return null;
+	
+		IsCinemaMode = true;
+		yield return StartCoroutine("AircraftEvent");
+		IsCinemaMode = false;
+		
+		FadeScreen.FadeTo(1f, 0f, 3f);
+		
+		SetCamera(mainCamera);
+		
+		// Spawn Bots
+		List<GameObject> spawnObjList = new List<GameObject>();
+		SpawnBotAtAllSpawnPoint(ref spawnObjList);
+
+		MwUtil.AllMechEntityInputEnable(true, true);
+
+		yield return new WaitForSeconds(1f);
+
+		// Start!
+		IsCinemaMode = false;
+		ActiveGameUI(true);
+
+		rewardFastClearTime = 60f;
+		rewardBestDestroyCount = 4;
+
+		StartStage();
+
+		Invoke("ShowMissionList", 1f);
+	}
+	
+	private IEnumerator StartEvent()
+	{
+		ActiveGameUI(false);
+
+		MwUtil.AllMechEntityInputEnable(false, true);
+		FadeScreen.FadeTo(1f, 0f, 1f);
+
+		startCameraPath.Play();
+		SetCamera(pathCamera);
+		
+		yield return new WaitForSeconds(2f);
+		InGameCaption.Instance.ShowText(Localization.instance.Get("MISSION16_CAPTION"), 5f);
+		
+		yield return new WaitForSeconds(6f);
+		FadeScreen.FadeOut(1f);
+		
+		yield return new WaitForSeconds(3f);
+		
+		startCameraPath.Stop();
+	}
+
+	private void ShowMissionDialog()
+	{
+		InGameDialog.Instance.ShowText(Localization.instance.Get("MISSION16_DIALOG1"), 5f, InGameDialog.PORTRAIT_TYPE.OPERATOR);
+	}
+	
+	private void ShowMissionList()
+	{
+		UIMissionManager.Instance.AddItem(1, Localization.instance.Get("MISSION16_OBJECTIVE1"), 1, false);
+		UIMissionManager.Instance.Show();
+	}
+	
+	private void AddNewMission()
+	{
+		UIMissionManager.Instance.AddItem(2, Localization.instance.Get("MISSION16_OBJECTIVE2"), 1, false);
+	}
+	
+	private void EraseMission()
+	{
+		UIMissionManager.Instance.EraseItem(2);
+	}
+	
+	private void HideMissionList()
+	{
+		UIMissionManager.Instance.Hide();
+	}
+
+	private void ShowMissionListAgain()
+	{
+		UIMissionManager.Instance.Show();
+	}
+	
+	private void ClearMissionList()
+	{
+		UIMissionManager.Instance.Clear();
+	}
+
+	private void SquadSpawnDialog()
+	{
+		InGameDialog.Instance.ShowText(Localization.instance.Get("MISSION16_DIALOG2"), 4f, InGameDialog.PORTRAIT_TYPE.OPERATOR);
+	}
+
+	private void Update()
+	{
+		base.Update();
+	}
+
+	protected override void DestroyObj(GameObject obj, MwEntityInfo info)
+	{
+		switch(phase)
+		{
+		case 0:
+			if(obj.name.Contains("walker"))
+			{
+				destroyedWalker += 1;
+
+				if(destroyedWalker == 4)
+				{
+					++phase;
+					destroyedWalker = 0;
+					
+					UIMissionManager.Instance.ChangeAccomplishment(1, 1);
+					
+					curSquadSpawnerName = "SquadSpawner";
+					addSquadSpawnMissionString = Localization.instance.Get("MISSION16_OBJECTIVE2");
+					squadInvokeFunctionName = "SquadSpawnDialog";
+					
+					StartCoroutine("SquadSpawnWalkerInGamePhase");
+				}
+			}
+			break;
+		case 1:
+			if(obj.name.Contains("walker"))
+			{
+				destroyedWalker += 1;
+
+				if(destroyedWalker == 3)
+				{
+					++phase;
+					destroyedWalker = 0;
+
+					UIMissionManager.Instance.ChangeAccomplishment(2, 1);
+					
+					MissionSuccess();
+				}
+			}
+			break;
+		}
+		
+	}
+
+	private IEnumerator DestroyPatrolBotEvent()
+	{
+		yield return new WaitForSeconds(4f);
+		InGameDialog.Instance.ShowText(Localization.instance.Get("MISSION16_DIALOG3"), 2f, InGameDialog.PORTRAIT_TYPE.WINGMAN);
+
+		yield return new WaitForSeconds(4f);
+		InGameDialog.Instance.ShowText(Localization.instance.Get("MISSION16_DIALOG4"), 4f, InGameDialog.PORTRAIT_TYPE.OPERATOR);
+	}
+	#endregion
+}
