@@ -1204,7 +1204,7 @@ public class BaseStage : MonoBehaviour
         {
             if (info.isControlPlayer) //control player
             {
-                if (CommonData.Instance.StageMode == CommonData.STAGE_TYPE.NORMAL)
+                if (CommonData.Instance.StageMode == CommonData.STAGE_TYPE.CAMPAIGN)
                 {
                     MissionFail();
                 }

@@ -130,7 +130,7 @@ public class BotSet
         mask73.Add(4);
 
         List<int> mask75 = new List<int>();
-        mask46.Add(1);
+        mask75.Add(1);
 
         dataSet.Add(71, new BotInfo("walker1", 20, 20, 1, 102, 0.8f, 20, 10, 0, AIWeaponController.AIShootAccurate.LOW, mask71, null));
         dataSet.Add(72, new BotInfo("walker2", 20, 20, 1, 103, 0.8f, 20, 10, 0, AIWeaponController.AIShootAccurate.LOW, mask71, null));
@@ -432,7 +432,7 @@ public class BotSet
 
         List<int> mask19_1 = new List<int>();
         mask19_1.Add(5);
-        mask16_6.Add(5);
+        mask19_1.Add(5);
 
         List<int> mask19_2 = new List<int>();
         mask19_2.Add(3);

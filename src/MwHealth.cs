@@ -156,7 +156,7 @@ public class MwHealth : MonoBehaviour
 			// 내가 죽였을때
 			if ( (controlPlayer != null) && (attackerInstanceID == controlPlayer.transform.GetInstanceID() ) ) {
 				// total annihilation 모드에서는 보상으로 점수가 올라가지 않는다.
-				if (CommonData.Instance.StageMode == BASE_MODE.TOTAL_ANNIHILATION) {
+				if (CommonData.Instance.StageMode == CommonData.STAGE_TYPE.ARENA) {
 					reward.score = 0;
 				}
 				
@@ -233,6 +233,7 @@ public class MwHealth : MonoBehaviour
 		}
 		
 		curHealth = maxHealth;
+		alreadyDestroyQueued = false;
 		transform.position = startPosition;
 		transform.rotation = startRotation;
 		

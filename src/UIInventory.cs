@@ -498,7 +498,7 @@ public class UIInventory : MonoBehaviour
 			if ( itemInfo != null )
 			{
 				SaveData.ITEM_ERROR_CODE ret = SaveData.Instance.MountItem( mSelectedInvenData.index, -1, false );
-				if ( ret == SaveData.ITEM_ERROR_CODE.NONE )
+				if ( ret == SaveData.ITEM_ERROR_CODE.SUCCESS )
 				{
 					NGUITools.PlaySound( mountSound );
 
@@ -615,7 +615,7 @@ public class UIInventory : MonoBehaviour
 							{
 								if ( response )
 								{
-									if ( SaveData.Instance.MountItem( mSelectedInvenData.index, -1, true ) == SaveData.ITEM_ERROR_CODE.NONE )
+									if ( SaveData.Instance.MountItem( mSelectedInvenData.index, -1, true ) == SaveData.ITEM_ERROR_CODE.SUCCESS )
 									{
 										NGUITools.PlaySound( mountSound );
 

@@ -79,6 +79,8 @@ public class UIMessageBox : MonoBehaviour
 	#region callback functions of go(s) created
 	#endregion
 	#region properties	
+	static public bool IsShow { get { return UIMessageBoxContainer.IsShow; } }
+
 	static public UIMessageBoxContainer.Callback EmptyOkCallback
 	{
 		get

@@ -384,12 +384,12 @@ public class UIMissionManager : MonoBehaviour
 							{
 								float timeToShow = 0.2f;
 								
-								Vector3 currentPos = transChild.transform.localPosition;
-								Vector3 targetPos = currentPos;
-								targetPos.y += LINE_HEIGHT;
+								Vector3 childPos = transChild.transform.localPosition;
+								Vector3 childTargetPos = childPos;
+								childTargetPos.y += LINE_HEIGHT;
 								
 								iTween.MoveTo(transChild.gameObject, iTween.Hash(
-							                                          "position", targetPos,
+							                                          "position", childTargetPos,
 							                                          "islocal", true,
 							                                          "time", timeToShow,
 							                                          "easetype", iTween.EaseType.easeOutQuint));

@@ -32,7 +32,7 @@ public class UIResearch : MonoBehaviour
 	
 	void Start()
 	{
-        if (MaterialImpactManager.Instance != null && MaterialImpactManager.Instance.currentQuality == MaterialImpactManager.EffQuality.Low)
+        if (MaterialImpactManager.Instance != null && MaterialImpactManager.Instance.currentQuality == EffQuality.Low)
         {
 			Transform gofr = MwUtil.FindChildRecursive(transform, "ResearchFrameInner");
 			if( gofr != null ) {
@@ -498,7 +498,7 @@ public class UIResearch : MonoBehaviour
 	
 	private void SetItemCanBeHandled(GameObject go, bool flag, int cash)
 	{
-        if (MaterialImpactManager.Instance != null && MaterialImpactManager.Instance.currentQuality == MaterialImpactManager.EffQuality.Low)
+        if (MaterialImpactManager.Instance != null && MaterialImpactManager.Instance.currentQuality == EffQuality.Low)
         {
 			GameObject fr = MwUtil.FindChildRecursive(go.transform, "FrameInnerCover").gameObject;
 			if (fr != null) {

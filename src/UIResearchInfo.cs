@@ -171,7 +171,7 @@ public class UIResearchInfo : MonoBehaviour {
                     hangar.LoadModel(modelShow, x.type, x.index, 0);
                     var lower = ItemManager.Instance.GetItemByIndex(x.type, x.index) as HighPartInfo;
                     if (lower != null) {
-                        ap = lower.ap;
+                        ap += lower.ap;
                         weaponSlots = lower.weaponJointNum;
                         upperMass = lower.weight;
                     }
@@ -281,7 +281,7 @@ public class UIResearchInfo : MonoBehaviour {
                             show.transform.parent = mPreviewRoot.transform;
                             show.transform.localPosition = Vector3.zero;
                             show.AddComponent<RotateModel>();
-                            Bounds bb = MwUtil.RecursiveMeshBB(show, showLog: false);
+                            Bounds bb = MwUtil.RecursiveMeshBB(show, false);
                             float max = 0;
                             max = Mathf.Max(bb.size.x, bb.size.y);
                             max = Mathf.Max(max, bb.size.z);
@@ -318,7 +318,7 @@ public class UIResearchInfo : MonoBehaviour {
                             show.transform.parent = mPreviewRoot.transform;
                             show.transform.localPosition = Vector3.zero;
                             show.AddComponent<RotateModel>();
-                            Bounds bb = MwUtil.RecursiveMeshBB(show, showLog: false);
+                            Bounds bb = MwUtil.RecursiveMeshBB(show, false);
                             float max = 0;
                             max = Mathf.Max(bb.size.x, bb.size.y);
                             max = Mathf.Max(max, bb.size.z);
@@ -349,7 +349,7 @@ public class UIResearchInfo : MonoBehaviour {
                             show.transform.parent = mPreviewRoot.transform;
                             show.transform.localPosition = Vector3.zero;
                             show.AddComponent<RotateModel>();
-                            Bounds bb = MwUtil.RecursiveMeshBB(show, showLog: false);
+                            Bounds bb = MwUtil.RecursiveMeshBB(show, false);
                             float max = 0;
                             max = Mathf.Max(bb.size.x, bb.size.y);
                             max = Mathf.Max(max, bb.size.z);

@@ -319,7 +319,7 @@ public class simpleProjectile : BaseProjectile
                     Quaternion surfaceForward = Quaternion.LookRotation(h.normal);
                     
                     if (decalPrefab && layer != ecLayer 
-                        && MaterialImpactManager.Instance.currentQuality > EffQuality.Mid)
+                        && MaterialImpactManager.Instance.currentQuality > EffQuality.Medium)
                     {
                         // HINT: 총알 흔적 이펙트
 						Transform enemyTransform = h.collider.transform;
@@ -366,7 +366,7 @@ public class simpleProjectile : BaseProjectile
                     }                            
 
                     // Hit Force
-                    if (h.rigidbody && MaterialImpactManager.Instance.currentQuality > EffQuality.Mid)
+                    if (h.rigidbody && MaterialImpactManager.Instance.currentQuality > EffQuality.Medium)
                     {
                         h.rigidbody.AddForceAtPosition(Forward * this.force, h.point, ForceMode.Impulse);
                     }

@@ -143,7 +143,7 @@ public class stage5 : BaseStage {
         
         IsCinemaMode = false;
         yield return new WaitForSeconds(0.5f);
-        ControlPlayer.SendMessage("OnTurnOnMechInGame", 0.1f, SendMessageOptions.DontRequestReceiver);
+        ControlPlayer.SendMessage("OnTurnOnMechInGame", 0.1f, SendMessageOptions.DontRequireReceiver);
         FadeScreen.FadeIn(1f);
 
         if (ControlPlayer != null)
