@@ -161,21 +161,33 @@ namespace UnityEngine
 				f.SetValue(to, CopyValue(f.GetValue(from), map));
 		}
 
-		static object CopyValue(object value, Dictionary<Object, Object> map)
+		static readonly MethodInfo sMemberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
+		// Values are copied as the engine serializes them: serializable classes by value, objects of the copied tree remapped.
+		static object CopyValue(object value, Dictionary<Object, Object> map, int depth = 0)
 		{
 			if (value == null) return null;
 			if (value is Object o) return map != null && map.TryGetValue(o, out Object copy) ? copy : o;
 			if (value is Array arr)
 			{
 				Array na = Array.CreateInstance(arr.GetType().GetElementType(), arr.Length);
-				for (int i = 0; i < arr.Length; i++) na.SetValue(CopyValue(arr.GetValue(i), map), i);
+				for (int i = 0; i < arr.Length; i++) na.SetValue(CopyValue(arr.GetValue(i), map, depth), i);
 				return na;
 			}
 			if (value is IList list && value.GetType().IsGenericType)
 			{
 				var nl = (IList)Activator.CreateInstance(value.GetType());
-				foreach (object item in list) nl.Add(CopyValue(item, map));
+				foreach (object item in list) nl.Add(CopyValue(item, map, depth));
 				return nl;
+			}
+			Type type = value.GetType();
+			if (type.IsClass && type != typeof(string) && type.IsSerializable && !(value is IEnumerable) && depth < 7)
+			{
+				object copy = sMemberwiseClone.Invoke(value, null);
+				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+					if (!f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+						f.SetValue(copy, CopyValue(f.GetValue(value), map, depth + 1));
+				return copy;
 			}
 			return value;
 		}
