@@ -61,10 +61,10 @@ public abstract class HangarTest : GameTest
 		At(p, "InventoryRoot/Inventory/InvenTable", typeof(UITable));
 		At(p, "ResearchRoot/Research/ResearchTreePanel", typeof(UIPanel), typeof(UIDraggablePanel));
 		At(p, "ResearchRoot/Research/ResearchTreePanel/ResearchTreeRoot", typeof(BoxCollider));
-		GameObject info = At(p, "ResearchInfoRoot/Info");
+		GameObject info = At(p, "ResearchInfoRoot");
 		Labels(info, "", "Name", "Description", "CostDescRoot/CostLabel", "CostDescRoot/CostValue", "Button/Label", "LabelDeveloped");
 		At(info, "ResearchPreviewImage"); At(info, "ResearchInfoFrame");
-		GameObject parts = At(p, "PreviewRoot/PartsInfo");
+		GameObject parts = At(p, "PreviewRoot");
 		Labels(parts, "", "Name", "Description", "Button1/Label", "Button2/Label");
 		At(parts, "Frame/PreviewImage"); At(parts, "Labels");
 		At(parts, "Button1", typeof(UIButtonMessage), typeof(UIButton)); At(parts, "Button2", typeof(UIButtonMessage), typeof(UIButton));
@@ -107,6 +107,44 @@ public abstract class HangarTest : GameTest
 		SceneKit.Seconds(seconds);
 	}
 
+	// A UI table item prefab: the drag contents on the root, labels, Image (UITexture) and Border.
+	protected static void Row(string path, params string[] labels)
+	{
+		GameObject r = SceneKit.Prefab(path, labels.Concat(new[] { "Image", "Border", "Frame", "FrameInnerCover", "ProductImage", "BtnBuy" }).ToArray());
+		r.AddComponent<UIDragPanelContents>();
+		foreach (string l in labels) r.transform.Find(l).gameObject.AddComponent<UILabel>();
+		r.transform.Find("Image").gameObject.AddComponent<UITexture>();
+		r.transform.Find("Frame").gameObject.AddComponent<UISprite>();
+		r.transform.Find("ProductImage").gameObject.AddComponent<UISprite>();
+	}
+
+	// The message box's body while it is up, else null.
+	protected static string Box()
+	{
+		GameObject b = GameObject.Find("UIMessageBoxContainer/MessageBox/Body");
+		return b == null ? null : b.GetComponent<UILabel>().text;
+	}
+
+	protected GameObject Panel { get { return H.hangarPanel; } }
+
+	// A main button wired as in the scene: a UIButtonMessage to the hangar script.
+	protected void Press(string function)
+	{
+		GameObject b = At(Panel, "Buttons/" + function, typeof(UIButtonMessage));
+		var m = b.GetComponent<UIButtonMessage>(); m.target = H.gameObject; m.functionName = function;
+		SceneKit.Click(b);
+		SceneKit.Seconds(0.6f);
+	}
+
+	// The listed item whose listener carries the inventory index.
+	protected static GameObject Listed(GameObject table, int index)
+	{
+		return table.GetComponentsInChildren<UIEventListener>(true).First(l => ((SItemData)l.parameter).index == index).gameObject;
+	}
+
+	protected void Select(GameObject item) { SceneKit.Click(item); SceneKit.Seconds(0.6f); }
+	protected void Button(int n) { SceneKit.Click(Panel.transform.Find("PreviewRoot/Button" + n).gameObject); SceneKit.Frames(1); }
+
 	protected static GameObject Item(GameObject table, string name)
 	{
 		return table.GetComponentsInChildren<UILabel>(true).First(l => l.name == "Name" && l.text == name).transform.parent.gameObject;
@@ -138,5 +176,21 @@ public class HangarTests : HangarTest
 		Assert.Equal("40", Text("DashboardRoot/Value/Dexterity"));
 		Assert.Equal("370  \n500", Text("DashboardRoot/Value/Loadage"));
 		Assert.Equal("STRIKER", Text("ChangeMachRoot/MachineName"));
+	}
+
+	[Fact]
+	public void SwitchingMachineSavesAndARenameSurvivesSaveAndLoad()
+	{
+		SaveData.Instance.Load();
+		Open();
+		Press("OnChangeCurMach");
+		Assert.Equal("PHANTOM", Text("ChangeMachRoot/MachineName"));
+		Assert.Equal("WINGMAN", Text("ChangeMachRoot/Description"));
+		Assert.False(SaveData.Instance.NeedTeachChangeMachine);
+		H.gameObject.SendMessage("OnSubmitChangeMachName", "ACE");
+		SaveData.Instance.Save();
+		SaveData.Instance.Load();
+		Assert.Equal(1, SaveData.Instance.CurMachineIndex);
+		Assert.Equal(new[] { "STRIKER", "ACE" }, new[] { 0, 1 }.Select(i => SaveData.Instance.GetMachineByIndex(i).name));
 	}
 }
