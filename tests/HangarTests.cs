@@ -193,4 +193,74 @@ public class HangarTests : HangarTest
 		Assert.Equal(1, SaveData.Instance.CurMachineIndex);
 		Assert.Equal(new[] { "STRIKER", "ACE" }, new[] { 0, 1 }.Select(i => SaveData.Instance.GetMachineByIndex(i).name));
 	}
+
+	void Escape() { EngineHost.SetKey("escape", true); SceneKit.Frames(1); EngineHost.SetKey("escape", false); SceneKit.Seconds(1f); }
+
+	[Fact]
+	public void DeployWithBothMachinesReadySavesAndGoesToTheMapSelect()
+	{
+		SaveData.Instance.Load();
+		Open();
+		SaveData.Instance.Gold = 999;
+		Press("OnClickDeploy");
+		SceneKit.Seconds(1f);
+		Assert.Equal("mapselect", Application.loadedLevelName);
+		SaveData.Instance.Load();
+		Assert.Equal(999, SaveData.Instance.Gold);
+	}
+
+	[Fact]
+	public void DeployWithAPartMissingNamesWhatIsMissingAndStays()
+	{
+		SaveData.Instance.Load();
+		SaveData.Instance.GetMachineByIndex(1).fcsIndex = -1;
+		Open();
+		Press("OnClickDeploy");
+		Assert.Equal("MSG_NOT_READY_TO_DEPLOY_BODY\nMSG_ERROR_NOT_READY_FCS", Box());
+		SceneKit.Seconds(1f);
+		Assert.Equal("hangar", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void BackClosesAnOpenPanelFirstThenSavesAndGoesToMain()
+	{
+		SaveData.Instance.Load();
+		Row("GUI/TableItems/ShopItem", "Name", "Desc", "Price");
+		Open();
+		Press("OnClickShop");
+		Escape();
+		Assert.Equal(0f, C<UIPanelAlphaEx>(Panel, "ShopRoot").alpha);
+		Assert.Equal("hangar", Application.loadedLevelName);
+		SaveData.Instance.Points = 5;
+		Escape();
+		Assert.Equal("main", Application.loadedLevelName);
+		SaveData.Instance.Load();
+		Assert.Equal(5, SaveData.Instance.Points);
+	}
+
+	float Hint(string path) { return C<UIPanelAlphaEx>(UI, path).alpha; }
+
+	[Fact]
+	public void ResearchAndChangeMachineHintsFollowTheSave()
+	{
+		SaveData.Instance.Load();
+		SaveData.Instance.Points = 200;
+		Open(null, 3f);
+		Assert.Equal(1f, Hint("TutorialRoot/TeachResearch"));
+		Assert.Equal(1f, Hint("Camera/Panel/ChangeMachRoot/TeachChangeTargetMech"));
+		Assert.Equal(0f, Hint("TutorialRoot/TeachExchangeCredits"));
+	}
+
+	[Fact]
+	public void ExchangeHintComesAfterADayWithoutMc()
+	{
+		SaveData.Instance.Load();
+		SaveData.Instance.NeedTeachChangeMachine = false;
+		SaveData.Instance.LastPlayTime = DateTime.Now.AddDays(-2);
+		Open(null, 3f);
+		Assert.Equal(1f, Hint("TutorialRoot/TeachExchangeCredits"));
+		Assert.Equal(0f, Hint("TutorialRoot/TeachResearch"));
+		Assert.Equal(0f, Hint("Camera/Panel/ChangeMachRoot/TeachChangeTargetMech"));
+		Assert.Equal(1, SaveData.Instance.TeachExchangeCreditsCount);
+	}
 }
