@@ -49,4 +49,67 @@ public class AssemblyTests : HangarTest
 		Assert.False(SaveData.Instance.GetItemDataByInventoryIndex(2, out _));
 		Assert.Equal(8, M(0).arrWeaponIndices[0]);
 	}
+
+	static int Own(SItemData.PART_TYPE t, int index)
+	{
+		ItemManager.Instance.AddItemToShopList(t, index);
+		return SaveData.Instance.AddItemToInventory(t, index);
+	}
+
+	void Mount(string category, int index)
+	{
+		Inv.SendMessage(category);
+		SceneKit.Seconds(0.6f);
+		Select(Listed(Table, index));
+		Button(1);
+	}
+
+	[Fact]
+	public void MountIsRefusedOverTheSupportWeightAndPastTheWeaponJoints()
+	{
+		SaveData.Instance.Load();
+		int spider = Own(SItemData.PART_TYPE.UPPER, 12), cannon = Own(SItemData.PART_TYPE.WEAPON, 2);
+		OpenAssembly();
+		Mount("OnClickUpperPart", spider);
+		Assert.Equal("OVERWEIGHT", Box());
+		SceneKit.Answer(true);
+		Mount("OnClickWeaponPart", cannon);
+		Assert.Equal("TOO MANY WEAPONS", Box());
+		SceneKit.Answer(true);
+		Assert.Equal(1, M(0).upperPartIndex);
+		Assert.Equal(new[] { 2, 3, -1, -1, -1 }, M(0).arrWeaponIndices);
+	}
+
+	[Fact]
+	public void OneUtilPerTypeReplacedOnlyAfterAskingAndArmourRaisesTheAp()
+	{
+		SaveData.Instance.Load();
+		SaveData.Instance.MountItem(Own(SItemData.PART_TYPE.LOWER, 12));
+		int jammer = Own(SItemData.PART_TYPE.UTIL, 1), holo = Own(SItemData.PART_TYPE.UTIL, 30), armor = Own(SItemData.PART_TYPE.UTIL, 20), shield = Own(SItemData.PART_TYPE.UTIL, 10);
+		OpenAssembly();
+		foreach (int u in new[] { jammer, holo, armor }) Mount("OnClickUtilPart", u);
+		Assert.Null(Box());
+		Assert.Equal(new[] { jammer, holo, armor }, M(0).listUtilIndices);
+		Assert.Equal("480", Text("DashboardRoot/Value/AP"));
+		Assert.Equal("550  \n950", Text("DashboardRoot/Value/Loadage"));
+
+		Mount("OnClickUtilPart", shield);
+		Assert.Equal("MSG_SAME_TYPE_UTIL_BODY", Box());
+		SceneKit.Answer(false);
+		Assert.Equal(jammer, M(0).listUtilIndices[0]);
+		Button(1);
+		SceneKit.Answer(true);
+		Assert.Equal(new[] { shield, holo, armor }, M(0).listUtilIndices);
+		Assert.Equal("STRIKER", InUse(shield));
+		Assert.Equal("", InUse(jammer));
+
+		Select(Listed(Table, holo));
+		Assert.Equal("UNMOUNT", Text("PreviewRoot/Button1/Label"));
+		Button(1);
+		Inv.SendMessage("OnClickUtilSlot2");
+		Assert.Equal(new[] { shield }, M(0).listUtilIndices);
+		Assert.Equal("", InUse(holo));
+		Assert.Equal("", InUse(armor));
+		Assert.Equal("400", Text("DashboardRoot/Value/AP"));
+	}
 }
