@@ -112,4 +112,28 @@ public class AssemblyTests : HangarTest
 		Assert.Equal("", InUse(armor));
 		Assert.Equal("400", Text("DashboardRoot/Value/AP"));
 	}
+
+	[Fact]
+	public void UnmountingTheLegsStripsTheMachineMountingRebuildsItAndAPowerInUseHasNoButtons()
+	{
+		SaveData.Instance.Load();
+		OpenAssembly();
+		Transform mach = H.machineRoot.transform.Find("MACHINE:0");
+		Select(Listed(Table, 0));
+		Button(1);
+		SceneKit.Frames(1);
+		Assert.Equal(-1, M(0).upperPartIndex);
+		Assert.Equal(new[] { 0, 0 }, new[] { "low", "high" }.Select(n => mach.Find(n).childCount));
+		Assert.Equal(new[] { "0", "0  \n0" }, new[] { "AP", "Loadage" }.Select(n => Text("DashboardRoot/Value/" + n)));
+		Mount("OnClickLowerPart", 0);
+		Mount("OnClickUpperPart", 1);
+		SceneKit.Frames(1);
+		Assert.Equal("strike_l(Clone)", mach.Find("low").GetChild(0).name);
+		Assert.Equal("strike_h(Clone)", mach.Find("high").GetChild(0).name);
+		Assert.Equal("200", Text("DashboardRoot/Value/AP"));
+		Inv.SendMessage("OnClickPowerPart");
+		SceneKit.Seconds(0.6f);
+		Select(Listed(Table, 10));
+		Assert.Equal(new[] { -10000f, -10000f }, new[] { 1, 2 }.Select(n => Panel.transform.Find("PreviewRoot/Button" + n).localPosition.y));
+	}
 }

@@ -47,4 +47,69 @@ public class ResearchTests : HangarTest
 		Assert.True(ItemManager.Instance.IsItemInShopList(SItemData.PART_TYPE.WEAPON, 3));
 		Assert.Single(SaveData.Instance.GetInventory<WeaponPartInfo>().Values, d => d.index == 3);
 	}
+
+	[Fact]
+	public void DevelopNeedsTheParentAndEnoughXpAndBuyEnoughGold()
+	{
+		OpenResearch(299, 100);
+		Node("Strike 2");
+		Act();
+		Assert.Equal("MSG_RESEARCH_PREREQUISITE_BODY", Box());
+		SceneKit.Answer(true);
+		Node("Shotgun SH01");
+		Act();
+		Assert.Equal("MSG_NOT_ENOUGH_XP_BODY", Box());
+		SceneKit.Answer(false);
+		Node("MG M01");
+		Act();
+		Assert.Equal("MSG_NOT_ENOUGH_GOLD_BODY", Box());
+		SceneKit.Answer(true);
+		Assert.Equal(new[] { 299, 100 }, new[] { SaveData.Instance.Points, SaveData.Instance.Gold });
+		Assert.False(ItemManager.Instance.IsItemInShopList(SItemData.PART_TYPE.WEAPON, 3));
+	}
+
+	[Fact]
+	public void DevelopForMcTakesCashAndAddsThePartsToShopAndInventory()
+	{
+		OpenResearch(0, 300, 149);
+		Node("Cheyenne Prototype");
+		Assert.Equal(new[] { "DEVELOP", "MC", "150" }, new[] { "Button/Label", "CostDescRoot/CostLabel", "CostDescRoot/CostValue" }.Select(Info));
+		Act();
+		Assert.Equal("MSG_NOT_ENOUGH_MC_BODY", Box());
+		SceneKit.Answer(false);
+		SaveData.Instance.Cash = 200;
+		Act();
+		Assert.Equal("MSG_BUY_MC_ITEM_BODY", Box());
+		SceneKit.Answer(true);
+		SaveData.Instance.Load();
+		Assert.Equal(50, SaveData.Instance.Cash);
+		Assert.True(ItemManager.Instance.IsItemInShopList(SItemData.PART_TYPE.UPPER, 50));
+		Assert.Single(SaveData.Instance.GetInventory<HighPartInfo>().Values, d => d.index == 50);
+		Assert.Single(SaveData.Instance.GetInventory<LowPartInfo>().Values, d => d.index == 50);
+	}
+
+	[Fact]
+	public void BodyPreviewShowsUpperPlusLowerApAndTheirFigures()
+	{
+		OpenResearch(0);
+		Node("Strike 2");
+		Assert.Equal(new[] { "265", "2", "130", "7.5", "40", "650" }, Enumerable.Range(1, 6).Select(i => Info("PreviewDescRoot/DescLabel" + i)));
+		Transform model = GameObject.Find("/PreviewRoot/researchPreview").transform;
+		Assert.Equal("strike2_h(Clone)", model.Find("high").GetChild(0).name);
+		Assert.Equal("strike2_l(Clone)", model.Find("low").GetChild(0).name);
+	}
+
+	[Fact]
+	public void DevelopedStateComesBackFromTheSavedShopListAndMcNodesDoNotCount()
+	{
+		SaveData.Instance.Load();
+		var nodes = ItemManager.Instance.ResearchTree.Root.GetEnumerable(System.Collections.Generic.TreeTraversalType.DepthFirst,
+			System.Collections.Generic.TreeTraversalDirection.TopDown).Select(n => (ResearchTreeItem)n.Value).Where(n => n.Cash == 0).ToList();
+		foreach (var n in nodes) foreach (var d in n.Items) ItemManager.Instance.AddItemToShopList(d.type, d.index);
+		Assert.False(ItemManager.Instance.IsDevelopedAllParts());
+		SaveData.Instance.Save();
+		SaveData.Instance.Load();
+		Assert.True(ItemManager.Instance.IsDevelopedAllParts());
+		Assert.Equal(36, ItemManager.Instance.GetDevelopedPartsCount());
+	}
 }

@@ -54,4 +54,20 @@ public class ShopTests : HangarTest
 		Assert.Equal(500, SaveData.Instance.Gold);
 		Assert.DoesNotContain(SaveData.Instance.GetInventory<LowPartInfo>().Values, d => d.index == 10);
 	}
+
+	[Fact]
+	public void UpperPreviewShowsApSlotsAndWeightDeltasWithMoreWeightInRed()
+	{
+		OpenShop(0);
+		ItemManager.Instance.AddItemToShopList(SItemData.PART_TYPE.UPPER, 10);
+		Shop.gameObject.SendMessage("OnClickUpperPart");
+		SceneKit.Seconds(0.6f);
+		Assert.Equal(new[] { "Strike Chassis", "Strike2 Chassis" }, Table.GetComponentsInChildren<UILabel>(true).Where(l => l.name == "Name").Select(l => l.text));
+		SceneKit.Click(Item(Table, "Strike2 Chassis"));
+		SceneKit.Seconds(0.6f);
+		Assert.Equal(new[] { "115", "2", "130" }, new[] { 1, 2, 3 }.Select(i => Desc("DescLabel" + i)));
+		Assert.Equal(new[] { "+15", "", "+40" }, new[] { 1, 2, 3 }.Select(i => Desc("AdDescLabel" + i)));
+		Assert.Equal(new Color(1f, 0f, 0f), C<UILabel>(Panel, "PreviewRoot/PreviewDescRoot/AdDescLabel3").color);
+		Assert.Equal("+15", Text("DashboardRoot/AdValue/AP"));
+	}
 }

@@ -36,6 +36,22 @@ public class StoreTests : HangarTest
 	}
 
 	[Fact]
+	public void ExchangeForXpAtItsRateAndNothingWithTooLittleMc()
+	{
+		OpenExchange(15);
+		Tap("BtnMCUnit5x");
+		Tap("BtnXPExchange");
+		Assert.Null(Box());
+		Tap("BtnMCUnit");
+		Assert.Equal(new[] { "5", "10", "200", "100" }, new[] { "ValueMC", "ValueMC4Exc", "ValueGold", "ValueXP" }.Select(Value));
+		Tap("BtnXPExchange");
+		Assert.Equal("MSG_EXCHANGE_XP_BODY", Box());
+		SceneKit.Answer(true);
+		SaveData.Instance.Load();
+		Assert.Equal(new[] { 5, 100, 300 }, new[] { SaveData.Instance.Cash, SaveData.Instance.Points, SaveData.Instance.Gold });
+	}
+
+	[Fact]
 	public void StoreListsTheShippedMcPacksAndAnUnpaidPurchaseCreditsNothing()
 	{
 		SaveData.Instance.Load();
