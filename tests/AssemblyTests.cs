@@ -11,7 +11,6 @@ public class AssemblyTests : HangarTest
 
 	void OpenAssembly()
 	{
-		Row("GUI/TableItems/InvenItem", "Name", "InUse");
 		Open();
 		Press("OnClickAssembly");
 	}
@@ -135,5 +134,25 @@ public class AssemblyTests : HangarTest
 		SceneKit.Seconds(0.6f);
 		Select(Listed(Table, 10));
 		Assert.Equal(new[] { -10000f, -10000f }, new[] { 1, 2 }.Select(n => Panel.transform.Find("PreviewRoot/Button" + n).localPosition.y));
+	}
+
+	[Fact]
+	public void ABodyTakenFromTheOtherMachineCarriesTheWeaponsOverAndStripsItThere()
+	{
+		SaveData.Instance.Load();
+		OpenAssembly();
+		Inv.SendMessage("OnClickUpperPart");
+		SceneKit.Seconds(0.6f);
+		Select(Listed(Table, 7));
+		Button(1);
+		SceneKit.Answer(true);
+		SceneKit.Frames(1);
+		Assert.Equal(7, M(0).upperPartIndex);
+		Assert.Equal(new[] { -1, -1 }, new[] { M(1).upperPartIndex, M(1).arrWeaponIndices[0] });
+		Assert.Equal(0, H.machineRoot.transform.Find("MACHINE:1/high").childCount);
+		Transform high = H.machineRoot.transform.Find("MACHINE:0/high");
+		Assert.Equal(1, high.childCount);
+		Assert.Equal(2, high.GetComponentsInChildren<BaseWeapon>(true).Length);
+		Assert.Equal(new[] { "STRIKER", "" }, new[] { 7, 1 }.Select(InUse));
 	}
 }

@@ -46,6 +46,10 @@ public abstract class HangarTest : GameTest
 	protected void Open(Action<GameObject> extra = null, float seconds = 1f)
 	{
 		Parts();
+		Row("GUI/TableItems/ShopItem", "Name", "Desc", "Price");
+		Row("GUI/TableItems/InvenItem", "Name", "InUse");
+		Row("GUI/TableItems/ResearchTreeItem", "Name", "Part", "Cost", "Desc");
+		Row("GUI/TableItems/StoreItem", "ProductName", "ProductPrice");
 		EngineHost.LoadScene("hangar");
 		H = (hangar)UnityEngine.Object.FindObjectOfType(typeof(hangar));
 		UI = new GameObject("UI Root");
@@ -59,8 +63,8 @@ public abstract class HangarTest : GameTest
 		At(p, "ShopRoot/Shop/ShopTable", typeof(UITable));
 		At(p, "ShopRoot/ShopBtnLower", typeof(UICheckbox));
 		At(p, "InventoryRoot/Inventory/InvenTable", typeof(UITable));
-		At(p, "ResearchRoot/Research/ResearchTreePanel", typeof(UIPanel), typeof(UIDraggablePanel));
-		At(p, "ResearchRoot/Research/ResearchTreePanel/ResearchTreeRoot", typeof(BoxCollider));
+		At(p, "ResearchRoot/ResearchTreePanel", typeof(UIPanel), typeof(UIDraggablePanel));
+		At(p, "ResearchRoot/ResearchTreePanel/ResearchTreeRoot", typeof(BoxCollider));
 		GameObject info = At(p, "ResearchInfoRoot");
 		Labels(info, "", "Name", "Description", "CostDescRoot/CostLabel", "CostDescRoot/CostValue", "Button/Label", "LabelDeveloped");
 		At(info, "ResearchPreviewImage"); At(info, "ResearchInfoFrame");
@@ -97,7 +101,7 @@ public abstract class HangarTest : GameTest
 		shop.sceneScriptContainer = H.gameObject; shop.previewRoot = parts;
 		var inv = C<UIInventory>(At(p, "InventoryRoot/Inventory", typeof(UIDraggablePanel)), "");
 		inv.sceneScriptContainer = H.gameObject; inv.previewRoot = parts;
-		var res = C<UIResearch>(At(p, "ResearchRoot/Research", typeof(UIDraggablePanel)), "");
+		var res = C<UIResearch>(At(p, "ResearchRoot", typeof(UIDraggablePanel)), "");
 		res.sceneScriptContainer = H.gameObject; res.researchInfoRoot = info;
 		var ri = C<UIResearchInfo>(info, ""); ri.sceneScriptContainer = H.gameObject; ri.researchRoot = res.gameObject;
 		C<UIPartsInfo>(parts, "").sceneScriptContainer = H.gameObject;
@@ -225,7 +229,6 @@ public class HangarTests : HangarTest
 	public void BackClosesAnOpenPanelFirstThenSavesAndGoesToMain()
 	{
 		SaveData.Instance.Load();
-		Row("GUI/TableItems/ShopItem", "Name", "Desc", "Price");
 		Open();
 		Press("OnClickShop");
 		Escape();

@@ -4,7 +4,7 @@ using Xunit;
 
 public class ResearchTests : HangarTest
 {
-	GameObject Tree { get { return Panel.transform.Find("ResearchRoot/Research/ResearchTreePanel/ResearchTreeRoot").gameObject; } }
+	GameObject Tree { get { return Panel.transform.Find("ResearchRoot/ResearchTreePanel/ResearchTreeRoot").gameObject; } }
 	string Cost(string node) { return C<UILabel>(Item(Tree, node), "Cost").text; }
 	string Info(string path) { return Text("ResearchInfoRoot/" + path); }
 
@@ -12,7 +12,6 @@ public class ResearchTests : HangarTest
 	{
 		SaveData.Instance.Load();
 		SaveData.Instance.Points = points; SaveData.Instance.Gold = gold; SaveData.Instance.Cash = cash;
-		Row("GUI/TableItems/ResearchTreeItem", "Name", "Part", "Cost", "Desc");
 		Open();
 		Press("OnClickResearch");
 	}

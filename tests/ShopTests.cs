@@ -14,7 +14,6 @@ public class ShopTests : HangarTest
 		SaveData.Instance.Load();
 		SaveData.Instance.Gold = gold;
 		ItemManager.Instance.AddItemToShopList(SItemData.PART_TYPE.LOWER, 10);
-		Row("GUI/TableItems/ShopItem", "Name", "Desc", "Price");
 		Open();
 		Press("OnClickShop");
 	}

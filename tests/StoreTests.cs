@@ -61,7 +61,6 @@ public class StoreTests : HangarTest
 		store.transform.Find("StorePanel").gameObject.AddComponent<UIDraggablePanel>();
 		store.transform.Find("StorePanel/StoreGrid").gameObject.AddComponent<UIGrid>();
 		store.transform.Find("Cats/MCRoot/MCValue").gameObject.AddComponent<UILabel>();
-		Row("GUI/TableItems/StoreItem", "ProductName", "ProductPrice");
 		Open(ui => At(ui, "Camera/Store", typeof(UIInAppStore)).GetComponent<UIInAppStore>().prefabStore = store);
 		Press("OnClickOpenStore");
 		Transform grid = MwUtil.FindChildRecursive(UI.transform, "StoreGrid");
