@@ -122,6 +122,17 @@ public abstract class HangarTest : GameTest
 		r.transform.Find("ProductImage").gameObject.AddComponent<UISprite>();
 	}
 
+	// The in-app store under the UI root, with its panel prefab.
+	protected static void AddStore(GameObject ui)
+	{
+		GameObject store = SceneKit.Prefab("StoreMenu", "StorePanel/StoreGrid", "Loading", "BtnClose", "Btns/BtnMC/Label", "Btns/BtnMC/LabelSelected",
+			"Btns/BtnAddons", "Cats/MCRoot/MCValue", "Cats/AddonsRoot");
+		store.transform.Find("StorePanel").gameObject.AddComponent<UIDraggablePanel>();
+		store.transform.Find("StorePanel/StoreGrid").gameObject.AddComponent<UIGrid>();
+		store.transform.Find("Cats/MCRoot/MCValue").gameObject.AddComponent<UILabel>();
+		At(ui, "Camera/Store", typeof(UIInAppStore)).GetComponent<UIInAppStore>().prefabStore = store;
+	}
+
 	// The message box's body while it is up, else null.
 	protected static string Box()
 	{

@@ -8,11 +8,11 @@ public class ResearchTests : HangarTest
 	string Cost(string node) { return C<UILabel>(Item(Tree, node), "Cost").text; }
 	string Info(string path) { return Text("ResearchInfoRoot/" + path); }
 
-	void OpenResearch(int points, int gold = 300, int cash = 0)
+	void OpenResearch(int points, int gold = 300, int cash = 0, System.Action<GameObject> extra = null)
 	{
 		SaveData.Instance.Load();
 		SaveData.Instance.Points = points; SaveData.Instance.Gold = gold; SaveData.Instance.Cash = cash;
-		Open();
+		Open(extra);
 		Press("OnClickResearch");
 	}
 
@@ -68,14 +68,15 @@ public class ResearchTests : HangarTest
 	}
 
 	[Fact]
-	public void DevelopForMcTakesCashAndAddsThePartsToShopAndInventory()
+	public void DevelopForMcOffersTheStoreWhenShortThenTakesCashAndAddsThePartsToShopAndInventory()
 	{
-		OpenResearch(0, 300, 149);
+		OpenResearch(0, 300, 149, AddStore);
 		Node("Cheyenne Prototype");
 		Assert.Equal(new[] { "DEVELOP", "MC", "150" }, new[] { "Button/Label", "CostDescRoot/CostLabel", "CostDescRoot/CostValue" }.Select(Info));
 		Act();
 		Assert.Equal("MSG_NOT_ENOUGH_MC_BODY", Box());
-		SceneKit.Answer(false);
+		SceneKit.Answer(true);
+		Assert.Equal(7, MwUtil.FindChildRecursive(UI.transform, "StoreGrid").childCount);
 		SaveData.Instance.Cash = 200;
 		Act();
 		Assert.Equal("MSG_BUY_MC_ITEM_BODY", Box());

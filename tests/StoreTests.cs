@@ -56,12 +56,7 @@ public class StoreTests : HangarTest
 	{
 		SaveData.Instance.Load();
 		SaveData.Instance.Cash = 7;
-		GameObject store = SceneKit.Prefab("StoreMenu", "StorePanel/StoreGrid", "Loading", "BtnClose", "Btns/BtnMC/Label", "Btns/BtnMC/LabelSelected",
-			"Btns/BtnAddons", "Cats/MCRoot/MCValue", "Cats/AddonsRoot");
-		store.transform.Find("StorePanel").gameObject.AddComponent<UIDraggablePanel>();
-		store.transform.Find("StorePanel/StoreGrid").gameObject.AddComponent<UIGrid>();
-		store.transform.Find("Cats/MCRoot/MCValue").gameObject.AddComponent<UILabel>();
-		Open(ui => At(ui, "Camera/Store", typeof(UIInAppStore)).GetComponent<UIInAppStore>().prefabStore = store);
+		Open(AddStore);
 		Press("OnClickOpenStore");
 		Transform grid = MwUtil.FindChildRecursive(UI.transform, "StoreGrid");
 		Assert.Equal("7", C<UILabel>(grid.parent.parent.gameObject, "Cats/MCRoot/MCValue").text);
