@@ -201,11 +201,12 @@ public class HangarTests : HangarTest
 		Press("OnChangeCurMach");
 		Assert.Equal("PHANTOM", Text("ChangeMachRoot/MachineName"));
 		Assert.Equal("WINGMAN", Text("ChangeMachRoot/Description"));
+		SaveData.Instance.Load();
+		Assert.Equal(1, SaveData.Instance.CurMachineIndex);
 		Assert.False(SaveData.Instance.NeedTeachChangeMachine);
 		H.gameObject.SendMessage("OnSubmitChangeMachName", "ACE");
 		SaveData.Instance.Save();
 		SaveData.Instance.Load();
-		Assert.Equal(1, SaveData.Instance.CurMachineIndex);
 		Assert.Equal(new[] { "STRIKER", "ACE" }, new[] { 0, 1 }.Select(i => SaveData.Instance.GetMachineByIndex(i).name));
 	}
 
