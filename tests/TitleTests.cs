@@ -1,14 +1,16 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
 public class TitleTests : GameTest
 {
-	// What the "main" scene holds: the UI root and camera, the fade, the loading screen, the logo and the title.
+	// What the "main" scene holds: the UI root and camera, the fade, the loading screen, the logo, the title and its menus.
 	static void BuildTitle()
 	{
 		SceneKit.Add<UIRoot>("UI Root");
 		SceneKit.Add<Camera>("UI Root/Camera").orthographic = true;
 		SceneKit.Add<FadeScreen>("UI Root/Fade");
+		SceneKit.Add<BlockInput>("UI Root/Block");
 		GameObject loading = SceneKit.Prefab("GUI/LoadingScreen", "LoadingGauge", "Label");
 		loading.transform.Find("LoadingGauge").gameObject.AddComponent<UISprite>();
 		loading.transform.Find("Label").gameObject.AddComponent<UILabel>();
@@ -19,10 +21,33 @@ public class TitleTests : GameTest
 		SceneKit.Make(btns + "MainBtnPlay").transform.localPosition = new Vector3(0, -100, 0);
 		SceneKit.Make(btns + "MainBtnStore").transform.localPosition = new Vector3(0, -200, 0);
 		SceneKit.Make(btns + "MainBtnBuyFull");
+		SceneKit.Make(btns + "MainBtnOptions");
+		SceneKit.Make(btns + "MainBtnCredits");
 		SceneKit.Add<UISprite>(btns + "MainBtnGameCenter/Background/Icon");
 		SceneKit.Add<UILabel>(btns + "MainBtnGameCenter/Label").text = "Game Center";
 		SceneKit.Add<UITexture>("UI Root/Camera/MainRoot/TitleImage");
 		SceneKit.Make("UI Root/Camera/MainRoot/TapToContinue");
+
+		GameObject options = SceneKit.Prefab("GUI/Options", "BtnControls", "BtnAudio", "BtnDisplay", "BtnOK", "BtnCancel", "BtnRateMW3",
+			"SaveRoot/BtnCloudSave", "SaveRoot/BtnEraseSave", "CategoryAudio/MusicRoot/Slider", "CategoryAudio/SFXRoot/Slider",
+			"CategoryControls/AimSenRoot/Slider", "CategoryControls/StickRoot/Slider", "CategoryControls/LookRoot/Checkbox",
+			"CategoryDisplay/EnemyAPSideRoot/CheckboxL", "CategoryDisplay/EnemyAPSideRoot/CheckboxR",
+			"CategoryDisplay/EnemyAPSideRoot/CheckboxT", "CategoryDisplay/EnemyAPSideRoot/CheckboxB");
+		foreach (Transform t in options.GetComponentsInChildren<Transform>(true))
+		{
+			if (t.name == "Slider") t.gameObject.AddComponent<UISlider>();
+			if (t.name.StartsWith("Checkbox")) t.gameObject.AddComponent<UICheckbox>().isChecked = t.name == "CheckboxR";
+		}
+		Wired<UIOptions>("UI Root/Camera/Options", c => c.prefabOptions = options);
+
+		GameObject cloud = SceneKit.Prefab("GUI/CloudSave", "BtnSaveToCloud", "BtnLoadFromCloud", "BtnEraseLocal", "BtnClose", "LabelTime/Label");
+		cloud.transform.Find("LabelTime/Label").gameObject.AddComponent<UILabel>();
+		Wired<UICloudSave>("UI Root/Camera/CloudSave", c => c.prefabCloudSave = cloud);
+
+		GameObject box = SceneKit.Prefab("GUI/TextBox", "TextRoot", "Frame");
+		box.AddComponent<UIPanelAlphaEx>();
+		box.transform.Find("Frame").gameObject.AddComponent<UISprite>().depth = 4;
+		Wired<UITextBox>("UI Root/Camera/TextBox", c => c.prefabTextBox = box);
 	}
 
 	// A component whose inspector fields are set before it wakes, as a scene's are.
@@ -36,7 +61,7 @@ public class TitleTests : GameTest
 		return c;
 	}
 
-	// What "main3d" holds for its script: the cameras, the start camera path and the effect table.
+	// What "main3d" holds for its script: the cameras, the start camera path and the effect quality.
 	static void BuildBackdrop()
 	{
 		GameObject impacts = SceneKit.Make("Impacts");
@@ -48,7 +73,9 @@ public class TitleTests : GameTest
 		SceneKit.Make("StartEventCameraPath", typeof(CameraPathBezierAnimator));
 	}
 
-	static main StartTitle(bool firstRun)
+	// Loads "main" with its buttons sending to the scene script, as the scene's UIButtonMessages do.
+	// Also the entry of OptionsTests and CloudSaveTests: the options and cloud panels are reached from the title.
+	internal static main StartTitle(bool firstRun)
 	{
 		EngineHost.SceneBuilders["main"] = BuildTitle;
 		EngineHost.SceneBuilders["main3d"] = BuildBackdrop;
@@ -56,12 +83,22 @@ public class TitleTests : GameTest
 		CommonData.Instance.IsCloudAvailable = true;
 		EngineHost.LoadScene("main");
 		main title = (main)Object.FindObjectOfType(typeof(main));
-		foreach (string b in new[] { "TapToContinue", "MainBtnPlay" })
+		string[] wiring = { "TapToContinue", "OnClickTapToContinue", "MainBtnPlay", "OnClickToHangar", "MainBtnOptions", "OnClickOptions",
+			"MainBtnCredits", "OnClickShowCredits", "MainBtnGameCenter", "OnClickGameCenter" };
+		for (int i = 0; i < wiring.Length; i += 2)
 		{
-			var msg = GameObject.Find(b).AddComponent<UIButtonMessage>();
+			var msg = GameObject.Find(wiring[i]).AddComponent<UIButtonMessage>();
 			msg.target = title.gameObject;
-			msg.functionName = b == "MainBtnPlay" ? "OnClickToHangar" : "OnClickTapToContinue";
+			msg.functionName = wiring[i + 1];
 		}
+		return title;
+	}
+
+	// The title with its buttons shown, as after the fade.
+	internal static main ShowTitle()
+	{
+		main title = StartTitle(false);
+		SceneKit.Seconds(4f);
 		return title;
 	}
 
@@ -135,5 +172,96 @@ public class TitleTests : GameTest
 		Assert.False(GameObject.Find("Main Camera").GetComponent<Camera>().enabled);
 		Assert.Equal(30, Application.targetFrameRate);
 		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	static void Back()
+	{
+		EngineHost.SetKey("escape", true);
+		SceneKit.Frames(1);
+		EngineHost.SetKey("escape", false);
+		SceneKit.Frames(1);
+	}
+
+	static string BoxText(string part) { return SceneKit.Find("UIMessageBoxContainer/MessageBox/" + part).GetComponent<UILabel>().text; }
+
+	// J4: play loads the profile, sets the quality from the device check and loads the hangar behind the loading screen.
+	[Fact]
+	public void PlayLoadsTheProfileSetsQualityAndLoadsTheHangar()
+	{
+		ShowTitle();
+		SceneKit.Click("MainBtnPlay");
+		SceneKit.Frames(1);
+		Assert.Equal(2, SaveData.Instance.MachineCount);
+		Assert.True(File.Exists(Path.Combine(DataPath, "save0")));
+		Assert.True(GameObject.Find("CL Screen Fade").active);
+
+		SceneKit.Seconds(0.4f);
+		SceneKit.Frames(2);
+		Assert.Contains("Set QualitySetting  = Fast", EngineHost.Log);
+		Assert.True(UILoadingScreen.Instance.IsShow);
+		Assert.Empty(EngineHost.Exceptions);
+		SceneKit.Frames(4);
+		Assert.Equal("hangar", Application.loadedLevelName);
+		Assert.NotNull(Object.FindObjectOfType(typeof(hangar)));
+		Assert.Null(Object.FindObjectOfType(typeof(main)));
+	}
+
+	// A big screen for the fill rate makes the device check say Low: the hangar loads at the fastest quality.
+	[Fact]
+	public void PlayOnALowEndDeviceSetsTheFastestQuality()
+	{
+		EngineHost.SetScreen(2560, 1600);
+		ShowTitle();
+		SceneKit.Click("MainBtnPlay");
+		SceneKit.Seconds(0.5f);
+		Assert.Contains("Set QualitySetting  = Fastest", EngineHost.Log);
+	}
+
+	// J4: options, credits and the game services button (signed out) from the title menu.
+	[Fact]
+	public void MenuOpensOptionsCreditsAndTheServicesNotice()
+	{
+		ShowTitle();
+		SceneKit.Click("MainBtnOptions");
+		Assert.True(UIOptions.Instance.IsShow);
+		Assert.NotNull(GameObject.Find("Options/Options(Clone)/CategoryControls"));
+		SceneKit.Click("BtnCancel");
+		Assert.False(UIOptions.Instance.IsShow);
+
+		SceneKit.Click("MainBtnCredits");
+		SceneKit.Seconds(0.5f);
+		UILabel[] lines = SceneKit.Find("TextRoot").GetComponentsInChildren<UILabel>();
+		Assert.Equal("DIRECTOR", lines[3].text);
+		Assert.Equal(20f, lines[3].transform.localScale.y);
+		Assert.Equal("ALEX DOE", lines[4].text);
+		Assert.Equal(32f, lines[4].transform.localScale.y);
+		Assert.Equal(5, lines[0].depth);
+		Assert.Equal(1f, SceneKit.Find("TextBox/TextBox(Clone)").transform.localScale.y, 3);
+
+		SceneKit.Click("MainBtnGameCenter");
+		Assert.Equal("NOTICE", BoxText("Title"));
+		Assert.Equal("MSG_GAME_SERVICES_ARE_DISABLED", BoxText("Body"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// J4: Back closes what is open (message box, options) first; else it asks to exit, and yes quits.
+	[Fact]
+	public void BackKeyClosesPanelsThenAsksToExit()
+	{
+		ShowTitle();
+		SceneKit.Click("MainBtnOptions");
+		Back();
+		Assert.False(UIOptions.Instance.IsShow);
+
+		Back();
+		Assert.Equal("MSG_EXIT_TITLE", BoxText("Title"));
+		Back();
+		Assert.False(UIMessageBox.IsShow);
+		Back();
+		SceneKit.Answer(false);
+		Assert.False(EngineHost.QuitRequested);
+		Back();
+		SceneKit.Answer(true);
+		Assert.True(EngineHost.QuitRequested);
 	}
 }
