@@ -80,7 +80,6 @@ public class TitleTests : GameTest
 		EngineHost.SceneBuilders["main"] = BuildTitle;
 		EngineHost.SceneBuilders["main3d"] = BuildBackdrop;
 		CommonData.Instance.ShowLogo = firstRun;
-		CommonData.Instance.IsCloudAvailable = true;
 		EngineHost.LoadScene("main");
 		main title = (main)Object.FindObjectOfType(typeof(main));
 		string[] wiring = { "TapToContinue", "OnClickTapToContinue", "MainBtnPlay", "OnClickToHangar", "MainBtnOptions", "OnClickOptions",
@@ -127,6 +126,7 @@ public class TitleTests : GameTest
 		Assert.True(logo.activeSelf);
 		Assert.False(mainRoot.activeSelf);
 		Assert.False(CommonData.Instance.ShowLogo);
+		CommonData.Instance.IsCloudAvailable = true;
 
 		SceneKit.Seconds(4.1f);
 		Assert.False(CommonData.Instance.IsCloudAvailable);
