@@ -23,6 +23,7 @@ public class TitleTests : GameTest
 		SceneKit.Make(btns + "MainBtnBuyFull");
 		SceneKit.Make(btns + "MainBtnOptions");
 		SceneKit.Make(btns + "MainBtnCredits");
+		SceneKit.Make(btns + "MainBtnMoreGames");
 		SceneKit.Add<UISprite>(btns + "MainBtnGameCenter/Background/Icon");
 		SceneKit.Add<UILabel>(btns + "MainBtnGameCenter/Label").text = "Game Center";
 		SceneKit.Add<UITexture>("UI Root/Camera/MainRoot/TitleImage");
@@ -83,7 +84,7 @@ public class TitleTests : GameTest
 		EngineHost.LoadScene("main");
 		main title = (main)Object.FindObjectOfType(typeof(main));
 		string[] wiring = { "TapToContinue", "OnClickTapToContinue", "MainBtnPlay", "OnClickToHangar", "MainBtnOptions", "OnClickOptions",
-			"MainBtnCredits", "OnClickShowCredits", "MainBtnGameCenter", "OnClickGameCenter" };
+			"MainBtnCredits", "OnClickShowCredits", "MainBtnGameCenter", "OnClickGameCenter", "MainBtnMoreGames", "OnClickToShowMoreGames" };
 		for (int i = 0; i < wiring.Length; i += 2)
 		{
 			var msg = GameObject.Find(wiring[i]).AddComponent<UIButtonMessage>();
@@ -217,7 +218,7 @@ public class TitleTests : GameTest
 		Assert.Contains("Set QualitySetting  = Fastest", EngineHost.Log);
 	}
 
-	// J4: options, credits and the game services button (signed out) from the title menu.
+	// J4: options, credits, the game services button (signed out) and the studio's page from the title menu.
 	[Fact]
 	public void MenuOpensOptionsCreditsAndTheServicesNotice()
 	{
@@ -236,11 +237,16 @@ public class TitleTests : GameTest
 		Assert.Equal("ALEX DOE", lines[4].text);
 		Assert.Equal(32f, lines[4].transform.localScale.y);
 		Assert.Equal(5, lines[0].depth);
-		Assert.Equal(1f, SceneKit.Find("TextBox/TextBox(Clone)").transform.localScale.y, 3);
+		GameObject box = SceneKit.Find("TextBox/TextBox(Clone)");
+		Assert.Equal(1f, box.transform.localScale.y, 3);
+		SceneKit.Click("Frame");
+		Assert.False(box.activeSelf);
 
 		SceneKit.Click("MainBtnGameCenter");
 		Assert.Equal("NOTICE", BoxText("Title"));
 		Assert.Equal("MSG_GAME_SERVICES_ARE_DISABLED", BoxText("Body"));
+		SceneKit.Click("MainBtnMoreGames");
+		Assert.Contains("OpenURL http://www.studio.example/", EngineHost.Log);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
