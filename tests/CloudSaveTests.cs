@@ -11,7 +11,7 @@ public class CloudSaveTests : GameTest
 
 	static string Box(string part) { return SceneKit.Find("UIMessageBoxContainer/MessageBox/" + part).GetComponent<UILabel>().text; }
 
-	// J7: the panel shows over its dimmer; erase asks first, then deletes save0; close hides both.
+	// J7: the panel shows over its dimmer; erase asks first, then deletes save0; close (or the title's Back key) hides both.
 	[Fact]
 	public void PanelShowsWithDimmerAndEraseAsksThenDeletes()
 	{
@@ -36,6 +36,11 @@ public class CloudSaveTests : GameTest
 		Assert.False(UICloudSave.Instance.IsShow);
 		Assert.False(Button("BtnEraseLocal").active);
 		Assert.Null(GameObject.Find("UI Root/CL Dimmer"));
+		UICloudSave.Instance.Show();
+		EngineHost.SetKey("escape", true);
+		SceneKit.Frames(1);
+		Assert.False(UICloudSave.Instance.IsShow);
+		Assert.False(UIMessageBox.IsShow);
 	}
 
 	// Signed out, SaveData sends nothing to the cloud and never calls back: the waiting box stays and the

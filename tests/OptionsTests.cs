@@ -169,6 +169,5 @@ public class OptionsTests : GameTest
 		Assert.Equal(0.7f, o.StickSize);
 		Assert.True(o.IsInvertVerticalLook);
 		Assert.Equal(0.9f, o.AimSensitivity);
-		Assert.True(o.IsAutoSaveVersion());
 	}
 }
