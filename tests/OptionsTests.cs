@@ -6,7 +6,7 @@ using Xunit;
 public class OptionsTests : GameTest
 {
 	// The scene script the panel reports to (in a mission the stage; here one that keeps what it hears).
-	class SceneScript : MonoBehaviour
+	class StageListener : MonoBehaviour
 	{
 		public float stick = -1f;
 		public Options.ENEMY_AP_SIDE side = Options.ENEMY_AP_SIDE.LEFT;
@@ -29,7 +29,7 @@ public class OptionsTests : GameTest
 
 	static UISlider Slider(string root) { return MwUtil.FindChildRecursive(Part<Transform>(root), "Slider").GetComponent<UISlider>(); }
 
-	static SceneScript ShowOptions(float music, float stick, Options.ENEMY_AP_SIDE side)
+	static StageListener ShowOptions(float music, float stick, Options.ENEMY_AP_SIDE side)
 	{
 		TitleTests.ShowTitle();
 		Options o = Launch();
@@ -41,16 +41,16 @@ public class OptionsTests : GameTest
 		o.EnemyAPSide = side;
 		o.Save();
 		AudioController.SetCategoryVolume("Music", music);
-		var script = SceneKit.Add<SceneScript>("Stage");
+		var script = SceneKit.Add<StageListener>("Stage");
 		UIOptions.Instance.Show(script.gameObject);
 		return script;
 	}
 
 	// J6: Show fills the panel from Options; OK keeps the panel's values, saves them and tells the scene script.
 	[Fact]
-	public void OkStoresThePanelSavesAndTellsTheSceneScript()
+	public void OkStoresThePanelSavesAndTellsTheStageListener()
 	{
-		SceneScript script = ShowOptions(0.3f, 0.5f, Options.ENEMY_AP_SIDE.RIGHT);
+		StageListener script = ShowOptions(0.3f, 0.5f, Options.ENEMY_AP_SIDE.RIGHT);
 		Assert.True(UIOptions.Instance.IsShow);
 		Assert.Equal(0.3f, Slider("MusicRoot").sliderValue);
 		Assert.Equal(0.6f, Slider("SFXRoot").sliderValue);
@@ -91,7 +91,7 @@ public class OptionsTests : GameTest
 	[Fact]
 	public void CancelRestoresThePreviousValues()
 	{
-		SceneScript script = ShowOptions(0.3f, 0.25f, Options.ENEMY_AP_SIDE.TOP);
+		StageListener script = ShowOptions(0.3f, 0.25f, Options.ENEMY_AP_SIDE.TOP);
 		Assert.True(Part<UICheckbox>("CheckboxT").isChecked);
 		Slider("MusicRoot").sliderValue = 1f;
 		Slider("SFXRoot").sliderValue = 0f;
