@@ -279,7 +279,8 @@ namespace UnityEngine
 			}
 			Debug.Log("Loading scene " + scene + (additive ? " (additive)" : ""));
 			if (EngineHost.SceneBuilders.TryGetValue(scene, out Action build)) build();
-			new GameObject(script.Name).AddComponent(script);
+			// The scene's contents may hold the scene script already (with its inspector fields set).
+			if (FindLive(script).Count == 0) new GameObject(script.Name).AddComponent(script);
 		}
 
 		// One frame: fixed steps (with the physics step), Start, Update, Invoke, coroutines, animation and
