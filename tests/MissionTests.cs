@@ -1,0 +1,56 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MissionTests : GameTest
+{
+	static BaseStage Stage => BaseStage.instance;
+
+	// Loads a stage with the default machines, in the given mode and difficulty.
+	static void Play(string scene, int stage, int bots = 1, CommonData.STAGE_TYPE mode = CommonData.STAGE_TYPE.CAMPAIGN, int level = 1)
+	{
+		SaveData.Instance.Load();
+		CommonData.Instance.StageMode = mode;
+		SaveData.Instance.CurStage = stage;
+		SaveData.Instance.CurDifficultyLevel = level;
+		StageScene.Register(scene, bots);
+		EngineHost.LoadScene(scene);
+	}
+
+	static string Label(string path) => SceneKit.Find(path).GetComponent<UILabel>().text;
+
+	static string Texts(string path) => string.Join(",", SceneKit.Find(path).GetComponentsInChildren<UILabel>().Select(l => l.text));
+
+	static GameObject[] Units(Func<MwEntityInfo, bool> which) =>
+		MwEntityInfo.objList.Where(e => e != null && e.gameObject.active && which(e)).Select(e => e.gameObject).ToArray();
+
+	// The player's shot that takes all of a unit's AP.
+	static void Kill(GameObject unit)
+	{
+		unit.GetComponent<MwHealth>().OnDamage(1e6f, Vector3.forward, Stage.ControlPlayer.transform.GetInstanceID());
+	}
+
+	[Fact]
+	public void StageBootsDropsThePlayerAndWingmanFromTheAircraftSpawnsBotsAndShowsObjectives()
+	{
+		Play("stage7", 7, bots: 3);
+		SceneKit.Seconds(3f);
+		GameObject player = Stage.ControlPlayer, wingman = Units(e => e.isWingman).Single();
+		SMachine m0 = SaveData.Instance.GetMachineDataByIndex(0);
+		SaveData.Instance.GetItemDataByInventoryIndex(m0.upperPartIndex, out SItemData upper);
+		Assert.StartsWith(ItemManager.Instance.highSet.dataSet[upper.index].prefabName, player.transform.Find("high").GetChild(0).name);
+		Assert.Equal(SaveData.Instance.GetMachineDataByIndex(1).name, wingman.name);
+		Vector3 joint1 = SceneKit.Find("aircraft/aircraft1/joint1").transform.position;
+		Assert.Equal(joint1.y - 4f, player.transform.position.y, 3);
+		Assert.Empty(Units(e => e.team == 1));
+
+		SceneKit.Seconds(16f);
+		Assert.Equal(new Vector3(10, 0, 10), player.transform.position);
+		Assert.True(Vector3.Distance(new Vector3(12, 0, 10), wingman.transform.position) < 0.5f);  // dropped at its spawn, then follows
+		Assert.Equal(3, Units(e => e.team == 1 && e.name == "walker").Length);
+		Assert.True(SceneKit.Find(StageScene.Hud + "HUDPanel").active);
+		Assert.Equal("MISSION07_OBJECTIVE1,", Texts(StageScene.Hud + "Missions/MissionListPanel"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+}

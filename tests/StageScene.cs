@@ -1,0 +1,135 @@
+using System;
+using UnityEngine;
+
+// What a stage scene holds where BaseStage and its HUD look it up: the main camera with the HUD
+// script, the path camera, the HUD's UI root (ortho camera) with its panels and the result panels
+// by name, the second UI root with weapon buttons, mission list, game menu, score, dialogs, the
+// spawners, the aircraft and the unit prefabs in Resources. Stage scripts load by scene name.
+public static class StageScene
+{
+	public const string Hud = "HUD/Camera/", Sub = "Sub/Camera/";
+	public const string Result = Hud + "ResultPanAnchor/";
+
+	// Registers the contents of the scene `stage` (built when it loads); extra adds more.
+	public static void Register(string stage, int bots = 1, Action extra = null)
+	{
+		Prefabs();
+		EngineHost.SceneBuilders[stage] = () =>
+		{
+			UI();
+			SceneKit.Make("PathCamera", typeof(Camera));
+			GameObject cam = SceneKit.Make("Main Camera", typeof(Camera), typeof(AudioListener));
+			cam.tag = "MainCamera";
+			var mim = new GameObject("MaterialImpact"); mim.SetActive(false);
+			var m = mim.AddComponent<MaterialImpactManager>();
+			m.autoDetect = false; m.testArr = new int[0];
+			m.materialArray = m.materialArrayMid = m.materialArrayLow = new[] { new MaterialImpact { physMaterial = (PhysicMaterial)Activator.CreateInstance(typeof(PhysicMaterial), true), mechDestroy = new MaterialImpactAtom[0] } };
+			mim.SetActive(true);
+			var ground = SceneKit.Add<BoxCollider>("Ground");
+			ground.size = new Vector3(1000, 1, 1000); ground.transform.position = new Vector3(0, -1.5f, 0);  // a unit on it stands at y 0
+			SceneKit.Make("PlayerSpawn", typeof(ControlPlayerSpawner)).transform.position = new Vector3(10, 0, 10);
+			SceneKit.Make("WingmanSpawn", typeof(WingmanSpawner)).transform.position = new Vector3(12, 0, 10);
+			for (int i = 1; i <= bots; i++)
+			{
+				var b = SceneKit.Add<BotSpawner>("BotSpawner" + i);
+				b.botNum = 21; b.team = 1; b.transform.position = new Vector3(50 + i * 5, 0, 50);
+			}
+			SceneKit.Make("aircraft/cameraPath", typeof(CameraPathBezierAnimator));
+			SceneKit.Make("aircraft/aircraft1/joint1"); SceneKit.Make("aircraft/aircraft1/joint2");
+			SceneKit.Make("aircraft/aircraft1", typeof(MwAircraftTremble)).transform.position = new Vector3(0, 80, 0);
+			SceneKit.Add<MwAircraft>("aircraft");
+			SceneKit.Make("AircraftPath", typeof(CameraPathBezierAnimator));
+			extra?.Invoke();
+			cam.AddComponent<MwHUD>();
+		};
+	}
+
+	static void UI()
+	{
+		foreach (string p in new[] { "HUDPanel/entityInfoSet", "ButtonsRoot/ControlButtonsPhone", "ButtonsRoot/JoystickRootPhone", "DashboardRoot",
+			"MinimapRoot", "DamageIndicatorsRoot", "TargetCircleSet", "WeaponChargeSet", "lt", "rt", "lb", "rb", "EnemyTargets", "EndingRoot" })
+			SceneKit.Make(Hud + p);
+		SceneKit.Make(Hud + "HUDPanel", typeof(UIPanel));
+		SceneKit.Make(Hud + "ButtonsRoot/CinematicButtons/BtnFastForward", typeof(UIButtonMessage));
+		SceneKit.Make(Hud + "ButtonsRoot/CinematicButtons/BtnFastForward").AddComponent<UIButtonMessage>();
+		SceneKit.Make(Hud + "MenuRoot/BtnPause", typeof(UIButtonMessage));
+		SceneKit.Make(Hud + "MessageRoot/Label", typeof(UILabel));
+		SceneKit.Make(Hud + "MessageRoot", typeof(UIPanelAlphaEx));
+		foreach (string s in new[] { "BoosterSlider", "WeaponSlider" })
+			SceneKit.Add<UISlider>(Hud + s).foreground = SceneKit.Make(Hud + s + "/Fore", typeof(UISlicedSprite)).transform;
+		foreach (string t in new[] { "MissionComplete", "MissionFailed", "InfinityEnded" })
+			for (int i = 1; i <= 2; i++) SceneKit.Make(Result + t + "TextRoot/" + t + "Text" + i, typeof(UILabel));
+		SceneKit.Make(Result + "MissionResultTextFrameRoot", typeof(UIPanelAlphaEx));
+		string d = Result + "MissionDetailedResultsFrameRoot/MissionDetailedResultsRoot/";
+		Labels(d + "HeaderAnchor/", "ClearedTime", "RemainAP", "DestroyedTargets");
+		Labels(d + "ValueAnchor/", "ClearedTime", "RemainAP", "DestroyedTargets");
+		Labels(d + "BonusAnchor/", "BonusClearedTime", "BonusRemainAP", "BonusDestroyedTargets", "SecondaryMissionCleared");
+		Labels(d + "RankAnchor/", "RankLabel", "RankValue");
+		Labels(d + "DestroyRewardAnchor/", "DestroyRewardLabelRoot", "DestroyRewardGoldRoot", "DestroyRewardPointsRoot");
+		Labels(d + "CompleteRewardAnchor/", "CompleteRewardLabelRoot", "CompleteRewardGoldRoot", "CompleteRewardPointsRoot");
+		foreach (string r in new[] { "MissionFailed", "InfinityEnded" })
+		{
+			string f = Result + r + "ResultsFrameRoot/" + r + "ResultsRoot/";
+			Labels(f + "HeaderAnchor/", "PlayTime", "DestroyedTargets");
+			Labels(f + "ValueAnchor/", "PlayTime", "DestroyedTargets");
+			Labels(f + "DestroyRewardAnchor/", "DestroyRewardLabelRoot", "DestroyRewardGoldRoot", "DestroyRewardPointsRoot");
+		}
+		Labels(Result + "InfinityEndedResultsFrameRoot/InfinityEndedResultsRoot/ScoreAnchor/", "ScoreLabel", "ScoreValue");
+		SceneKit.Make("HUD/TutorialRoot");
+		SceneKit.Make("HUD/Camera", typeof(Camera)).GetComponent<Camera>().orthographic = true;
+		SceneKit.Make("HUD", typeof(UIRoot));
+
+		SceneKit.Make(Sub + "WeaponBtnsRoot"); SceneKit.Make(Sub + "WingmanInfoSet/W1/name", typeof(UILabel));
+		SceneKit.Make(Sub + "AP", typeof(UILabel));
+		SceneKit.Make("Sub/Camera", typeof(Camera));
+		SceneKit.Make("Sub", typeof(UIRoot));
+
+		SceneKit.Make(Hud + "Missions/MissionListPanel"); SceneKit.Make(Hud + "Missions/MissionHeaderPanel", typeof(UIPanelAlphaEx));
+		SceneKit.Add<UIMissionManager>(Hud + "Missions");
+		SceneKit.Add<InGameDialog>(Hud + "Dialogs");
+		SceneKit.Make(Hud + "Score/ScoreRoot", typeof(UIPanelAlphaEx));
+		SceneKit.Add<UIScore>(Hud + "Score").scoreLabel = SceneKit.Make(Hud + "Score/ScoreRoot/Value", typeof(UILabel)).GetComponent<UILabel>();
+		var menu = new GameObject("GameMenu"); menu.SetActive(false);
+		menu.transform.parent = SceneKit.Find("HUD/Camera").transform;
+		menu.AddComponent<UIGameMenu>().prefabGameMenu = SceneKit.Prefab("GUI/GameMenu", "BtnResume", "BtnOption", "BtnHelp", "BtnQuit", "BtnClose");
+		menu.SetActive(true);
+		SceneKit.Add<BlockInput>("BlockInput"); SceneKit.Add<FadeScreen>("FadeScreen");
+	}
+
+	static void Labels(string path, params string[] names)
+	{
+		foreach (string n in names) SceneKit.Make(path + n, typeof(UILabel));
+	}
+
+	// The unit bases and every part the machines and bots are built from.
+	static void Prefabs()
+	{
+		var im = ItemManager.Instance;
+		foreach (string b in new[] { "BasePlayer", "BaseEnemy" })
+		{
+			GameObject p = SceneKit.Prefab("mechPreset/" + b, "low", "high", "top_point");
+			p.transform.Find("top_point").localPosition = new Vector3(0, 4, 0);
+			p.transform.Find("high").gameObject.AddComponent<highPartMovement>();
+			p.AddComponent<CharacterController>(); p.AddComponent<MwHealth>();
+			var info = p.AddComponent<MwEntityInfo>();  // lists as the inspector serializes them: empty
+			info.projectileList = new System.Collections.Generic.List<Transform>(); info.startGimicList = new System.Collections.Generic.List<StartGimic>(); p.AddComponent<RewardIndicatorSetter>();
+			var mm = p.AddComponent<MechMotor>();
+			mm.highPart = p.transform.Find("high").gameObject; mm.lowPart = p.transform.Find("low").gameObject;
+			if (b == "BasePlayer") { p.AddComponent<playerWeaponController>(); p.AddComponent<PlayerSearchTarget>(); }
+			else { p.AddComponent<AIWeaponController>(); p.AddComponent<AISearchTarget>(); p.AddComponent<NavMeshAgent>(); p.AddComponent<NavController>(); p.AddComponent<MechAI>(); }
+		}
+		foreach (var p in im.highSet.dataSet.Values) { SceneKit.Prefab("parts/high/" + p.prefabName, "WA_01", "WA_02", "WA_03", "WA_04", "WA_05"); SceneKit.Prefab("parts/cockpit/" + p.cockpitName); }
+		foreach (var p in im.lowSet.dataSet.Values) SceneKit.Prefab("parts/low/" + p.prefabName, "high_joint");
+		foreach (var p in im.weaponSet.dataSet.Values) SceneKit.Prefab("parts/weapon/" + p.prefabName).AddComponent<BaseWeapon>();
+		foreach (string j in new JointsSet().dataSet.Values) SceneKit.Prefab("parts/joint/" + j, "joint");
+		foreach (var p in im.utilSet.dataSet.Values) SceneKit.Prefab("parts/util/" + p.prefabName);
+		GameObject item = SceneKit.Prefab("GUI/TableItems/MissionItem", "LabelName", "LabelCounter", "Frame");
+		item.AddComponent<UIPanelAlphaEx>();
+		foreach (string n in new[] { "LabelName", "LabelCounter" }) item.transform.Find(n).gameObject.AddComponent<UILabel>();
+		item.transform.Find("Frame").gameObject.AddComponent<UISprite>();
+		GameObject dialog = SceneKit.Prefab("GUI/Templates/Dialog", "DialogFrame", "DialogText", "DialogPortrait");
+		dialog.AddComponent<UIPanelAlphaEx>(); dialog.transform.Find("DialogText").gameObject.AddComponent<UILabel>();
+		dialog.transform.Find("DialogFrame").gameObject.AddComponent<UISprite>();
+		dialog.transform.Find("DialogPortrait").gameObject.AddComponent<UITexture>();
+	}
+}
