@@ -2,9 +2,9 @@
  * Tracks a unit's health and turns damage into a delayed death, followed by either a respawn at
  * the start pose or a pooled destroy. OnDamage lowers curHealth and records the shooter. When
  * health reaches zero, it sets a one-way flag, schedules Die through Invoke after a random delay,
- * disables input and starts the dissolve and wait effects. Die hides the object, sends
- * DestroyAtHealth to deadReceiveObj, pays rewards when the recorded shooter is the controlled
- * player, spawns a destroy effect and then schedules Respawn or destroys the object. Respawn keeps
+ * disables input and starts the dissolve and wait effects. Die hides the object, pays rewards
+ * when the recorded shooter is the controlled player, sends DestroyAtHealth to deadReceiveObj,
+ * spawns a destroy effect and then schedules Respawn or destroys the object. Respawn keeps
  * retrying until its start sphere is clear, then restores full health and reactivates the unit.
  */
 using UnityEngine;
@@ -143,9 +143,6 @@ public class MwHealth : MonoBehaviour
 		
 		gameObject.SetActiveRecursively(false);
 		
-		if (deadReceiveObj)
-			deadReceiveObj.SendMessage("DestroyAtHealth", gameObject, SendMessageOptions.DontRequireReceiver);
-		
 		RewardIndicatorSetter reward = GetComponent<RewardIndicatorSetter>();
 		
 		// Rewards are only paid for kills by the controlled player; kills by other shooters, or
@@ -190,6 +187,9 @@ public class MwHealth : MonoBehaviour
 				SaveData.Instance.IncreaseDestroyCount();
 			}
 		}
+		
+		if (deadReceiveObj)
+			deadReceiveObj.SendMessage("DestroyAtHealth", gameObject, SendMessageOptions.DontRequireReceiver);
 		
 		// A negative destroyEffLevel suppresses both the camera tremble and the destroy effect.
 		if (destroyEffLevel >= 0) {

@@ -53,4 +53,33 @@ public class MissionTests : GameTest
 		Assert.Equal("MISSION07_OBJECTIVE1,", Texts(StageScene.Hud + "Missions/MissionListPanel"));
 		Assert.Empty(EngineHost.Exceptions);
 	}
+
+	[Fact]
+	public void KillingTheMissionTargetsEndsInSuccessWithGradeRewardsAndRankSavedThenMapSelect()
+	{
+		Play("stage7", 7, bots: 3, level: 3);
+		SceneKit.Seconds(19f);
+		foreach (GameObject bot in Units(e => e.team == 1)) Kill(bot);
+		SceneKit.Seconds(20f);  // the squad's entrance
+		GameObject[] squad = Units(e => e.team == 1);
+		Assert.Equal(3, squad.Length);
+		foreach (GameObject bot in squad) Kill(bot);
+		SceneKit.Seconds(1f);
+
+		string d = StageScene.Result + "MissionDetailedResultsFrameRoot/MissionDetailedResultsRoot/";
+		Assert.Equal("S", Label(d + "RankAnchor/RankValue"));
+		Assert.Equal("6", Label(d + "ValueAnchor/DestroyedTargets"));
+		Assert.Equal("225", Label(d + "CompleteRewardAnchor/CompleteRewardGoldRoot"));  // 120 x 1.25 (hard) x 1.5 (S)
+		Assert.Equal("112", Label(d + "CompleteRewardAnchor/CompleteRewardPointsRoot"));
+		Assert.Equal("120", Label(d + "DestroyRewardAnchor/DestroyRewardGoldRoot"));  // 6 walkers at 20
+		Assert.Empty(EngineHost.Exceptions);
+		SaveData.Instance.Load();
+		Assert.Equal(300 + 225 + 120, SaveData.Instance.Gold);
+		Assert.Equal(112 + 60, SaveData.Instance.Points);
+		Assert.Equal("S", SaveData.Instance.GetStageRank(7, 3));
+		Assert.Equal("", SaveData.Instance.GetStageRank(7, 1));
+
+		SceneKit.Seconds(20f);
+		Assert.Equal("mapselect", Application.loadedLevelName);
+	}
 }

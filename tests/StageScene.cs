@@ -23,7 +23,7 @@ public static class StageScene
 			var mim = new GameObject("MaterialImpact"); mim.SetActive(false);
 			var m = mim.AddComponent<MaterialImpactManager>();
 			m.autoDetect = false; m.testArr = new int[0];
-			m.materialArray = m.materialArrayMid = m.materialArrayLow = new[] { new MaterialImpact { physMaterial = (PhysicMaterial)Activator.CreateInstance(typeof(PhysicMaterial), true), mechDestroy = new MaterialImpactAtom[0] } };
+			m.materialArray = m.materialArrayMid = m.materialArrayLow = new[] { new MaterialImpact { physMaterial = (PhysicMaterial)Activator.CreateInstance(typeof(PhysicMaterial), true), mechDestroy = new[] { new MaterialImpactAtom { data = new MaterialImpactClip[0] } } } };
 			mim.SetActive(true);
 			var ground = SceneKit.Add<BoxCollider>("Ground");
 			ground.size = new Vector3(1000, 1, 1000); ground.transform.position = new Vector3(0, -1.5f, 0);  // a unit on it stands at y 0
@@ -34,6 +34,10 @@ public static class StageScene
 				var b = SceneKit.Add<BotSpawner>("BotSpawner" + i);
 				b.botNum = 21; b.team = 1; b.transform.position = new Vector3(50 + i * 5, 0, 50);
 			}
+			var squad = SceneKit.Add<SquadSpawner>("SquadSpawner");  // a boss and two followers
+			squad.botList = new[] { 21, 21, 21 }; squad.team = 1; squad.transform.position = new Vector3(80, 0, 80);
+			for (int i = 1; i <= 3; i++) SceneKit.Make("SquadSpawner/bot" + i).transform.localPosition = new Vector3(i * 3, 0, 0);
+			SceneKit.Make("FollowEnemyCameraPath", typeof(CameraPathBezierAnimator));
 			SceneKit.Make("aircraft/cameraPath", typeof(CameraPathBezierAnimator));
 			SceneKit.Make("aircraft/aircraft1/joint1"); SceneKit.Make("aircraft/aircraft1/joint2");
 			SceneKit.Make("aircraft/aircraft1", typeof(MwAircraftTremble)).transform.position = new Vector3(0, 80, 0);
@@ -59,7 +63,7 @@ public static class StageScene
 			SceneKit.Add<UISlider>(Hud + s).foreground = SceneKit.Make(Hud + s + "/Fore", typeof(UISlicedSprite)).transform;
 		foreach (string t in new[] { "MissionComplete", "MissionFailed", "InfinityEnded" })
 			for (int i = 1; i <= 2; i++) SceneKit.Make(Result + t + "TextRoot/" + t + "Text" + i, typeof(UILabel));
-		SceneKit.Make(Result + "MissionResultTextFrameRoot", typeof(UIPanelAlphaEx));
+		SceneKit.Make(Result + "MissionResultTextFrameRoot");
 		string d = Result + "MissionDetailedResultsFrameRoot/MissionDetailedResultsRoot/";
 		Labels(d + "HeaderAnchor/", "ClearedTime", "RemainAP", "DestroyedTargets");
 		Labels(d + "ValueAnchor/", "ClearedTime", "RemainAP", "DestroyedTargets");
@@ -75,6 +79,7 @@ public static class StageScene
 			Labels(f + "DestroyRewardAnchor/", "DestroyRewardLabelRoot", "DestroyRewardGoldRoot", "DestroyRewardPointsRoot");
 		}
 		Labels(Result + "InfinityEndedResultsFrameRoot/InfinityEndedResultsRoot/ScoreAnchor/", "ScoreLabel", "ScoreValue");
+		foreach (Transform t in SceneKit.Make(Result.TrimEnd('/')).GetComponentsInChildren<Transform>()) t.gameObject.AddComponent<UIPanelAlphaEx>();  // each part fades
 		SceneKit.Make("HUD/TutorialRoot");
 		SceneKit.Make("HUD/Camera", typeof(Camera)).GetComponent<Camera>().orthographic = true;
 		SceneKit.Make("HUD", typeof(UIRoot));
