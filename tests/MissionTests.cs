@@ -8,13 +8,13 @@ public class MissionTests : GameTest
 	static BaseStage Stage => BaseStage.instance;
 
 	// Loads a stage with the default machines, in the given mode and difficulty.
-	static void Play(string scene, int stage, int bots = 1, CommonData.STAGE_TYPE mode = CommonData.STAGE_TYPE.CAMPAIGN, int level = 1)
+	static void Play(string scene, int stage, int bots = 1, int botNum = 21, CommonData.STAGE_TYPE mode = CommonData.STAGE_TYPE.CAMPAIGN, int level = 1)
 	{
 		SaveData.Instance.Load();
 		CommonData.Instance.StageMode = mode;
 		SaveData.Instance.CurStage = stage;
 		SaveData.Instance.CurDifficultyLevel = level;
-		StageScene.Register(scene, bots);
+		StageScene.Register(scene, bots, botNum);
 		EngineHost.LoadScene(scene);
 	}
 
@@ -80,6 +80,96 @@ public class MissionTests : GameTest
 		Assert.Equal("", SaveData.Instance.GetStageRank(7, 1));
 
 		SceneKit.Seconds(20f);
+		Assert.Equal("mapselect", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void PlayerDeathInACampaignStageEndsInFailWithDestroyRewardsSaved()
+	{
+		Play("stage7", 7, bots: 3);
+		SceneKit.Seconds(19f);
+		Kill(Units(e => e.team == 1)[0]);
+		SceneKit.Seconds(1f);
+		Kill(Stage.ControlPlayer);
+		SceneKit.Seconds(1f);
+
+		string f = StageScene.Result + "MissionFailedResultsFrameRoot/MissionFailedResultsRoot/";
+		Assert.Equal("1", Label(f + "ValueAnchor/DestroyedTargets"));
+		Assert.Equal("20", Label(f + "DestroyRewardAnchor/DestroyRewardGoldRoot"));
+		Assert.Equal("10", Label(f + "DestroyRewardAnchor/DestroyRewardPointsRoot"));
+		Assert.Empty(EngineHost.Exceptions);
+		SaveData.Instance.Load();
+		Assert.Equal(320, SaveData.Instance.Gold);
+		Assert.Equal(10, SaveData.Instance.Points);
+		Assert.False(SaveData.Instance.IsClearedStage(7));
+		SceneKit.Seconds(20f);
+		Assert.Equal("mapselect", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void InfinityRunScoresEachKillAndEndsWithTheScoreSavedWhenThePlayerDies()
+	{
+		Play("arena1", 1, bots: 2, botNum: 1030, mode: CommonData.STAGE_TYPE.INFINITY);
+		SceneKit.Seconds(3f);
+		Kill(Units(e => e.team == 1)[0]);
+		SceneKit.Seconds(2f);  // the score ball flies to the counter
+		Assert.Equal("10", Label(StageScene.Hud + "Score/ScoreRoot/Value"));
+		Kill(Units(e => e.team == 1)[0]);
+		SceneKit.Seconds(2f);
+		Assert.Equal("20", Label(StageScene.Hud + "Score/ScoreRoot/Value"));
+
+		Kill(Stage.ControlPlayer);
+		SceneKit.Seconds(1f);
+		Assert.Equal("20", Label(StageScene.Result + "InfinityEndedResultsFrameRoot/InfinityEndedResultsRoot/ScoreAnchor/ScoreValue"));
+		Assert.Empty(EngineHost.Exceptions);
+		SaveData.Instance.Load();
+		Assert.Equal(20, SaveData.Instance.GetInfinityScore(1));
+		Assert.Equal(340, SaveData.Instance.Gold);
+	}
+
+	static void Key(string key) { EngineHost.SetKey(key, true); SceneKit.Frames(1); EngineHost.SetKey(key, false); SceneKit.Frames(1); }
+
+	[Fact]
+	public void PauseMenuOpensResumesShowsOptionsAndHelpAndQuitsToMapSelect()
+	{
+		Play("stage7", 7);
+		SceneKit.Seconds(3f);  // the aircraft cinematic
+		GameObject ff = SceneKit.Find(StageScene.Hud + "ButtonsRoot/CinematicButtons/BtnFastForward");
+		ff.SendMessage("OnPress", true);
+		Assert.Equal(10f, Time.timeScale);
+		ff.SendMessage("OnPress", false);
+		Assert.Equal(1f, Time.timeScale);
+		SceneKit.Seconds(16f);
+		ff.SendMessage("OnPress", true);  // no cinematic now
+		Assert.Equal(1f, Time.timeScale);
+
+		UIGameMenu menu = UIGameMenu.Instance;
+		Func<string, GameObject> btn = n => MwUtil.FindChildRecursive(menu.transform, n).gameObject;
+		SceneKit.Click(StageScene.Hud + "MenuRoot/BtnPause");
+		Assert.True(menu.IsShow);
+		Assert.Equal(0f, Time.timeScale);
+		SceneKit.Click(btn("BtnResume"));
+		Assert.False(menu.IsShow);
+		Assert.Equal(1f, Time.timeScale);
+
+		Key("escape");
+		Assert.True(menu.IsShow);
+		SceneKit.Click(btn("BtnOption"));
+		Assert.True(UIOptions.Instance.IsShow);
+		Key("escape");
+		Assert.False(UIOptions.Instance.IsShow);
+		Assert.True(menu.IsShow);
+		SceneKit.Click(btn("BtnHelp"));
+		Assert.True(menu.IsShowHelp);
+		Assert.True(SceneKit.Find("HUD/TutorialRoot/HelpPhone").active);
+		Key("escape");
+		Assert.False(menu.IsShowHelp);
+		Assert.Null(GameObject.Find("HUD/TutorialRoot/HelpPhone"));
+
+		Key("escape");
+		SceneKit.Click(btn("BtnQuit"));
+		Assert.Empty(EngineHost.Exceptions);
+		SceneKit.Seconds(1f);
 		Assert.Equal("mapselect", Application.loadedLevelName);
 	}
 }

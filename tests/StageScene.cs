@@ -11,7 +11,7 @@ public static class StageScene
 	public const string Result = Hud + "ResultPanAnchor/";
 
 	// Registers the contents of the scene `stage` (built when it loads); extra adds more.
-	public static void Register(string stage, int bots = 1, Action extra = null)
+	public static void Register(string stage, int bots = 1, int botNum = 21, Action extra = null)
 	{
 		Prefabs();
 		EngineHost.SceneBuilders[stage] = () =>
@@ -32,7 +32,7 @@ public static class StageScene
 			for (int i = 1; i <= bots; i++)
 			{
 				var b = SceneKit.Add<BotSpawner>("BotSpawner" + i);
-				b.botNum = 21; b.team = 1; b.transform.position = new Vector3(50 + i * 5, 0, 50);
+				b.botNum = botNum; b.team = 1; b.transform.position = new Vector3(50 + i * 5, 0, 50);
 			}
 			var squad = SceneKit.Add<SquadSpawner>("SquadSpawner");  // a boss and two followers
 			squad.botList = new[] { 21, 21, 21 }; squad.team = 1; squad.transform.position = new Vector3(80, 0, 80);
@@ -79,8 +79,9 @@ public static class StageScene
 			Labels(f + "DestroyRewardAnchor/", "DestroyRewardLabelRoot", "DestroyRewardGoldRoot", "DestroyRewardPointsRoot");
 		}
 		Labels(Result + "InfinityEndedResultsFrameRoot/InfinityEndedResultsRoot/ScoreAnchor/", "ScoreLabel", "ScoreValue");
+		SceneKit.Find(Result + "InfinityEndedResultsFrameRoot/InfinityEndedResultsRoot/ScoreAnchor/ScoreValue").GetComponent<UILabel>().font = Resources.Load("Font", typeof(UIFont)) as UIFont;
 		foreach (Transform t in SceneKit.Make(Result.TrimEnd('/')).GetComponentsInChildren<Transform>()) t.gameObject.AddComponent<UIPanelAlphaEx>();  // each part fades
-		SceneKit.Make("HUD/TutorialRoot");
+		SceneKit.Make("HUD/TutorialRoot/HelpPhone", typeof(BoxCollider), typeof(UIButtonMessage)).SetActive(false);
 		SceneKit.Make("HUD/Camera", typeof(Camera)).GetComponent<Camera>().orthographic = true;
 		SceneKit.Make("HUD", typeof(UIRoot));
 
@@ -96,8 +97,19 @@ public static class StageScene
 		SceneKit.Add<UIScore>(Hud + "Score").scoreLabel = SceneKit.Make(Hud + "Score/ScoreRoot/Value", typeof(UILabel)).GetComponent<UILabel>();
 		var menu = new GameObject("GameMenu"); menu.SetActive(false);
 		menu.transform.parent = SceneKit.Find("HUD/Camera").transform;
-		menu.AddComponent<UIGameMenu>().prefabGameMenu = SceneKit.Prefab("GUI/GameMenu", "BtnResume", "BtnOption", "BtnHelp", "BtnQuit", "BtnClose");
+		GameObject menuPrefab = SceneKit.Prefab("GUI/GameMenu", "BtnResume", "BtnOption", "BtnHelp", "BtnQuit", "BtnClose");
+		menuPrefab.AddComponent<UIPanelAlphaEx>();
+		menu.AddComponent<UIGameMenu>().prefabGameMenu = menuPrefab;
 		menu.SetActive(true);
+		GameObject options = SceneKit.Prefab("GUI/Options", "CategoryControls/AimSenRoot/Slider", "CategoryControls/StickRoot/Slider", "CategoryControls/LookRoot/Checkbox",
+			"CategoryAudio/MusicRoot/Slider", "CategoryAudio/SFXRoot/Slider", "CategoryDisplay/EnemyAPSideRoot/CheckboxL", "CategoryDisplay/EnemyAPSideRoot/CheckboxR",
+			"CategoryDisplay/EnemyAPSideRoot/CheckboxT", "CategoryDisplay/EnemyAPSideRoot/CheckboxB", "SaveRoot/BtnCloudSave", "SaveRoot/BtnEraseSave", "BtnOK", "BtnCancel");
+		foreach (Transform t in options.GetComponentsInChildren<Transform>(true))
+			if (t.name == "Slider") t.gameObject.AddComponent<UISlider>(); else if (t.name.StartsWith("Checkbox")) t.gameObject.AddComponent<UICheckbox>();
+		var opt = new GameObject("Options"); opt.SetActive(false);
+		opt.transform.parent = SceneKit.Find("HUD/Camera").transform;
+		opt.AddComponent<UIOptions>().prefabOptions = options;
+		opt.SetActive(true);
 		SceneKit.Add<BlockInput>("BlockInput"); SceneKit.Add<FadeScreen>("FadeScreen");
 	}
 
@@ -132,6 +144,7 @@ public static class StageScene
 		item.AddComponent<UIPanelAlphaEx>();
 		foreach (string n in new[] { "LabelName", "LabelCounter" }) item.transform.Find(n).gameObject.AddComponent<UILabel>();
 		item.transform.Find("Frame").gameObject.AddComponent<UISprite>();
+		SceneKit.Prefab("GUI/Templates/ScoreBall", "TransformProxy").AddComponent<UIPanelAlphaEx>();
 		GameObject dialog = SceneKit.Prefab("GUI/Templates/Dialog", "DialogFrame", "DialogText", "DialogPortrait");
 		dialog.AddComponent<UIPanelAlphaEx>(); dialog.transform.Find("DialogText").gameObject.AddComponent<UILabel>();
 		dialog.transform.Find("DialogFrame").gameObject.AddComponent<UISprite>();
