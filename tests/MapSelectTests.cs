@@ -85,7 +85,7 @@ public class MapSelectTests : GameTest
 		SaveData.Instance.Load();
 		Clear(1, "A", 1); Clear(2, "S", 1); Clear(5, "B", 2);
 		SaveData.Instance.Save();
-		Texts("MISSION03_OBJECTIVE1 = Destroy the walkers\nMISSION03_OBJECTIVE2 = Escape\nTIP_1 = Tip\nTIP_2 = Tip\nTIP_3 = Tip\nTIP_4 = Tip\nTIP_5 = Tip\nTIP_6 = Tip");
+		Texts("MISSION03_OBJECTIVE1 = Destroy the walkers\nMISSION03_OBJECTIVE2 = Escape");
 		Open();
 		SceneKit.Seconds(2f);  // the descriptions are typed out
 
@@ -102,7 +102,7 @@ public class MapSelectTests : GameTest
 		SceneKit.Click(M.mapListTable.transform.Cast<Transform>().First(t => t.name.EndsWith(":3")).gameObject);
 		Click("StagePreviewRoot/BtnStart");
 		SceneKit.Seconds(0.7f);
-		Assert.Equal("Tip", UILoadingScreen.Instance.Text);
+		Assert.Matches("^TIP_[1-6]$", UILoadingScreen.Instance.Text);  // one of the six tips
 		SceneKit.Seconds(0.5f);
 		Assert.Equal("stage3_low", Application.loadedLevelName);
 		Assert.Equal(3, SaveData.Instance.CurStage);
@@ -125,6 +125,18 @@ public class MapSelectTests : GameTest
 		Assert.Equal("mapselect", Application.loadedLevelName);
 
 		SceneKit.Answer(true);
+		SceneKit.Click(M.mapListTable.transform.Cast<Transform>().First(t => t.name.EndsWith(":1")).gameObject);
+		Click("StagePreviewRoot/BtnStart");  // INFINITY 1 needs stage 5, cleared on hard
+		SceneKit.Seconds(2f);
+		Assert.Equal("arena1", Application.loadedLevelName);
+		Assert.Equal(1, SaveData.Instance.CurStage);
+	}
+
+	[Fact]
+	public void BackGoesToTheHangar()
+	{
+		SaveData.Instance.Load();
+		Open();
 		Click("MainBtnsRoot/BtnBack");
 		SceneKit.Seconds(1f);
 		Assert.Equal("hangar", Application.loadedLevelName);

@@ -18,7 +18,7 @@ public class MissionTests : GameTest
 		EngineHost.LoadScene(scene);
 	}
 
-	static string Label(string path) => SceneKit.Find(path).GetComponent<UILabel>().text;
+	static string Label(string path) => SceneKit.Make(path).GetComponent<UILabel>().text;
 
 	static string Texts(string path) => string.Join(",", SceneKit.Find(path).GetComponentsInChildren<UILabel>().Select(l => l.text));
 
@@ -58,15 +58,8 @@ public class MissionTests : GameTest
 	public void KillingTheMissionTargetsEndsInSuccessWithGradeRewardsAndRankSavedThenMapSelect()
 	{
 		Play("stage7", 7, bots: 3, level: 3);
-		SceneKit.Seconds(19f);
-		foreach (GameObject bot in Units(e => e.team == 1)) Kill(bot);
-		SceneKit.Seconds(20f);  // the squad's entrance
-		GameObject[] squad = Units(e => e.team == 1);
-		Assert.Equal(3, squad.Length);
-		foreach (GameObject bot in squad) Kill(bot);
-		SceneKit.Seconds(1f);
-
-		string d = StageScene.Result + "MissionDetailedResultsFrameRoot/MissionDetailedResultsRoot/";
+		Win();  // three walkers, then the squad of three
+		string d = Detail;
 		Assert.Equal("S", Label(d + "RankAnchor/RankValue"));
 		Assert.Equal("6", Label(d + "ValueAnchor/DestroyedTargets"));
 		Assert.Equal("225", Label(d + "CompleteRewardAnchor/CompleteRewardGoldRoot"));  // 120 x 1.25 (hard) x 1.5 (S)
@@ -139,6 +132,9 @@ public class MissionTests : GameTest
 		Assert.Equal(10f, Time.timeScale);
 		ff.SendMessage("OnPress", false);
 		Assert.Equal(1f, Time.timeScale);
+		Key("escape");  // no menu in a cinematic: a notice instead
+		Assert.False(UIGameMenu.Instance.IsShow);
+		Assert.Equal("MSG_IMPOSSIBLE_TO_BACK", Label(StageScene.Hud + "MessageRoot/Label"));
 		SceneKit.Seconds(16f);
 		ff.SendMessage("OnPress", true);  // no cinematic now
 		Assert.Equal(1f, Time.timeScale);
@@ -170,6 +166,56 @@ public class MissionTests : GameTest
 		SceneKit.Click(btn("BtnQuit"));
 		Assert.Empty(EngineHost.Exceptions);
 		SceneKit.Seconds(1f);
+		Assert.Equal("mapselect", Application.loadedLevelName);
+	}
+
+	// Plays stage7's two waves to the end; the player is hit for `hit` of its AP before the last kill.
+	static void Win(float hit = 0f)
+	{
+		SceneKit.Seconds(19f);
+		foreach (GameObject bot in Units(e => e.team == 1)) Kill(bot);
+		SceneKit.Seconds(20f);
+		GameObject[] squad = Units(e => e.team == 1);
+		MwHealth health = Stage.ControlPlayer.GetComponent<MwHealth>();
+		health.OnDamage(health.maxHealth * hit, Vector3.forward, squad[0].transform.GetInstanceID());
+		foreach (GameObject bot in squad) Kill(bot);
+		SceneKit.Seconds(1f);
+	}
+
+	const string Detail = StageScene.Result + "MissionDetailedResultsFrameRoot/MissionDetailedResultsRoot/";
+
+	[Fact]
+	public void HalfAPOnEasyGradesBPaysTheBaseRewardAndKeepsTheBestRankPerDifficulty()
+	{
+		SaveData.Instance.Load();
+		CommonData.Instance.StageMode = CommonData.STAGE_TYPE.CAMPAIGN;
+		SaveData.Instance.SetStageRank(7, "C", 1);
+		SaveData.Instance.SetStageRank(7, "S", 3);
+		SaveData.Instance.Save();
+		Play("stage7", 7, bots: 3, level: 1);
+		Win(0.5f);  // time 35 + AP 17.5 + kills 35 = 87.5
+
+		Assert.Equal("B", Label(Detail + "RankAnchor/RankValue"));
+		Assert.Equal("120", Label(Detail + "CompleteRewardAnchor/CompleteRewardGoldRoot"));
+		Assert.Equal("60", Label(Detail + "CompleteRewardAnchor/CompleteRewardPointsRoot"));
+		SaveData.Instance.Load();
+		Assert.Equal(300 + 120 + 120, SaveData.Instance.Gold);
+		Assert.Equal("B", SaveData.Instance.GetStageRank(7, 1));
+		Assert.Equal("S", SaveData.Instance.GetStageRank(7, 3));
+		SaveData.Instance.SetStageRank(7, "D", 1);  // a worse grade later leaves the best
+		Assert.Equal("B", SaveData.Instance.GetStageRank(7, 1));
+	}
+
+	[Fact]
+	public void FirstClearOfTheLastStageShowsTheEndingBeforeMapSelect()
+	{
+		Play("stage7", 23, bots: 3);
+		Win();
+		SceneKit.Seconds(15f);  // the results, then the ending's text typed out
+		Assert.Equal("CAMPAIGN_END", Label(StageScene.Hud + "EndingRoot/Text"));
+		Assert.Equal("stage7", Application.loadedLevelName);
+		Assert.Empty(EngineHost.Exceptions);
+		SceneKit.Seconds(12f);
 		Assert.Equal("mapselect", Application.loadedLevelName);
 	}
 }

@@ -51,14 +51,16 @@ public static class StageScene
 	static void UI()
 	{
 		foreach (string p in new[] { "HUDPanel/entityInfoSet", "ButtonsRoot/ControlButtonsPhone", "ButtonsRoot/JoystickRootPhone", "DashboardRoot",
-			"MinimapRoot", "DamageIndicatorsRoot", "TargetCircleSet", "WeaponChargeSet", "lt", "rt", "lb", "rb", "EnemyTargets", "EndingRoot" })
+			"MinimapRoot", "DamageIndicatorsRoot", "TargetCircleSet", "WeaponChargeSet", "lt", "rt", "lb", "rb", "EnemyTargets" })
 			SceneKit.Make(Hud + p);
 		SceneKit.Make(Hud + "HUDPanel", typeof(UIPanel));
+		SceneKit.Make(Hud + "EndingRoot/Image", typeof(UITexture)); SceneKit.Make(Hud + "EndingRoot/Text", typeof(UILabel));
+		SceneKit.Make(Hud + "EndingRoot", typeof(UIPanelAlphaEx));
 		SceneKit.Make(Hud + "ButtonsRoot/CinematicButtons/BtnFastForward", typeof(UIButtonMessage));
 		SceneKit.Make(Hud + "ButtonsRoot/CinematicButtons/BtnFastForward").AddComponent<UIButtonMessage>();
 		SceneKit.Make(Hud + "MenuRoot/BtnPause", typeof(UIButtonMessage));
 		SceneKit.Make(Hud + "MessageRoot/Label", typeof(UILabel));
-		SceneKit.Make(Hud + "MessageRoot", typeof(UIPanelAlphaEx));
+		SceneKit.Add<UIPanelAlphaEx>(Hud + "MessageRoot").alpha = 0f;  // hidden until a notice
 		foreach (string s in new[] { "BoosterSlider", "WeaponSlider" })
 			SceneKit.Add<UISlider>(Hud + s).foreground = SceneKit.Make(Hud + s + "/Fore", typeof(UISlicedSprite)).transform;
 		foreach (string t in new[] { "MissionComplete", "MissionFailed", "InfinityEnded" })
