@@ -23,7 +23,7 @@ public class MapSelectTests : GameTest
 		{
 			SceneKit.Make("UI Root", typeof(UIRoot));
 			SceneKit.Make("UI Root/Camera", typeof(Camera)).GetComponent<Camera>().orthographic = true;
-			SceneKit.Make("UI Root/TutorialRoot");
+			SceneKit.Make("UI Root/TutorialRoot/TeachInfinityTab", typeof(UIPanelAlphaEx)).GetComponent<UIPanelAlphaEx>().alpha = 0f;
 			SceneKit.Add<BlockInput>("BlockInput"); SceneKit.Add<FadeScreen>("FadeScreen");
 			var ls = new GameObject("Loading"); ls.SetActive(false);
 			ls.AddComponent<UILoadingScreen>().prefabLoadingScreen = loading; ls.SetActive(true);
@@ -140,5 +140,21 @@ public class MapSelectTests : GameTest
 		Click("MainBtnsRoot/BtnBack");
 		SceneKit.Seconds(1f);
 		Assert.Equal("hangar", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void ANewlyUnlockedInfinityStageIsAnnouncedOnceAndItsTabTaught()
+	{
+		SaveData.Instance.Load();
+		CommonData.Instance.StageMode = CommonData.STAGE_TYPE.CAMPAIGN;
+		CommonData.Instance.UnlockedInfinityStage = 1;
+		Texts("MSG_INFINITY_MODE_UNLOCKED_BODY = {0} is open");
+		Open();
+		Assert.Equal("INFINITY 1 is open", SceneKit.Find("UIMessageBoxContainer/MessageBox/Body").GetComponent<UILabel>().text);
+		SceneKit.Answer(true);
+		Assert.Equal(-1, CommonData.Instance.UnlockedInfinityStage);
+		SceneKit.Seconds(2f);
+		Assert.Equal(1f, SceneKit.Make("UI Root/TutorialRoot/TeachInfinityTab").GetComponent<UIPanelAlphaEx>().alpha, 2);
+		Assert.Empty(EngineHost.Exceptions);
 	}
 }

@@ -14,6 +14,7 @@ public class MissionTests : GameTest
 		CommonData.Instance.StageMode = mode;
 		SaveData.Instance.CurStage = stage;
 		SaveData.Instance.CurDifficultyLevel = level;
+		CommonData.Instance.UnlockedInfinityStage = -1;
 		StageScene.Register(scene, bots, botNum);
 		EngineHost.LoadScene(scene);
 	}
@@ -57,11 +58,12 @@ public class MissionTests : GameTest
 	[Fact]
 	public void KillingTheMissionTargetsEndsInSuccessWithGradeRewardsAndRankSavedThenMapSelect()
 	{
-		Play("stage7", 7, bots: 3, level: 3);
+		Play("stage7", 5, bots: 3, level: 3);  // stage7's rules played as stage 5, which INFINITY 1 needs
 		Win();  // three walkers, then the squad of three
 		string d = Detail;
 		Assert.Equal("S", Label(d + "RankAnchor/RankValue"));
 		Assert.Equal("6", Label(d + "ValueAnchor/DestroyedTargets"));
+		Assert.Equal("00:23", Label(d + "ValueAnchor/ClearedTime"));  // the clock runs from the stage's start, after the drop
 		Assert.Equal("225", Label(d + "CompleteRewardAnchor/CompleteRewardGoldRoot"));  // 120 x 1.25 (hard) x 1.5 (S)
 		Assert.Equal("112", Label(d + "CompleteRewardAnchor/CompleteRewardPointsRoot"));
 		Assert.Equal("120", Label(d + "DestroyRewardAnchor/DestroyRewardGoldRoot"));  // 6 walkers at 20
@@ -69,8 +71,9 @@ public class MissionTests : GameTest
 		SaveData.Instance.Load();
 		Assert.Equal(300 + 225 + 120, SaveData.Instance.Gold);
 		Assert.Equal(112 + 60, SaveData.Instance.Points);
-		Assert.Equal("S", SaveData.Instance.GetStageRank(7, 3));
-		Assert.Equal("", SaveData.Instance.GetStageRank(7, 1));
+		Assert.Equal("S", SaveData.Instance.GetStageRank(5, 3));
+		Assert.Equal("", SaveData.Instance.GetStageRank(5, 1));
+		Assert.Equal(1, CommonData.Instance.UnlockedInfinityStage);
 
 		SceneKit.Seconds(20f);
 		Assert.Equal("mapselect", Application.loadedLevelName);
