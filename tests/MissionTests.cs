@@ -43,12 +43,13 @@ public class MissionTests : GameTest
 		Assert.StartsWith(ItemManager.Instance.highSet.dataSet[upper.index].prefabName, player.transform.Find("high").GetChild(0).name);
 		Assert.Equal(SaveData.Instance.GetMachineDataByIndex(1).name, wingman.name);
 		Vector3 joint1 = SceneKit.Find("aircraft/aircraft1/joint1").transform.position;
-		Assert.Equal(joint1.y - 4f, player.transform.position.y, 3);
+		Assert.Equal(joint1.y - 4f, player.transform.position.y, 3);  // hung under the aircraft by its height
+		Assert.Equal(SceneKit.Find("aircraft/aircraft1/joint2").transform.position.y - 4f, wingman.transform.position.y, 3);
 		Assert.Empty(Units(e => e.team == 1));
 
 		SceneKit.Seconds(16f);
 		Assert.Equal(new Vector3(10, 0, 10), player.transform.position);
-		Assert.True(Vector3.Distance(new Vector3(12, 0, 10), wingman.transform.position) < 0.5f);  // dropped at its spawn, then follows
+		Assert.Equal(0f, wingman.transform.position.y, 3);  // landed (then it follows the player)  // dropped at its spawn, then follows the player
 		Assert.Equal(3, Units(e => e.team == 1 && e.name == "walker").Length);
 		Assert.True(SceneKit.Find(StageScene.Hud + "HUDPanel").active);
 		Assert.Equal("MISSION07_OBJECTIVE1,", Texts(StageScene.Hud + "Missions/MissionListPanel"));

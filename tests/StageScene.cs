@@ -39,7 +39,7 @@ public static class StageScene
 			for (int i = 1; i <= 3; i++) SceneKit.Make("SquadSpawner/bot" + i).transform.localPosition = new Vector3(i * 3, 0, 0);
 			SceneKit.Make("FollowEnemyCameraPath", typeof(CameraPathBezierAnimator));
 			SceneKit.Make("aircraft/cameraPath", typeof(CameraPathBezierAnimator));
-			SceneKit.Make("aircraft/aircraft1/joint1"); SceneKit.Make("aircraft/aircraft1/joint2");
+			SceneKit.Make("aircraft/aircraft1/joint1"); SceneKit.Make("aircraft/aircraft1/joint2").transform.localPosition = new Vector3(3, -2, 0);
 			SceneKit.Make("aircraft/aircraft1", typeof(MwAircraftTremble)).transform.position = new Vector3(0, 80, 0);
 			SceneKit.Add<MwAircraft>("aircraft");
 			SceneKit.Make("AircraftPath", typeof(CameraPathBezierAnimator));
