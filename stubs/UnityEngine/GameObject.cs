@@ -83,6 +83,7 @@ namespace UnityEngine
 		public Component AddComponent(Type componentType)
 		{
 			var c = (Component)Activator.CreateInstance(componentType, true);
+			InitSerialized(c);
 			Attach(c);
 			Engine.ComponentAdded(c);
 			return c;

@@ -146,6 +146,22 @@ namespace UnityEngine
 			return list;
 		}
 
+		// A new script's serialized fields left null get what the engine's serializer gives them:
+		// empty arrays and lists, and new instances of serializable classes.
+		internal static void InitSerialized(Object o)
+		{
+			foreach (FieldInfo f in CopiedFields(o.GetType()))
+			{
+				if (f.GetValue(o) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+				Type t = f.FieldType;
+				if (t.IsArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
+				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(t));
+				else if (t.IsClass && t != typeof(string) && !typeof(Object).IsAssignableFrom(t) && t.IsSerializable && !t.IsAbstract
+					&& t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+					f.SetValue(o, Activator.CreateInstance(t, true));
+			}
+		}
+
 		static bool IsSerializable(Type t)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType) return true;
