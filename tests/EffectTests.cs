@@ -62,4 +62,132 @@ public class EffectTests : GameTest
 		EngineHost.SetScreen(2560, 1600);
 		Assert.Equal(EffQuality.Low, MwQualityCheck.GetQuality());
 	}
+
+	static GameObject Box(string name, Vector3 pos, Vector3 size, int layer = 0)
+	{
+		GameObject go = SceneKit.Make(name);
+		go.AddComponent<BoxCollider>().size = size;
+		go.transform.position = pos;
+		go.layer = layer;
+		return go;
+	}
+
+	[Fact]
+	public void FootStampRaisesDustFromTheGroundMaterialButNotAtLowQuality()
+	{
+		Effects(false);
+		SpawnPool pool = SceneKit.Add<SpawnPool>("Effect");
+		Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(20, 1, 20)).collider.sharedMaterial = metal;
+		SceneKit.Add<MwEntityInfo>("Mech");
+		SceneKit.Make("Mech/low/foot_l").transform.position = new Vector3(0, 0.5f, 0);
+		MwFootStamp stamp = SceneKit.Add<MwFootStamp>("Mech/low");
+		SceneKit.Make("Mech/low").AddComponent<Animation>();
+		stamp.leftFoot = stamp.transform.Find("foot_l");
+		SceneKit.Frames(1);
+
+		stamp.gameObject.SendMessage("OnLeftFootStamp");
+		Assert.Equal(1, pool.Count);
+		Assert.Equal("HighMetal0(Clone)", pool[0].name);
+		Assert.Equal(Vector3.zero, pool[0].position);
+
+		MaterialImpactManager.Instance.currentQuality = EffQuality.Low;
+		stamp.gameObject.SendMessage("OnLeftFootStamp");
+		Assert.Equal(1, pool.Count);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void DamageEffectsAttachOnceAtLowApAndAtDeathButNotAtLowQuality()
+	{
+		Effects(false);
+		SceneKit.Add<BaseStage>("Stage").enabled = false;
+		Transform Part(string unit, out MwHealth health)
+		{
+			Transform part = SceneKit.Make(unit + "/high").transform;
+			health = part.parent.gameObject.AddComponent<MwHealth>();
+			health.curHealth = health.maxHealth = 100;
+			MwDamageEffect fx = health.damageEffect = part.parent.gameObject.AddComponent<MwDamageEffect>();
+			fx.dataArray = new[] { new DamageEffect { effect = EngineHost.NewPrefab("Smoke"), part = part } };
+			fx.deadWaitEffArray = new[] { new DamageEffect { effect = EngineHost.NewPrefab("Fire"), part = part } };
+			return part;
+		}
+		Transform high = Part("Unit", out MwHealth health);
+
+		health.OnDamage(40, Vector3.forward, -1);
+		Assert.Equal(0, high.childCount);
+		health.OnDamage(20, Vector3.forward, -1);
+		health.OnDamage(10, Vector3.forward, -1);
+		Assert.Equal(1, high.childCount);
+		Assert.Equal("Smoke(Clone)", high.GetChild(0).name);
+		health.OnDamage(40, Vector3.forward, -1);
+		Assert.Equal(2, high.childCount);
+		Assert.Equal("Fire(Clone)", high.GetChild(1).name);
+
+		MaterialImpactManager.Instance.currentQuality = EffQuality.Low;
+		Transform other = Part("Other", out MwHealth otherHealth);
+		otherHealth.OnDamage(100, Vector3.forward, -1);
+		Assert.Equal(0, other.childCount);
+	}
+
+	[Fact]
+	public void ExplosionsShakeTheCameraOnlyWithinTheirReachAndTheShakeDiesDown()
+	{
+		GameObject cam = SceneKit.Make("Main Camera", typeof(Camera), typeof(MwTrembleReceiver));
+		cam.tag = "MainCamera";
+		TrembleManager.instance.AddExplosion(new Vector3(0, 0, 200), 1, 130);
+		SceneKit.Frames(3);
+		Assert.Equal(Vector3.zero, cam.transform.position);
+		Assert.Equal(Quaternion.identity, cam.transform.rotation);
+
+		TrembleManager.instance.AddExplosion(new Vector3(0, 0, 10), 1, 130);
+		SceneKit.Frames(2);
+		float shake = TrembleManager.instance.translateResult.magnitude;
+		Assert.True(shake > 0.01f);
+		Assert.NotEqual(Vector3.zero, cam.transform.position);
+		SceneKit.Seconds(5);
+		Assert.True(TrembleManager.instance.translateResult.magnitude < shake * 0.1f);
+	}
+
+	[Fact]
+	public void BulletHolesStickToWhatWasHitAndTheOldestGoPastTheCap()
+	{
+		Effects(false);
+		SceneKit.Add<SpawnPool>("Effect");
+		GameObject wall = Box("Wall", new Vector3(0, 0, 10), new Vector3(10, 10, 1), 19);
+		GameObject prefab = EngineHost.NewPrefab("Bullet");
+		prefab.AddComponent<simpleProjectile>().decalPrefab = EngineHost.NewPrefab("Hole");
+		SceneKit.Add<SpawnPool>("Projectiles").Spawn(prefab.transform, Vector3.zero, Quaternion.identity).GetComponent<simpleProjectile>().speed = 30;
+		SceneKit.Seconds(1);
+		Transform hole = wall.transform.Find("Hole(Clone)");
+		Assert.NotNull(hole);
+		Assert.Equal(9.5f, hole.position.z, 3);
+
+		for (int i = 0; i < 30; i++) MwDecalManager.Add(new GameObject("Hole" + i));
+		SceneKit.Frames(1);
+		Assert.Null(wall.transform.Find("Hole(Clone)"));
+		Assert.NotNull(GameObject.Find("Hole0"));
+	}
+
+	[Fact]
+	public void RotateScriptsTurnAtTheirRatesAndShaderDetailDropsWithDistance()
+	{
+		RotateModel model = SceneKit.Add<RotateModel>("Model");
+		model.degreePerSecond = 90;
+		model.axis = Vector3.up;
+		SceneKit.Add<MwRotate2>("Fan");
+		SceneKit.Make("Main Camera", typeof(Camera)).tag = "MainCamera";
+		Shader shader = Shader.Find("Building");
+		GameObject building = SceneKit.Make("Building", typeof(MeshRenderer));
+		building.renderer.sharedMaterials = new[] { new Material(shader) };
+		building.transform.position = new Vector3(0, 0, 700);
+		building.AddComponent<MwShaderLOD>();
+
+		SceneKit.Seconds(1.5f);
+		Assert.Equal(135f, model.transform.eulerAngles.y, 1);
+		Assert.Equal(1500f % 360f, SceneKit.Find("Fan").transform.eulerAngles.z, 1);
+		Assert.Equal(200, shader.maximumLOD);
+		building.transform.position = new Vector3(0, 0, 20);
+		SceneKit.Seconds(1.1f);
+		Assert.Equal(600, shader.maximumLOD);
+	}
 }
