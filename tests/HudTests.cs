@@ -47,4 +47,59 @@ public class HudTests : GameTest
 		Assert.Equal(-24f, tanks.transform.localPosition.y, 2);
 		Assert.Empty(EngineHost.Exceptions);
 	}
+
+	[Fact]
+	public void TimerCountsDownWarnsOnceWithAFlickerAndEnds()
+	{
+		UITimer timer = SceneKit.Add<UITimer>("HUD/Timer");
+		UIPanelAlphaEx panel = SceneKit.Add<UIPanelAlphaEx>("HUD/Timer/TimerRoot");
+		timer.timerLabel = SceneKit.Add<UILabel>("HUD/Timer/TimerRoot/Label");
+		SceneKit.Frames(1);
+		int warned = 0, ended = 0;
+		timer.onWarningStart = () => warned++;
+		timer.onEnd = () => ended++;
+
+		timer.Start(72);
+		timer.WarningTime = 10;
+		SceneKit.Frames(1);
+		Assert.Equal("01:11", timer.timerLabel.text);
+		Assert.Equal(1f, panel.alpha);
+		SceneKit.Seconds(62.5f);
+		Assert.Equal("00:09", timer.timerLabel.text);
+		Assert.Equal(1, warned);
+		float before = panel.alpha;
+		SceneKit.Frames(1);
+		Assert.NotEqual(before, panel.alpha);
+
+		SceneKit.Seconds(10);
+		Assert.Equal("00:00", timer.timerLabel.text);
+		Assert.Equal(1, warned);
+		Assert.Equal(1, ended);
+	}
+
+	[Fact]
+	public void ScoreAddsAtOnceForPointsBehindTheCameraAndAfterTheBallFliesForPointsInView()
+	{
+		SceneKit.Make("Main Camera", typeof(Camera)).tag = "MainCamera";
+		SceneKit.Add<UIRoot>("UI Root");
+		SceneKit.Add<Camera>("UI Root/Camera").orthographic = true;
+		GameObject hud = SceneKit.Make("UI Root/Camera/HUDPanel");
+		SceneKit.Make("UI Root/Camera/HUDPanel/Score/ScoreRoot", typeof(UIPanelAlphaEx));
+		UIScore score = SceneKit.Add<UIScore>("UI Root/Camera/HUDPanel/Score");
+		score.scoreLabel = SceneKit.Add<UILabel>("UI Root/Camera/HUDPanel/Score/ScoreRoot/Label");
+		SceneKit.Prefab("GUI/Templates/ScoreBall", "TransformProxy").AddComponent<UIPanelAlphaEx>();
+		SceneKit.Frames(1);
+		score.Show();
+
+		score.AddScore(50, new Vector3(0, 0, -10));
+		Assert.Equal("50", score.scoreLabel.text);
+		score.AddScore(100, new Vector3(0, 0, 10));
+		Assert.NotNull(hud.transform.Find("ScoreBall(Clone)"));
+		SceneKit.Frames(3);
+		Assert.Equal("50", score.scoreLabel.text);
+		SceneKit.Seconds(2f);
+		Assert.Equal("150", score.scoreLabel.text);
+		Assert.Null(hud.transform.Find("ScoreBall(Clone)"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
 }
