@@ -102,4 +102,54 @@ public class HudTests : GameTest
 		Assert.Null(hud.transform.Find("ScoreBall(Clone)"));
 		Assert.Empty(EngineHost.Exceptions);
 	}
+
+	[Fact]
+	public void FadeCoversAndBlocksTheScreenThenClearsIt()
+	{
+		SceneKit.Add<UIRoot>("UI Root");
+		SceneKit.Add<FadeScreen>("Fade");
+		SceneKit.Frames(1);
+		GameObject fade = SceneKit.Find("UI Root/CL Screen Fade");
+		UITexture tex = fade.GetComponent<UITexture>();
+
+		FadeScreen.FadeOut(0.5f);
+		SceneKit.Seconds(0.25f);
+		Assert.InRange(tex.color.a, 0.3f, 0.7f);
+		Assert.NotNull(fade.GetComponent<BoxCollider>());
+		SceneKit.Seconds(0.5f);
+		Assert.Equal(1f, tex.color.a);
+		Assert.True(fade.activeSelf);
+
+		FadeScreen.FadeIn(0.5f);
+		SceneKit.Seconds(0.75f);
+		Assert.Equal(0f, tex.color.a);
+		Assert.False(fade.activeSelf);
+		Assert.Null(fade.GetComponent<BoxCollider>());
+	}
+
+	[Fact]
+	public void CaptionAndMessageShowTheirTextThenHideAfterTheirTime()
+	{
+		UIPanelAlpha caption = SceneKit.Add<UIPanelAlpha>("HUD/Caption");
+		UILabel captionText = SceneKit.Add<UILabel>("HUD/Caption/CaptionText");
+		SceneKit.Add<InGameCaption>("HUD/Caption");
+		UIPanelAlpha message = SceneKit.Add<UIPanelAlpha>("HUD/Message");
+		SceneKit.Add<UISlicedSprite>("HUD/Message/MessageFrame");
+		UILabel messageText = SceneKit.Add<UILabel>("HUD/Message/MessageText");
+		SceneKit.Add<InGameMessage>("HUD/Message");
+		SceneKit.Frames(1);
+
+		InGameCaption.Instance.ShowText("Hold the line\\nuntil help comes", 2);
+		InGameMessage.Instance.ShowText("Enemy reinforcements", 2);
+		Assert.Equal("Hold the line\nuntil help comes", captionText.text);
+		Assert.Equal("", messageText.text);
+		SceneKit.Seconds(2f);
+		Assert.Equal(1f, caption.alpha, 2);
+		Assert.Equal(1f, message.alpha, 2);
+		Assert.Equal("Enemy reinforcements", messageText.text);
+		SceneKit.Seconds(1.5f);
+		Assert.Equal(0f, caption.alpha, 2);
+		Assert.Equal(0f, message.alpha, 2);
+		Assert.Equal(-20f, message.transform.localPosition.y, 1);
+	}
 }
