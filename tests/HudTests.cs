@@ -152,4 +152,38 @@ public class HudTests : GameTest
 		Assert.Equal(0f, message.alpha, 2);
 		Assert.Equal(-20f, message.transform.localPosition.y, 1);
 	}
+
+	[Fact]
+	public void LoadingScreenShowsAPictureWithAGaugeOrASpinnerAndHides()
+	{
+		GameObject screen = EngineHost.NewPrefab("LoadingScreen");
+		foreach (string part in new[] { "LoadingGauge", "Label", "Image", "LoadingCircle", "LoadingText" })
+			EngineHost.NewPrefab(part).transform.parent = screen.transform;
+		screen.transform.Find("LoadingGauge").gameObject.AddComponent<UISprite>();
+		screen.transform.Find("Label").gameObject.AddComponent<UILabel>();
+		screen.transform.Find("Image").gameObject.AddComponent<UITexture>();
+		screen.transform.Find("LoadingText").gameObject.AddComponent<UILabel>();
+		GameObject holder = EngineHost.NewPrefab("Loading");
+		holder.AddComponent<UILoadingScreen>().prefabLoadingScreen = screen;
+		UnityEngine.Object.Instantiate(holder);
+		SceneKit.Frames(1);
+		UILoadingScreen loading = UILoadingScreen.Instance;
+		Assert.Null(GameObject.Find("LoadingScreen(Clone)"));
+
+		loading.Show("stage3", "Stage 3");
+		Assert.Equal("Stage 3", SceneKit.Find("LoadingScreen(Clone)/Label").GetComponent<UILabel>().text);
+		Assert.NotNull(GameObject.Find("LoadingScreen(Clone)/Image"));
+		Assert.NotNull(GameObject.Find("LoadingScreen(Clone)/LoadingGauge"));
+		Assert.Null(GameObject.Find("LoadingScreen(Clone)/LoadingCircle"));
+		loading.Progress(0.5f);
+		Assert.Equal(480f, SceneKit.Find("LoadingScreen(Clone)/LoadingGauge").transform.localScale.x);
+		loading.Hide();
+		Assert.Null(GameObject.Find("LoadingScreen(Clone)"));
+
+		loading.Show();
+		Assert.Null(GameObject.Find("LoadingScreen(Clone)/Image"));
+		Assert.Null(GameObject.Find("LoadingScreen(Clone)/LoadingGauge"));
+		Assert.NotNull(GameObject.Find("LoadingScreen(Clone)/LoadingCircle"));
+		Assert.NotNull(GameObject.Find("LoadingScreen(Clone)/LoadingText"));
+	}
 }
