@@ -186,4 +186,42 @@ public class HudTests : GameTest
 		Assert.NotNull(GameObject.Find("LoadingScreen(Clone)/LoadingCircle"));
 		Assert.NotNull(GameObject.Find("LoadingScreen(Clone)/LoadingText"));
 	}
+
+	[Fact]
+	public void MinimapPlacesMarkersAroundThePlayerAndArrowsForFarUnits()
+	{
+		MinimapManager.Instance.Clear();
+		SceneKit.Make("Main Camera", typeof(Camera)).tag = "MainCamera";
+		foreach (string t in new[] { "MinimapObj", "MinimapObjRect", "MinimapObjArrow" }) SceneKit.Prefab("GUI/Templates/" + t).AddComponent<UISprite>();
+		GameObject player = SceneKit.Make("Player"), near = SceneKit.Make("Near"), far = SceneKit.Make("Far");
+		near.transform.position = new Vector3(0, 0, 110);
+		far.transform.position = new Vector3(300, 0, 0);
+		MinimapManager.Instance.AddEntity(player, -1);
+		MinimapManager.Instance.AddEntity(near, 1);
+		SceneKit.Make("HUD/Minimap/MinimapObjsAnchor");
+		SceneKit.Add<UISprite>("HUD/Minimap/MinimapGrid/Sprite").transform.parent.localScale = new Vector3(200, 200, 1);
+		SceneKit.Add<UIPanelAlpha>("HUD/Minimap/MinimapScanProxy");
+		SceneKit.Add<UIMinimap>("HUD/Minimap");
+		SceneKit.Frames(1);
+		MinimapManager.Instance.AddEntity(far, 2);
+		SceneKit.Frames(1);
+
+		Transform anchor = SceneKit.Find("HUD/Minimap/MinimapObjsAnchor").transform;
+		UISprite nearMark = null, farArrow = null;
+		foreach (UISprite s in anchor.GetComponentsInChildren<UISprite>())
+		{
+			if (s.color == Color.red) nearMark = s;
+			if (s.color == Color.green) farArrow = s;
+		}
+		Assert.Equal("MinimapObj(Clone)", nearMark.name);
+		Assert.Equal(new Vector3(0, 47.5f, 0), nearMark.transform.localPosition);
+		Assert.Equal("MinimapObjArrow(Clone)", farArrow.name);
+		Assert.Equal(new Vector3(95f, 0, 0), farArrow.transform.localPosition);
+		Assert.Equal(270f, farArrow.transform.localEulerAngles.z, 1);
+		Assert.Equal(3, anchor.GetComponentsInChildren<UISprite>().Length);	// with the player's own, at the centre
+
+		MinimapManager.Instance.RemoveEntity(near);
+		SceneKit.Frames(1);
+		Assert.Equal(2, anchor.GetComponentsInChildren<UISprite>().Length);
+	}
 }
