@@ -224,4 +224,79 @@ public class HudTests : GameTest
 		SceneKit.Frames(1);
 		Assert.Equal(2, anchor.GetComponentsInChildren<UISprite>().Length);
 	}
+
+	static UISlider Slider(string path)
+	{
+		UISlider slider = SceneKit.Add<UISlider>(path);
+		slider.foreground = SceneKit.Make(path + "/Fore", typeof(UISlicedSprite)).transform;
+		return slider;
+	}
+
+	[Fact]
+	public void HudShowsThePlayersApAndGaugesAndLocksOnAnEnemyInView()
+	{
+		SceneKit.Add<BaseStage>("Stage").enabled = false;
+		SceneKit.Add<UIRoot>("UI2D");
+		SceneKit.Add<Camera>("UI2D/Camera").orthographic = true;
+		foreach (string part in new[] { "WeaponChargeSet", "entityInfoSet", "ControlButtonsPhone", "lt", "rt", "lb", "rb", "EnemyTargets", "WarningRoot/WeaponRoot", "WarningRoot/BoosterRoot", "ButtonsRoot" })
+			SceneKit.Make("UI2D/Camera/" + part);
+		LockTarget circle = SceneKit.Add<LockTarget>("UI2D/Camera/TargetCircleSet/Circle");
+		UISlider booster = Slider("UI2D/Camera/BoosterSlider"), weapon = Slider("UI2D/Camera/WeaponSlider");
+		SceneKit.Add<UIRoot>("UI3D");
+		SceneKit.Add<Camera>("UI3D/Camera");
+		SceneKit.Make("UI3D/Camera/WeaponBtnsRoot");
+		SceneKit.Make("UI3D/Camera/WingmanInfoSet");
+		UILabel ap = SceneKit.Add<UILabel>("UI3D/Camera/AP/Label");
+		SceneKit.Prefab("GUI/Templates/EnemyTarget2", "lt", "rt", "lb", "rb");
+		GameObject info = SceneKit.Prefab("GUI/Templates/EntityInfo", "label", "PosR/APSlider");
+		info.transform.Find("label").gameObject.AddComponent<UILabel>();
+		info.transform.Find("PosR/APSlider").gameObject.AddComponent<UISlider>();
+		GameObject cam = SceneKit.Make("Main Camera", typeof(Camera), typeof(MwHUD));
+		cam.tag = "MainCamera";
+		TrembleManager.instance.mainCamera = cam.GetComponent<Camera>();
+		SceneKit.Frames(1);
+
+		GameObject enemy = SceneKit.Make("Enemy");
+		enemy.AddComponent<BoxCollider>();
+		enemy.AddComponent<MwEntityInfo>().team = 1;
+		enemy.AddComponent<MwHealth>().maxHealth = 100;
+		enemy.GetComponent<MwHealth>().curHealth = 25;
+		enemy.transform.position = new Vector3(0, 0, 50);
+		GameObject player = SceneKit.Make("Player", typeof(MwHealth), typeof(BaseWeaponController), typeof(PlayerSearchTarget), typeof(MwExcuteManager));
+		MwEntityInfo playerInfo = player.AddComponent<MwEntityInfo>();
+		playerInfo.isControlPlayer = true;
+		playerInfo.maxBoosterPower = playerInfo.curBoosterPower = 100;
+		BaseWeaponController controller = player.GetComponent<BaseWeaponController>();
+		controller.weaponSet = new BaseWeapon[0];
+		MwHealth health = player.GetComponent<MwHealth>();
+		health.curHealth = health.maxHealth = 550;
+		PlayerSearchTarget search = player.GetComponent<PlayerSearchTarget>();
+		search.sightDistance = 200;
+		search.aimingDistance = 100;
+		cam.GetComponent<MwHUD>().SetControlPlayer(player);
+		search.ChangeLockSize(0.33f);
+		SceneKit.Frames(2);
+
+		Assert.Equal("AP 550", ap.text);
+		Assert.True(circle.gameObject.activeSelf);
+		Assert.Equal(enemy.transform.GetInstanceID(), circle.targetID);
+		Assert.Equal(Vector3.zero, circle.transform.localPosition);
+		GameObject tag = SceneKit.Find("UI2D/Camera/entityInfoSet/EntityInfo(Clone)");
+		Assert.Equal("50", tag.transform.Find("label").GetComponent<UILabel>().text);
+		Assert.Equal(0.25f, tag.GetComponentInChildren<UISlider>().sliderValue);
+		Assert.NotNull(GameObject.Find("UI2D/Camera/EnemyTargets/EnemyTarget2(Clone)"));
+
+		health.OnDamage(250, Vector3.forward, -1);
+		playerInfo.UseBooster(60);
+		controller.UseWeaponEnergy(100);
+		enemy.transform.position = new Vector3(0, 0, -50);
+		SceneKit.Frames(1);
+		Assert.Equal("AP 300", ap.text);
+		Assert.Equal(0.4f, booster.sliderValue, 3);
+		Assert.InRange(weapon.sliderValue, 0f, 0.05f);
+		Assert.NotNull(SceneKit.Find("UI2D/Camera/WarningRoot/WeaponRoot").GetComponent<FlickerWidget>());
+		Assert.False(circle.gameObject.activeSelf);
+		Assert.Null(GameObject.Find("UI2D/Camera/entityInfoSet/EntityInfo(Clone)"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
 }
