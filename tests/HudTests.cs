@@ -104,10 +104,11 @@ public class HudTests : GameTest
 	}
 
 	[Fact]
-	public void FadeCoversAndBlocksTheScreenThenClearsIt()
+	public void FadeCoversAndBlocksTheScreenThenClearsItAndTheInputBlockerComesAndGoes()
 	{
 		SceneKit.Add<UIRoot>("UI Root");
 		SceneKit.Add<FadeScreen>("Fade");
+		SceneKit.Add<BlockInput>("Block");
 		SceneKit.Frames(1);
 		GameObject fade = SceneKit.Find("UI Root/CL Screen Fade");
 		UITexture tex = fade.GetComponent<UITexture>();
@@ -125,6 +126,14 @@ public class HudTests : GameTest
 		Assert.Equal(0f, tex.color.a);
 		Assert.False(fade.activeSelf);
 		Assert.Null(fade.GetComponent<BoxCollider>());
+
+		BlockInput.Enable();
+		GameObject blocker = SceneKit.Find("UI Root/Input Blocker");
+		Assert.NotNull(blocker.GetComponent<BoxCollider>());
+		BlockInput.Disable();
+		SceneKit.Frames(1);
+		Assert.False(blocker.activeSelf);
+		Assert.Null(blocker.GetComponent<BoxCollider>());
 	}
 
 	[Fact]
@@ -298,5 +307,62 @@ public class HudTests : GameTest
 		Assert.False(circle.gameObject.activeSelf);
 		Assert.Null(GameObject.Find("UI2D/Camera/entityInfoSet/EntityInfo(Clone)"));
 		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void DialogsStackByPortraitReuseTheirSlotAndLeaveAfterTheirTime()
+	{
+		SceneKit.Add<InGameDialog>("HUD/Dialogs");
+		GameObject dialog = SceneKit.Prefab("GUI/Templates/Dialog", "DialogFrame", "DialogText", "DialogPortrait");
+		dialog.AddComponent<UIPanelAlphaEx>();
+		dialog.transform.Find("DialogFrame").gameObject.AddComponent<UISlicedSprite>();
+		dialog.transform.Find("DialogFrame").localScale = new Vector3(400, 100, 1);
+		dialog.transform.Find("DialogText").gameObject.AddComponent<UILabel>();
+		dialog.transform.Find("DialogPortrait").gameObject.AddComponent<UITexture>();
+		Transform dialogs = SceneKit.Find("HUD/Dialogs").transform;
+		UILabel Text(int i) => dialogs.GetChild(i).Find("DialogText").GetComponent<UILabel>();
+
+		InGameDialog.Instance.ShowText("Move to the gate", 0, InGameDialog.PORTRAIT_TYPE.OPERATOR);
+		InGameDialog.Instance.ShowText("You are surrounded", 1, InGameDialog.PORTRAIT_TYPE.ENEMY1);
+		SceneKit.Seconds(1.5f);
+		Assert.Equal(2, dialogs.childCount);
+		Assert.Equal("Move to the gate", Text(0).text);
+		Assert.Equal(238f, dialogs.GetChild(0).localPosition.y, 1);
+		Assert.Equal(128f, dialogs.GetChild(1).localPosition.y, 1);
+		Assert.Equal(new Color(0.890f, 0.388f, 0.325f), dialogs.GetChild(1).Find("DialogFrame").GetComponent<UISlicedSprite>().color);
+
+		InGameDialog.Instance.ShowText("Hurry", 0, InGameDialog.PORTRAIT_TYPE.OPERATOR);
+		SceneKit.Seconds(1.5f);
+		Assert.Equal(1, dialogs.childCount);
+		Assert.Equal("Hurry", Text(0).text);
+		InGameDialog.Instance.ShowText("On my way", 0, InGameDialog.PORTRAIT_TYPE.PLAYER);
+		Assert.Equal(128f + 20f, dialogs.GetChild(1).localPosition.y, 1);	// the freed second slot, floating in from 20 above
+	}
+
+	[Fact]
+	public void NameTagFollowsItsUnitOnScreenAndGoesWithIt()
+	{
+		SceneKit.Make("Main Camera", typeof(Camera)).tag = "MainCamera";
+		SceneKit.Add<UIRoot>("UI Root");
+		SceneKit.Add<Camera>("UI Root/Camera").orthographic = true;
+		GameObject hud = SceneKit.Make("UI Root/Camera/HUDPanel");
+		GameObject tag = SceneKit.Prefab("GUI/Templates/NameTag", "Label1", "Label2");
+		tag.AddComponent<NameTag>();
+		tag.transform.Find("Label1").gameObject.AddComponent<UILabel>();
+		tag.transform.Find("Label2").gameObject.AddComponent<UILabel>();
+		NameTagSetter unit = SceneKit.Add<NameTagSetter>("Wingman");
+		unit.transform.position = new Vector3(0, 0, 20);
+
+		unit.Add("Kai");
+		SceneKit.Frames(1);
+		Transform shown = hud.transform.Find("NameTag(Clone)");
+		Assert.Equal("Kai", shown.Find("Label2").GetComponent<UILabel>().text);
+		Assert.Equal(Vector3.zero, shown.localPosition);
+		unit.transform.position = new Vector3(0, 0, -20);
+		SceneKit.Frames(1);
+		Assert.Equal(new Vector3(-10000, -10000, 0), shown.localPosition);
+		UnityEngine.Object.Destroy(unit.gameObject);
+		SceneKit.Frames(1);
+		Assert.Null(hud.transform.Find("NameTag(Clone)"));
 	}
 }

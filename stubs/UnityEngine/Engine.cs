@@ -307,7 +307,8 @@ namespace UnityEngine
 			NavMeshAgent.TickAll(Time.deltaTime);
 			RunPhase("LateUpdate");
 			Coroutines.Resume(Coroutines.Phase.EndOfFrame);
-			foreach (Object obj in sDestroyQueue.ToArray()) DestroyNow(obj);
+			// objects destroyed from OnDestroy go in the same flush
+			for (int i = 0; i < sDestroyQueue.Count; i++) DestroyNow(sDestroyQueue[i]);
 			sDestroyQueue.Clear();
 			RunLoads();
 		}
