@@ -128,4 +128,56 @@ public class UtilTests : GameTest
 		Assert.True(shield == null || !shield.activeSelf);
 		Assert.Empty(EngineHost.Exceptions);
 	}
+
+	[Fact]
+	public void BeamDefenseFiresAClipOfThreeThenWaitsForTheClipToCharge()
+	{
+		World();
+		BeamDefenseUtil util = MechWith<BeamDefenseUtil>(out GameObject mech, "fire");
+		util.defenseBullet = EngineHost.NewPrefab("DefenseBullet");
+		util.defenseBullet.AddComponent<DefenseProjectile>();
+		var missiles = new List<MissileProjectile>();
+		for (int i = 0; i < 5; i++)
+		{
+			missiles.Add(Shot<MissileProjectile>(new Vector3(i - 2, 0, 30), mech.transform, 0.5f, BaseProjectile.Type.EXPLOSION));
+			mech.GetComponent<MwEntityInfo>().projectileList.Add(missiles[i].transform);
+		}
+		int Killed() => missiles.FindAll(m => m.alreadyKilled).Count;
+
+		SceneKit.Seconds(3.5f);
+		Assert.Equal(3, Killed());
+		SceneKit.Seconds(2f);
+		Assert.Equal(3, Killed());
+		SceneKit.Seconds(1f);
+		Assert.Equal(4, Killed());
+	}
+
+	[Fact]
+	public void UtilManagerShootsAtMissilesComingFromTheFrontAndDropsShieldsOnE()
+	{
+		World();
+		GameObject mech = SceneKit.Make("Mech");
+		mech.AddComponent<BaseMotor>().facingDirection = Vector3.forward;
+		SceneKit.Make("Mech/DefenseModule/fire");
+		UtilPartManager manager = mech.AddComponent<UtilPartManager>();
+		manager.defenseBullet = EngineHost.NewPrefab("DefenseBullet");
+		manager.defenseBullet.AddComponent<DefenseProjectile>();
+		manager.floatingShield = SceneKit.Prefab("FloatingShield", "Mesh");
+		manager.floatingShield.transform.Find("Mesh").gameObject.AddComponent<BoxCollider>();
+		manager.floatingShield.AddComponent<Rigidbody>();
+		manager.floatingShield.AddComponent<MwHealth>();
+		manager.floatingShield.AddComponent<FloatingShield>();
+		MissileProjectile front = Shot<MissileProjectile>(new Vector3(0, 0, 20), mech.transform, 5, BaseProjectile.Type.EXPLOSION);
+		MissileProjectile behind = Shot<MissileProjectile>(new Vector3(0, 0, -20), mech.transform, 5, BaseProjectile.Type.EXPLOSION);
+
+		EngineHost.SetKey("e", true);
+		SceneKit.Frames(1);
+		EngineHost.SetKey("e", false);
+		SceneKit.Seconds(1f);
+
+		Assert.True(front.alreadyKilled);
+		Assert.False(behind.alreadyKilled);
+		Assert.Equal(6, System.Array.FindAll(Object.FindObjectsOfType(typeof(FloatingShield)), s => s.name == "FloatingShield(Clone)").Length);
+		Assert.Empty(EngineHost.Exceptions);
+	}
 }
