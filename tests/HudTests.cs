@@ -234,37 +234,15 @@ public class HudTests : GameTest
 		Assert.Equal(2, anchor.GetComponentsInChildren<UISprite>().Length);
 	}
 
-	static UISlider Slider(string path)
-	{
-		UISlider slider = SceneKit.Add<UISlider>(path);
-		slider.foreground = SceneKit.Make(path + "/Fore", typeof(UISlicedSprite)).transform;
-		return slider;
-	}
-
 	[Fact]
 	public void HudShowsThePlayersApAndGaugesAndLocksOnAnEnemyInView()
 	{
-		SceneKit.Add<BaseStage>("Stage").enabled = false;
-		SceneKit.Add<UIRoot>("UI2D");
-		SceneKit.Add<Camera>("UI2D/Camera").orthographic = true;
-		foreach (string part in new[] { "WeaponChargeSet", "entityInfoSet", "ControlButtonsPhone", "lt", "rt", "lb", "rb", "EnemyTargets", "WarningRoot/WeaponRoot", "WarningRoot/BoosterRoot", "ButtonsRoot" })
-			SceneKit.Make("UI2D/Camera/" + part);
-		LockTarget circle = SceneKit.Add<LockTarget>("UI2D/Camera/TargetCircleSet/Circle");
-		UISlider booster = Slider("UI2D/Camera/BoosterSlider"), weapon = Slider("UI2D/Camera/WeaponSlider");
-		SceneKit.Add<UIRoot>("UI3D");
-		SceneKit.Add<Camera>("UI3D/Camera");
-		SceneKit.Make("UI3D/Camera/WeaponBtnsRoot");
-		SceneKit.Make("UI3D/Camera/WingmanInfoSet");
-		UILabel ap = SceneKit.Add<UILabel>("UI3D/Camera/AP/Label");
-		SceneKit.Prefab("GUI/Templates/EnemyTarget2", "lt", "rt", "lb", "rb");
-		GameObject info = SceneKit.Prefab("GUI/Templates/EntityInfo", "label", "PosR/APSlider");
-		info.transform.Find("label").gameObject.AddComponent<UILabel>();
-		info.transform.Find("PosR/APSlider").gameObject.AddComponent<UISlider>();
-		GameObject cam = SceneKit.Make("Main Camera", typeof(Camera), typeof(MwHUD));
-		cam.tag = "MainCamera";
-		TrembleManager.instance.mainCamera = cam.GetComponent<Camera>();
+		HudKit.Scene();
+		UILabel ap = SceneKit.Find("UI3D/Camera/AP/Label").GetComponent<UILabel>();
+		LockTarget circle = GameObject.Find("UI2D/Camera/TargetCircleSet/Circle").GetComponent<LockTarget>();
+		UISlider booster = SceneKit.Find("UI2D/Camera/BoosterSlider").GetComponent<UISlider>(), weapon = SceneKit.Find("UI2D/Camera/WeaponSlider").GetComponent<UISlider>();
+		GameObject cam = SceneKit.Find("Main Camera");
 		SceneKit.Frames(1);
-
 		GameObject enemy = SceneKit.Make("Enemy");
 		enemy.AddComponent<BoxCollider>();
 		enemy.AddComponent<MwEntityInfo>().team = 1;
@@ -364,5 +342,40 @@ public class HudTests : GameTest
 		UnityEngine.Object.Destroy(unit.gameObject);
 		SceneKit.Frames(1);
 		Assert.Null(hud.transform.Find("NameTag(Clone)"));
+	}
+}
+
+// The in-game HUD as the stage scene holds it: the 2D and 3D UI roots, the templates, and the main camera with MwHUD.
+internal static class HudKit
+{
+	static UISlider Slider(string path)
+	{
+		UISlider slider = SceneKit.Add<UISlider>(path);
+		slider.foreground = SceneKit.Make(path + "/Fore", typeof(UISlicedSprite)).transform;
+		return slider;
+	}
+
+	public static void Scene()
+	{
+		SceneKit.Add<BaseStage>("Stage").enabled = false;
+		SceneKit.Add<UIRoot>("UI2D");
+		SceneKit.Add<Camera>("UI2D/Camera").orthographic = true;
+		foreach (string part in new[] { "WeaponChargeSet", "entityInfoSet", "ControlButtonsPhone", "lt", "rt", "lb", "rb", "EnemyTargets", "WarningRoot/WeaponRoot", "WarningRoot/BoosterRoot", "ButtonsRoot" })
+			SceneKit.Make("UI2D/Camera/" + part);
+		SceneKit.Add<LockTarget>("UI2D/Camera/TargetCircleSet/Circle");
+		Slider("UI2D/Camera/BoosterSlider");
+		Slider("UI2D/Camera/WeaponSlider");
+		SceneKit.Add<UIRoot>("UI3D");
+		SceneKit.Add<Camera>("UI3D/Camera");
+		SceneKit.Make("UI3D/Camera/WeaponBtnsRoot");
+		SceneKit.Make("UI3D/Camera/WingmanInfoSet");
+		SceneKit.Add<UILabel>("UI3D/Camera/AP/Label");
+		SceneKit.Prefab("GUI/Templates/EnemyTarget2", "lt", "rt", "lb", "rb");
+		GameObject info = SceneKit.Prefab("GUI/Templates/EntityInfo", "label", "PosR/APSlider");
+		info.transform.Find("label").gameObject.AddComponent<UILabel>();
+		info.transform.Find("PosR/APSlider").gameObject.AddComponent<UISlider>();
+		GameObject cam = SceneKit.Make("Main Camera", typeof(Camera), typeof(MwHUD));
+		cam.tag = "MainCamera";
+		TrembleManager.instance.mainCamera = cam.GetComponent<Camera>();
 	}
 }

@@ -237,4 +237,27 @@ public class SpawnTests : GameTest
 		Assert.True(a.transform.position.y < 27.01f);
 		Assert.Equal(new Vector3(3, 37, 0), b.transform.position);
 	}
+
+	[Fact]
+	public void CreatePlayerFitsTheCockpitAndTakesItsSearchRangesFromTheFcs()
+	{
+		MechKit.Register();
+		MechKit.Part("parts/cockpit/cockpitChallenger", null);
+		HudKit.Scene();
+		SceneKit.Frames(1);
+		FCSPartInfo fcs = ItemManager.Instance.fcsSet.dataSet[2];
+
+		GameObject player = EntityFactory.CreatePlayer("Pilot", 31, 31, 3, 2, new List<int> { 4 }, null, Vector3.zero, Quaternion.identity);
+
+		MwEntityInfo info = player.GetComponent<MwEntityInfo>();
+		Assert.True(info.isControlPlayer);
+		Assert.False(info.isWingman);
+		Assert.Equal(0, info.team);
+		Assert.NotNull(player.transform.Find("high/cockpitChallenger(Clone)"));
+		PlayerSearchTarget search = player.GetComponent<PlayerSearchTarget>();
+		Assert.Equal(fcs.searchRange, search.sightDistance);
+		Assert.Equal(fcs.aimingRange, search.aimingDistance);
+		Assert.Equal("AssultRifle(Clone)", Assert.Single(player.GetComponent<BaseWeaponController>().weaponSet).name);
+		Assert.Empty(EngineHost.Exceptions);
+	}
 }
