@@ -343,7 +343,46 @@ public class HudTests : GameTest
 		SceneKit.Frames(1);
 		Assert.Null(hud.transform.Find("NameTag(Clone)"));
 	}
+
+	[Fact]
+	public void WeaponButtonsAndChargeCirclesFollowThePlayersWeaponsAndAClickTogglesOne()
+	{
+		HudKit.Scene();
+		for (int i = 1; i <= 3; i++)
+		{
+			SceneKit.Add<UILabel>("UI3D/Camera/WeaponBtnsRoot/Slot" + i + "/BtnWeapon" + i + "/Label");
+			SceneKit.Add<UISlicedSprite>("UI3D/Camera/WeaponBtnsRoot/Slot" + i + "/BtnWeapon" + i + "/Background");
+			SceneKit.Make("UI2D/Camera/WeaponChargeSet/Circle" + i, typeof(BuildCircleMesh), typeof(WeaponChargeCircle));
+		}
+		SceneKit.Frames(1);
+		GameObject player = SceneKit.Make("Player", typeof(MwHealth), typeof(MwEntityInfo), typeof(BaseWeaponController), typeof(PlayerSearchTarget));
+		BaseWeapon gun = SceneKit.Add<BaseWeapon>("Player/Gun"), rocket = SceneKit.Add<BaseWeapon>("Player/Rocket");
+		gun.weaponName = "MG M01";
+		rocket.weaponName = "Rocket";
+		player.GetComponent<BaseWeaponController>().weaponSet = new[] { gun, rocket };
+
+		SceneKit.Find("Main Camera").GetComponent<MwHUD>().SetControlPlayer(player);
+		SceneKit.Frames(1);
+		Assert.Equal("MG M01", SceneKit.Find("UI3D/Camera/WeaponBtnsRoot/Slot1/BtnWeapon1/Label").GetComponent<UILabel>().text);
+		Assert.Equal("Rocket", SceneKit.Find("UI3D/Camera/WeaponBtnsRoot/Slot2/BtnWeapon2/Label").GetComponent<UILabel>().text);
+		Assert.Null(GameObject.Find("UI3D/Camera/WeaponBtnsRoot/Slot3/BtnWeapon3"));
+		Assert.Same(rocket, SceneKit.Find("UI2D/Camera/WeaponChargeSet/Circle2").GetComponent<WeaponChargeCircle>().weapon);
+		Assert.Null(GameObject.Find("UI2D/Camera/WeaponChargeSet/Circle3"));
+
+		GameObject button = SceneKit.Find("UI3D/Camera/WeaponBtnsRoot/Slot2/BtnWeapon2");
+		SceneKit.Click(button);
+		SceneKit.Frames(2);
+		Assert.True(rocket.IsSelected);
+		Assert.False(gun.IsSelected);
+		Assert.Equal(new Color(0f, 0.349f, 0.588f), button.transform.Find("Background").GetComponent<UISlicedSprite>().color);
+		SceneKit.Click(button);
+		SceneKit.Frames(2);
+		Assert.False(rocket.IsSelected);
+		Assert.Equal(new Color(0.894f, 0.392f, 0.188f), button.transform.Find("Background").GetComponent<UISlicedSprite>().color);
+		Assert.Empty(EngineHost.Exceptions);
+	}
 }
+
 
 // The in-game HUD as the stage scene holds it: the 2D and 3D UI roots, the templates, and the main camera with MwHUD.
 internal static class HudKit
