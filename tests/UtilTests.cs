@@ -180,4 +180,36 @@ public class UtilTests : GameTest
 		Assert.Equal(6, System.Array.FindAll(Object.FindObjectsOfType(typeof(FloatingShield)), s => s.name == "FloatingShield(Clone)").Length);
 		Assert.Empty(EngineHost.Exceptions);
 	}
+
+	[Fact]
+	public void RegionWallDefenseCoversTeamMatesButNotOtherTeams()
+	{
+		World();
+		WallDefenseUtil util = MechWith<WallDefenseUtil>(out GameObject mech, "fire");
+		util.regionDefense = true;
+		util.defenseBullet = EngineHost.NewPrefab("Wall");
+		util.defenseBullet.AddComponent<BeamShield>();
+		util.defenseBullet.AddComponent<BoxCollider>().size = new Vector3(8, 8, 0.5f);
+		util.defenseBullet.layer = 19;
+		MwHealth Unit(string name, int team, float x)
+		{
+			GameObject u = SceneKit.Make(name);
+			MwEntityInfo info = u.AddComponent<MwEntityInfo>();
+			info.team = team;
+			info.projectileList = new List<Transform>();
+			u.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
+			u.layer = 19;
+			u.transform.position = new Vector3(x, 0, 0);
+			return u.AddComponent<MwHealth>();
+		}
+		MwHealth mate = Unit("Mate", 0, 5), other = Unit("Other", 1, -5);
+		Shot<simpleProjectile>(new Vector3(5, 0, 34), mate.transform, 15, BaseProjectile.Type.BEAM);
+		Shot<simpleProjectile>(new Vector3(-5, 0, 34), other.transform, 15, BaseProjectile.Type.BEAM);
+
+		SceneKit.Seconds(3f);
+
+		Assert.Equal(mate.maxHealth, mate.curHealth);
+		Assert.True(other.curHealth < other.maxHealth);
+		Assert.Empty(EngineHost.Exceptions);
+	}
 }
