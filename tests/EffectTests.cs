@@ -73,15 +73,16 @@ public class EffectTests : GameTest
 	}
 
 	[Fact]
-	public void FootStampRaisesDustFromTheGroundMaterialButNotAtLowQuality()
+	public void FootStampRaisesDustAndTheControlledWalkerAlsoHearsAndFeelsIt()
 	{
 		Effects(false);
+		SceneKit.Make("Main Camera", typeof(Camera)).tag = "MainCamera";
 		SpawnPool pool = SceneKit.Add<SpawnPool>("Effect");
 		Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(20, 1, 20)).collider.sharedMaterial = metal;
-		SceneKit.Add<MwEntityInfo>("Mech");
+		MwEntityInfo info = SceneKit.Add<MwEntityInfo>("Mech");
 		SceneKit.Make("Mech/low/foot_l").transform.position = new Vector3(0, 0.5f, 0);
 		MwFootStamp stamp = SceneKit.Add<MwFootStamp>("Mech/low");
-		SceneKit.Make("Mech/low").AddComponent<Animation>();
+		stamp.gameObject.AddComponent<Animation>()["walk"].weight = 1;
 		stamp.leftFoot = stamp.transform.Find("foot_l");
 		SceneKit.Frames(1);
 
@@ -89,10 +90,19 @@ public class EffectTests : GameTest
 		Assert.Equal(1, pool.Count);
 		Assert.Equal("HighMetal0(Clone)", pool[0].name);
 		Assert.Equal(Vector3.zero, pool[0].position);
+		Assert.False(AudioController.IsPlaying("HighMetal0"));
+
+		info.isControlPlayer = true;
+		stamp.gameObject.SendMessage("OnLeftFootStamp");
+		SceneKit.Frames(1);
+		Assert.Equal(2, pool.Count);
+		Assert.True(AudioController.IsPlaying("HighMetal0"));
+		Assert.NotEqual(Vector3.zero, TrembleManager.instance.translateResult);
 
 		MaterialImpactManager.Instance.currentQuality = EffQuality.Low;
 		stamp.gameObject.SendMessage("OnLeftFootStamp");
-		Assert.Equal(1, pool.Count);
+		Assert.Equal(2, pool.Count);
+		Assert.True(AudioController.IsPlaying("footStep"));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

@@ -45,6 +45,11 @@ public class HudTests : GameTest
 		Assert.Null(missions.FindItemByIndex(2));
 		Assert.Equal(1, missions.MissionCount);
 		Assert.Equal(-24f, tanks.transform.localPosition.y, 2);
+
+		missions.Hide();
+		SceneKit.Seconds(1f);
+		Assert.Null(missions.FindItemByIndex(1));
+		Assert.Equal(1, missions.MissionCount);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
