@@ -31,20 +31,20 @@ public class UtilTests : GameTest
 		m.currentQuality = EffQuality.High;
 		m.testArr = new int[0];
 		var empty = new MaterialImpactAtom[0];
-		m.materialArray = new[] { new MaterialImpact { physMaterial = (PhysicMaterial)System.Activator.CreateInstance(typeof(PhysicMaterial), true), kineticProjectile = empty, explosionProjectile = empty, beamProjectile = empty, footStamp = empty, mechDestroy = empty } };
+		m.materialArray = new[] { new MaterialImpact { physMaterial = EffectTests.Mat("Default"), kineticProjectile = empty, explosionProjectile = empty, beamProjectile = empty, footStamp = empty, mechDestroy = empty } };
 		Object.Instantiate(mim);
 	}
 
 	// A mech facing +z at the origin, its util made from a prefab holding T and set up on it as MwEntityInfo.Init does.
 	static T MechWith<T>(out GameObject mech, params string[] utilChildren) where T : BaseUtilPart
 	{
-		mech = SceneKit.Make("Mech/WallDefenseModule");
-		mech = mech.transform.parent.gameObject;
+		SceneKit.Make("Mech/WallDefenseModule");
+		SceneKit.Make("Mech/DefenseModule");
+		mech = SceneKit.Make("Mech");
 		MwEntityInfo info = mech.AddComponent<MwEntityInfo>();
 		info.projectileList = new List<Transform>();
 		mech.AddComponent<MwHealth>();
 		mech.AddComponent<BaseMotor>().facingDirection = Vector3.forward;
-		SceneKit.Make("Mech/DefenseModule");
 		GameObject prefab = SceneKit.Prefab("parts/util/" + typeof(T).Name, utilChildren);
 		prefab.AddComponent<T>();
 		T util = ((GameObject)Object.Instantiate(prefab)).GetComponent<T>();
