@@ -260,4 +260,22 @@ public class SpawnTests : GameTest
 		Assert.Equal("AssultRifle(Clone)", Assert.Single(player.GetComponent<BaseWeaponController>().weaponSet).name);
 		Assert.Empty(EngineHost.Exceptions);
 	}
+
+	[Fact]
+	public void AMachineMountsOneUtilPerCategoryAndReplacesOnlyWhenAsked()
+	{
+		SaveData.Instance.Load();
+		int Util(int index)
+		{
+			ItemManager.Instance.AddItemToShopList(SItemData.PART_TYPE.UTIL, index);
+			return SaveData.Instance.AddItemToInventory(SItemData.PART_TYPE.UTIL, index);
+		}
+		int charger = Util(30), booster = Util(40), armor = Util(20);
+
+		Assert.Equal(SaveData.ITEM_ERROR_CODE.SUCCESS, SaveData.Instance.MountItem(charger));
+		Assert.Equal(SaveData.ITEM_ERROR_CODE.ALREADY_MOUNTED_SAME_TYPE_UTIL_PART, SaveData.Instance.MountItem(booster));
+		Assert.Equal(SaveData.ITEM_ERROR_CODE.SUCCESS, SaveData.Instance.MountItem(armor));
+		Assert.Equal(SaveData.ITEM_ERROR_CODE.SUCCESS, SaveData.Instance.MountItem(booster, -1, true));
+		Assert.Equal(new List<int> { booster, armor }, SaveData.Instance.CurMachine.listUtilIndices);
+	}
 }
