@@ -76,5 +76,10 @@ namespace UnityEngine
 		public static void SetKey(string key, bool down) { Input.SetKey(key, down); }
 		public static void SetAxis(string axis, float value) { Input.SetAxis(axis, value); }
 		public static void SetMousePosition(Vector3 position) { Input.SetMousePosition(position); }
+		// The touches on the screen from now on (none when called without any): finger id, phase, movement since the last frame.
+		public static void SetTouches(params (int fingerId, TouchPhase phase, Vector2 delta)[] touches)
+		{
+			Input.SetTouches(Array.ConvertAll(touches, t => new Touch(t.fingerId, t.phase, Vector2.zero, t.delta)));
+		}
 	}
 }

@@ -17,7 +17,7 @@ namespace UnityEngine
 	{
 		internal static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 		static readonly Dictionary<string, Object> sPlaceholders = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
-		static readonly string[] sArtTypes = { "Texture2D", "Texture", "AudioClip", "Material", "Shader", "Font", "UIFont", "UIAtlas" };
+		static readonly string[] sArtTypes = { "Texture2D", "Texture", "AudioClip", "PhysicMaterial", "Material", "Shader", "Font", "UIFont", "UIAtlas" };
 
 		static string Clean(string path) { return path.Replace('\\', '/').Trim('/'); }
 

@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// A bare stage (its script with the cameras, the camera node, the effect table and the "Projectiles" and
+// "Effect" pools) and mechs built as the factory assembles them. Shared by the combat test classes.
+public abstract class MechTest : GameTest
+{
+	protected GameObject HitFx, DeathFx;
+
+	protected static PhysicMaterial Metal { get { return (PhysicMaterial)Resources.Load("Physics/Metal", typeof(PhysicMaterial)); } }
+
+	protected void LoadStage(EffQuality quality = EffQuality.High)
+	{
+		HitFx = EngineHost.NewPrefab("HitFx");
+		DeathFx = EngineHost.NewPrefab("DeathFx");
+		SaveData.Instance.CurDifficultyLevel = 1;
+		CommonData.Instance.StageMode = CommonData.STAGE_TYPE.CAMPAIGN;
+		EngineHost.SceneBuilders["BaseStage"] = () =>
+		{
+			SceneKit.Add<Camera>("Main Camera").gameObject.tag = "MainCamera";
+			SceneKit.Add<Camera>("PathCamera");
+			SceneKit.Add<TrembleManager>("DummyCameraNode");
+			SceneKit.Make("UI Root", typeof(UIRoot));
+			SceneKit.Add<Camera>("UI Root/Camera").orthographic = true;
+			SceneKit.Make("UI Root/Camera/HUDPanel");
+			SceneKit.Add<SpawnPool>("Projectiles");
+			SceneKit.Add<SpawnPool>("Effect");
+			SceneKit.Make("Ground", typeof(BoxCollider)).layer = 19;
+			SceneKit.Find("Ground").GetComponent<BoxCollider>().size = new Vector3(1000f, 1f, 1000f);
+			SceneKit.Find("Ground").transform.position = new Vector3(0f, -0.5f, 0f);
+			GameObject go = new GameObject("MaterialImpactManager");
+			go.SetActive(false);
+			var table = go.AddComponent<MaterialImpactManager>();
+			table.autoDetect = false;
+			table.currentQuality = quality;
+			table.testArr = new int[0];
+			MaterialImpactAtom[] hit = { new MaterialImpactAtom { data = new[] { new MaterialImpactClip { effect = HitFx } } } };
+			MaterialImpactAtom[] death = { new MaterialImpactAtom { data = new[] { new MaterialImpactClip { effect = DeathFx } } } };
+			table.materialArray = table.materialArrayMid = table.materialArrayLow = new[] { new MaterialImpact {
+				physMaterial = Metal, kineticProjectile = hit, explosionProjectile = hit, beamProjectile = hit, footStamp = hit, mechDestroy = death } };
+			go.SetActive(true);
+		};
+		EngineHost.LoadScene("BaseStage");
+		SceneKit.Frames(1);
+	}
+
+	// An inactive mech: root (character controller, motor, entity info, health and the given parts) with
+	// "low/high_joint" and "high/top_point"; the caller sets it up and activates it.
+	protected static GameObject Mech(string name, Vector3 pos, params Type[] parts)
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		go.transform.position = pos;
+		go.layer = 22;
+		GameObject low = Child(go, "low", 0f), high = Child(go, "high", 1.5f);
+		Child(low, "high_joint", 1.5f);
+		Child(high, "top_point", 3f);
+		go.AddComponent<CharacterController>();
+		var motor = go.AddComponent<MechMotor>();
+		motor.lowPart = low;
+		motor.highPart = high;
+		go.AddComponent<MwEntityInfo>().projectileList = new List<Transform>();
+		go.AddComponent<MwHealth>();
+		foreach (Type t in parts) go.AddComponent(t);
+		return go;
+	}
+
+	protected static GameObject Child(GameObject parent, string name, float y)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		go.transform.localPosition = new Vector3(0f, y, 0f);
+		return go;
+	}
+
+	// The part tables' rows: lower part of the given AP, upper part of 20 AP, power and fire control.
+	protected static void Init(GameObject mech, int team, bool player, float lowAp = 30f, float boost = 100f)
+	{
+		mech.GetComponent<MwEntityInfo>().Init(team, player, false,
+			new LowPartInfo("L", 100, 100, 5f, 50f, 500f, lowAp, false, "L", ""),
+			new HighPartInfo("H", 100, 100, 2, 1, 20f, "H", "", ""),
+			new PowerPartInfo("P", 100, 100, boost, 40f, 2f, 100f, 5f, "", ""),
+			new FCSPartInfo("F", 100, 100, 150f, 100f, 0.5f, "", ""));
+	}
+
+	// A bot: the AI parts on a mech of team 1, set up from the tables and active.
+	protected static GameObject Bot(string name, Vector3 pos, Action<GameObject> setup = null)
+	{
+		GameObject bot = Mech(name, pos, typeof(NavMeshAgent), typeof(NavController), typeof(AISearchTarget), typeof(AIWeaponController), typeof(MechAI));
+		Init(bot, 1, false);
+		setup?.Invoke(bot);
+		bot.SetActive(true);
+		return bot;
+	}
+}
+
+public class DamageTests : MechTest
+{
+	// The player, tagged so the stage knows it, with no HUD on the main camera.
+	GameObject Player()
+	{
+		GameObject p = Mech("Player", new Vector3(0f, 0f, -40f));
+		p.GetComponent<MwEntityInfo>().isControlPlayer = true;
+		p.SetActive(true);
+		BaseStage.instance.ControlPlayer = p;
+		return p;
+	}
+
+	GameObject Enemy(Vector3 pos, int team = 1)
+	{
+		GameObject e = Mech("Enemy", pos, typeof(AISearchTarget), typeof(RewardIndicatorSetter));
+		Init(e, team, false);
+		MwHealth h = e.GetComponent<MwHealth>();
+		h.deadReceiveObj = BaseStage.instance.gameObject;
+		h.minDeathDelay = h.maxDeathDelay = 1f;
+		e.SetActive(true);
+		return e;
+	}
+
+	[Fact]
+	public void APlayersKillHidesTheUnitAfterItsDelayPaysTheRewardsAndCountsTheDestroy()
+	{
+		LoadStage();
+		SceneKit.Prefab("GUI/Templates/RewardIndicator");
+		GameObject player = Player();
+		GameObject enemy = Enemy(Vector3.zero);
+		MwHealth hp = enemy.GetComponent<MwHealth>();
+		Assert.Equal(50f, hp.maxHealth);
+		int destroyed = SaveData.Instance.DestroyCount;
+
+		hp.OnDamage(30f, Vector3.forward, player.transform.GetInstanceID());
+		Assert.Equal(20f, hp.curHealth);
+		hp.OnDamage(45f, Vector3.forward, player.transform.GetInstanceID());
+		Assert.Equal(0f, hp.curHealth);
+		SceneKit.Seconds(0.9f);
+		Assert.True(enemy.activeSelf);
+
+		SceneKit.Seconds(0.2f);
+		Assert.False(enemy.activeSelf);
+		Assert.Equal(20, BaseStage.instance.destroyRewardGold);
+		Assert.Equal(10, BaseStage.instance.destroyRewardExp);
+		Assert.Equal(destroyed + 1, SaveData.Instance.DestroyCount);
+		Assert.Equal(1, SceneKit.Find("HUDPanel").transform.childCount);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+}
