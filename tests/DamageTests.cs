@@ -46,13 +46,13 @@ public abstract class MechTest : GameTest
 		SceneKit.Frames(1);
 	}
 
-	// An inactive mech: root (character controller, motor, entity info, health and the given parts) with
+	// An inactive mech standing at pos (its controller's feet there): root (character controller, motor, entity info, health and the given parts) with
 	// "low/high_joint" and "high/top_point"; the caller sets it up and activates it.
 	protected static GameObject Mech(string name, Vector3 pos, params Type[] parts)
 	{
 		var go = new GameObject(name);
 		go.SetActive(false);
-		go.transform.position = pos;
+		go.transform.position = pos + Vector3.up;
 		go.layer = 22;
 		GameObject low = Child(go, "low", 0f), high = Child(go, "high", 1.5f);
 		Child(low, "high_joint", 1.5f);
@@ -61,7 +61,9 @@ public abstract class MechTest : GameTest
 		var motor = go.AddComponent<MechMotor>();
 		motor.lowPart = low;
 		motor.highPart = high;
-		go.AddComponent<MwEntityInfo>().projectileList = new List<Transform>();
+		MwEntityInfo info = go.AddComponent<MwEntityInfo>();
+		info.projectileList = new List<Transform>();
+		info.startGimicList = new List<StartGimic>();
 		go.AddComponent<MwHealth>();
 		foreach (Type t in parts) go.AddComponent(t);
 		return go;
