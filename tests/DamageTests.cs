@@ -92,6 +92,7 @@ public abstract class MechTest : GameTest
 	{
 		GameObject bot = Mech(name, pos, typeof(NavMeshAgent), typeof(NavController), typeof(AISearchTarget), typeof(AIWeaponController), typeof(MechAI));
 		Init(bot, 1, false);
+		bot.GetComponent<BaseWeaponController>().weaponSet = new BaseWeapon[0];
 		setup?.Invoke(bot);
 		bot.SetActive(true);
 		return bot;

@@ -1,0 +1,126 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class AITests : MechTest
+{
+	// The player's mech (team 0) where the bots can see it.
+	static GameObject Player(Vector3 pos)
+	{
+		GameObject p = Mech("Player", pos);
+		p.GetComponent<MwEntityInfo>().isControlPlayer = true;
+		p.SetActive(true);
+		return p;
+	}
+
+	// A bot as the spawners set it up: move type, route or boss, and its agent's stopping distance.
+	static MechAI Bot(Vector3 pos, MechAI.MoveAction move = MechAI.MoveAction.None, Transform route = null, Transform boss = null, float combatRange = 1f)
+	{
+		MechAI ai = null;
+		Bot("Bot", pos, b =>
+		{
+			b.GetComponent<NavMeshAgent>().stoppingDistance = 2f;
+			ai = b.GetComponent<MechAI>();
+			ai.moveType = move;
+			ai.patrolRoute = route;
+			ai.boss = boss;
+			ai.combatRangeRatio = combatRange;
+		});
+		return ai;
+	}
+
+	static Transform Route(params Vector3[] points)
+	{
+		var route = new GameObject("Route");
+		for (int i = 0; i < points.Length; i++) Child(route, "P" + i, 0f).transform.position = points[i];
+		return route.transform;
+	}
+
+	// The patrol points the bot heads for, each time it takes a new one, over the given seconds.
+	static List<int> Walk(MechAI ai, float seconds)
+	{
+		var seen = new List<int> { ai.curPatrolIndex };
+		for (int i = 0; i < seconds * 30; i++)
+		{
+			SceneKit.Frames(1);
+			if (ai.curPatrolIndex != seen[seen.Count - 1]) seen.Add(ai.curPatrolIndex);
+		}
+		return seen;
+	}
+
+	[Fact]
+	public void AnIdleBotGoesToBattleWhenItsSearcherSeesThePlayer()
+	{
+		LoadStage();
+		GameObject player = Player(new Vector3(0f, 0f, 200f));
+		MechAI ai = Bot(Vector3.zero, combatRange: 0.1f);
+		SceneKit.Seconds(2f);
+		Assert.Null(ai.searcher.GetTarget());
+		Assert.Equal(0f, ai.transform.position.z, 2);
+
+		player.transform.position = new Vector3(0f, 1f, 60f);
+		SceneKit.Seconds(3f);
+		Assert.Equal(player.transform, ai.searcher.GetTarget());
+		Assert.InRange(ai.transform.position.z, 8f, 60f);
+		Assert.InRange(ai.transform.position.x, -0.5f, 0.5f);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void PatrolsGoRoundTheRouteOrBackAndForth()
+	{
+		LoadStage();
+		Vector3[] points = { new Vector3(0f, 0f, 6f), new Vector3(6f, 0f, 6f), new Vector3(6f, 0f, 0f) };
+		MechAI round = Bot(Vector3.zero, MechAI.MoveAction.PatrolCircular, Route(points));
+		Assert.Equal(new[] { 0, 1, 2, 0, 1 }, Walk(round, 6f).GetRange(0, 5));
+
+		EngineHost.Reset();
+		LoadStage();
+		MechAI shuttle = Bot(Vector3.zero, MechAI.MoveAction.PatrolShuttle, Route(points));
+		Assert.Equal(new[] { 0, 1, 2, 1, 0, 1 }, Walk(shuttle, 8f).GetRange(0, 6));
+	}
+
+	[Fact]
+	public void AFollowerWalksToItsBossAndStopsNearIt()
+	{
+		LoadStage();
+		var boss = new GameObject("Boss");
+		boss.transform.position = new Vector3(0f, 1f, 20f);
+		MechAI ai = Bot(Vector3.zero, MechAI.MoveAction.FollowBoss, boss: boss.transform);
+		SceneKit.Seconds(8f);
+		Assert.InRange(Vector3.Distance(ai.transform.position, boss.transform.position), 0f, 6f);
+	}
+
+	[Fact]
+	public void ABotWithinCombatRangeSideSteps()
+	{
+		LoadStage();
+		Player(new Vector3(0f, 0f, 30f));
+		MechAI ai = Bot(Vector3.zero);
+		SceneKit.Seconds(3f);
+		Assert.True(Mathf.Abs(ai.transform.position.x) > 2f);
+		Assert.InRange(ai.transform.position.z, -1f, 3f);
+	}
+
+	[Fact]
+	public void AFlyingUnitSteersToItsFarTarget()
+	{
+		LoadStage();
+		Player(new Vector3(0f, 0f, 100f));
+		var fly = new GameObject("Flyer");
+		fly.SetActive(false);
+		fly.transform.position = new Vector3(0f, 10f, 0f);
+		fly.AddComponent<BoxCollider>();
+		fly.AddComponent<Rigidbody>().useGravity = false;
+		fly.AddComponent<FlyMotor2>();
+		fly.AddComponent<BaseController>();
+		MwEntityInfo info = fly.AddComponent<MwEntityInfo>();
+		info.team = 1;
+		fly.AddComponent<AISearchTarget>();
+		fly.AddComponent<MwFlyAI>();
+		fly.SetActive(true);
+		SceneKit.Seconds(3f);
+		Assert.InRange(fly.transform.position.z, 10f, 80f);
+		Assert.InRange(fly.transform.position.x, -2f, 2f);
+	}
+}
