@@ -77,13 +77,14 @@ public abstract class MechTest : GameTest
 		return go;
 	}
 
-	// The part tables' rows: lower part of the given AP, upper part of 20 AP, power and fire control.
-	protected static void Init(GameObject mech, int team, bool player, float lowAp = 30f, float boost = 100f)
+	// The part tables' rows: lower part of the given AP, upper part of 20 AP, power (booster 100, recharging in
+	// 2 s, spent at boostUse a second) and fire control.
+	protected static void Init(GameObject mech, int team, bool player, float lowAp = 30f, float boostUse = 40f)
 	{
 		mech.GetComponent<MwEntityInfo>().Init(team, player, false,
 			new LowPartInfo("L", 100, 100, 5f, 50f, 500f, lowAp, false, "L", ""),
 			new HighPartInfo("H", 100, 100, 2, 1, 20f, "H", "", ""),
-			new PowerPartInfo("P", 100, 100, boost, 40f, 2f, 100f, 5f, "", ""),
+			new PowerPartInfo("P", 100, 100, 100f, boostUse, 2f, 100f, 5f, "", ""),
 			new FCSPartInfo("F", 100, 100, 150f, 100f, 0.5f, "", ""));
 	}
 

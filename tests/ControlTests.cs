@@ -1,0 +1,124 @@
+using UnityEngine;
+using Xunit;
+
+public class ControlTests : MechTest
+{
+	GameObject stickBack;
+	Camera uiCamera;
+
+	// The stage with a lock-on HUD on the main camera, the joystick on the UI camera (stick radius 1) and the
+	// player's mech set up from the tables, its gun selected.
+	GameObject Player(float boostUse = 150f)
+	{
+		LoadStage();
+		Options.Instance.CameraView = Options.CAMERA_VIEW.THIRD_VIEW;
+		MwHUD hud = Camera.main.gameObject.AddComponent<MwHUD>();
+		hud.enabled = false;
+		hud.lt = new GameObject("lt");
+		hud.rt = new GameObject("rt");
+		hud.lb = new GameObject("lb");
+		hud.rb = new GameObject("rb");
+
+		uiCamera = SceneKit.Find("UI Root/Camera").GetComponent<Camera>();
+		GameObject stick = new GameObject("Joystick");
+		stick.SetActive(false);
+		stick.transform.parent = uiCamera.transform;
+		stick.transform.localPosition = new Vector3(0f, 0f, 10f);
+		stick.AddComponent<UIJoystick>();
+		Child(stick, "Stick", 0f);
+		stickBack = Child(stick, "Background", 0f);
+		stickBack.transform.localScale = new Vector3(2f, 2f, 1f);
+		stickBack.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 0f);
+		stick.SetActive(true);
+
+		GameObject p = Mech("Player", Vector3.zero, typeof(PlayerSearchTarget), typeof(playerWeaponController), typeof(PlayerMechController));
+		p.GetComponent<PlayerMechController>().character = p.transform;
+		Child(p.transform.Find("high").gameObject, "Cockpit", 2f);
+		Child(p.transform.Find("high/Cockpit").gameObject, "fpscam", 0f);
+		GameObject bullet = EngineHost.NewPrefab("Bullet");
+		bullet.AddComponent<simpleProjectile>();
+		BaseWeapon gun = Child(p.transform.Find("high").gameObject, "Gun", 0f).AddComponent<MachineGunWeapon>();
+		gun.bulletPrefab = bullet;
+		p.GetComponent<BaseWeaponController>().weaponSet = new[] { gun };
+		p.SetActive(true);
+		Init(p, 0, true, boostUse: boostUse);
+		p.GetComponent<MwEntityInfo>().OnTurnOnMechInGame(0f);
+		SceneKit.Frames(2);
+		return p;
+	}
+
+	// The stick pressed (or let go) at a point of its pad, in stick radii from its centre.
+	void Stick(bool press, float x = 0f, float y = 0f)
+	{
+		UICamera.currentCamera = uiCamera;
+		UICamera.currentTouchID = 1;
+		UICamera.currentTouch = new UICamera.MouseOrTouch { pos = new Vector2((x / 7.5f + 1f) * 480f, (y / 5f + 1f) * 320f) };
+		stickBack.SendMessage("OnPress", press);
+	}
+
+	[Fact]
+	public void TheStickMovesTheMechADoubleTapHoversADragAimsAndTheJumpButtonBoosts()
+	{
+		GameObject p = Player();
+		var motor = p.GetComponent<MechMotor>();
+		var info = p.GetComponent<MwEntityInfo>();
+
+		Stick(true, 0f, 0.9f);
+		SceneKit.Seconds(1f);
+		Assert.InRange(p.transform.position.z, 3f, 5.5f);
+		Assert.False(motor.isHovering);
+
+		Stick(false);
+		Stick(true, 0f, 0.9f);
+		SceneKit.Seconds(0.5f);
+		Assert.True(motor.isHovering);
+		Assert.True(AudioController.IsPlaying("flame"));
+		Assert.InRange(info.curBoosterPower, 50f, 90f);
+		Assert.True(p.transform.position.z > 9f);
+
+		Stick(false);
+		float z = p.transform.position.z;
+		EngineHost.SetTouches((7, TouchPhase.Moved, new Vector2(36f, 0f)));
+		SceneKit.Seconds(0.2f);
+		EngineHost.SetTouches();
+		SceneKit.Seconds(0.3f);
+		Assert.True(motor.facingDirection.x > 0.9f);
+		Assert.True(motor.highPart.transform.forward.x > 0.9f);
+
+		SceneKit.Seconds(2f);
+		p.SendMessage("JumpButtonIsPressed");
+		SceneKit.Seconds(0.3f);
+		Assert.True(motor.isBooster);
+		Assert.True(p.transform.position.y > 2f);
+		Assert.True(info.curBoosterPower < 80f);
+		p.SendMessage("JumpButtonIsReleased");
+		SceneKit.Seconds(1f);
+		Assert.Equal(1f, p.transform.position.y, 2);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void TheZoomCameraAndFireButtonsDoWhatTheyName()
+	{
+		GameObject p = Player();
+		Camera cam = Camera.main;
+		p.SendMessage("ZoomButtonIsPressed");
+		SceneKit.Seconds(1f);
+		Assert.Equal(10f, cam.fieldOfView);
+		p.SendMessage("ZoomButtonIsPressed");
+		SceneKit.Seconds(1f);
+		Assert.Equal(60f, cam.fieldOfView);
+
+		p.SendMessage("OnClickChangeCamera");
+		Assert.True(p.GetComponent<PlayerMechController>().fpsMode);
+		Assert.Equal(Options.CAMERA_VIEW.FIRST_VIEW, Options.Instance.CameraView);
+		Assert.Equal(0.07f, TrembleManager.instance.scale);
+		p.SendMessage("OnClickChangeCamera");
+		Assert.Equal(Options.CAMERA_VIEW.THIRD_VIEW, Options.Instance.CameraView);
+
+		p.SendMessage("FireButtonIsPressed");
+		SceneKit.Seconds(0.5f);
+		Assert.InRange(PoolManager.Pools["Projectiles"].Count, 4, 6);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+}
