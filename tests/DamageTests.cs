@@ -102,10 +102,11 @@ public abstract class MechTest : GameTest
 
 public class DamageTests : MechTest
 {
-	// The player, tagged so the stage knows it, with no HUD on the main camera.
+	// The player, made known to the stage (no HUD on the main camera).
 	GameObject Player()
 	{
-		GameObject p = Mech("Player", new Vector3(0f, 0f, -40f));
+		GameObject p = Mech("Player", new Vector3(0f, 0f, -40f), typeof(PlayerMechController));
+		p.GetComponent<PlayerMechController>().character = p.transform;
 		p.GetComponent<MwEntityInfo>().isControlPlayer = true;
 		p.SetActive(true);
 		BaseStage.instance.ControlPlayer = p;
@@ -147,6 +148,90 @@ public class DamageTests : MechTest
 		Assert.Equal(10, BaseStage.instance.destroyRewardExp);
 		Assert.Equal(destroyed + 1, SaveData.Instance.DestroyCount);
 		Assert.Equal(1, SceneKit.Find("HUDPanel").transform.childCount);
+		Assert.NotNull(GameObject.Find("DeathFx(Clone)"));
 		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void KillsByOthersOrOfTheOwnTeamPayNothingAndOnlyThePlayersCount()
+	{
+		LoadStage();
+		GameObject player = Player();
+		int destroyed = SaveData.Instance.DestroyCount;
+		GameObject enemy = Enemy(Vector3.zero), ally = Enemy(new Vector3(10f, 0f, 0f), 0);
+		enemy.GetComponent<MwHealth>().destroyEffLevel = -1;
+		enemy.GetComponent<MwHealth>().OnDamage(60f, Vector3.forward, -1);
+		ally.GetComponent<MwHealth>().OnDamage(60f, Vector3.forward, player.transform.GetInstanceID());
+		SceneKit.Seconds(1.2f);
+		Assert.False(enemy.activeSelf);
+		Assert.False(ally.activeSelf);
+		Assert.Equal(0, BaseStage.instance.destroyRewardGold);
+		Assert.Equal(destroyed + 1, SaveData.Instance.DestroyCount);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(Transform)) as Transform[], t => t.name == "DeathFx(Clone)");
+	}
+
+	[Fact]
+	public void ADyingOrImmortalUnitTakesNoMoreDamageSoAKillPaysOnce()
+	{
+		LoadStage();
+		GameObject player = Player();
+		MwHealth hp = Enemy(Vector3.zero).GetComponent<MwHealth>();
+		hp.isImmortal = true;
+		hp.OnDamage(30f, Vector3.forward, player.transform.GetInstanceID());
+		Assert.Equal(50f, hp.curHealth);
+		hp.isImmortal = false;
+		hp.OnDamage(60f, Vector3.forward, player.transform.GetInstanceID());
+		SceneKit.Seconds(0.5f);
+		hp.OnDamage(60f, Vector3.forward, player.transform.GetInstanceID());
+		SceneKit.Seconds(1f);
+		Assert.Equal(20, BaseStage.instance.destroyRewardGold);
+	}
+
+	[Fact]
+	public void ARespawningUnitComesBackWholeAtItsStartOnceTheSpotIsClearAndCanBeHurtAgain()
+	{
+		LoadStage();
+		GameObject unit = Enemy(Vector3.zero);
+		MwHealth hp = unit.GetComponent<MwHealth>();
+		hp.isRespawn = true;
+		hp.minRespawnTime = hp.maxRespawnTime = 2f;
+		var blocker = new GameObject("Blocker");
+		blocker.layer = 21;
+		blocker.AddComponent<BoxCollider>();
+		blocker.transform.position = unit.transform.position;
+
+		hp.OnDamage(60f, Vector3.forward, -1);
+		unit.transform.position = new Vector3(5f, 1f, 5f);
+		SceneKit.Seconds(3.2f);
+		Assert.False(unit.activeSelf);
+		UnityEngine.Object.Destroy(blocker);
+		SceneKit.Seconds(2f);
+		Assert.True(unit.activeSelf);
+		Assert.Equal(50f, hp.curHealth);
+		Assert.Equal(new Vector3(0f, 1f, 0f), unit.transform.position);
+		hp.OnDamage(10f, Vector3.forward, -1);
+		Assert.Equal(40f, hp.curHealth);
+	}
+
+	[Fact]
+	public void HitsOnThePlayerInFirstPersonShowOneDamageArrowPerDirection()
+	{
+		LoadStage();
+		SceneKit.Prefab("GUI/Templates/DamageIndicator");
+		SceneKit.Add<UIDamageIndicator>("UI Root/Camera/DamageIndicator");
+		GameObject anchor = SceneKit.Make("UI Root/Camera/DamageIndicator/IndicatorObjsAnchor");
+		GameObject player = Player();
+		MwHealth hp = player.GetComponent<MwHealth>();
+		SceneKit.Frames(1);
+
+		hp.OnDamage(1f, Vector3.forward, 5);
+		Assert.Equal(0, anchor.transform.childCount);
+		player.GetComponent<PlayerMechController>().fpsMode = true;
+		hp.OnDamage(1f, Vector3.forward, 5);
+		hp.OnDamage(1f, new Vector3(0.1f, 0f, 1f), 5);
+		Assert.Equal(1, anchor.transform.childCount);
+		hp.OnDamage(1f, Vector3.right, 5);
+		Assert.Equal(2, anchor.transform.childCount);
+		Assert.Equal(90f, anchor.transform.GetChild(1).localEulerAngles.z, 2);
 	}
 }
