@@ -61,6 +61,7 @@ public class simpleProjectile : BaseProjectile
         mask |= 1 << 22;
         mask |= 1 << 24;
         mask |= 1 << 30;
+        ecLayer = LayerMask.NameToLayer("entityCollision");
 
         alreadyKilled = false;
 		

@@ -19,10 +19,14 @@ public class ProjectileTests : MechTest
 	}
 
 	// A projectile prefab of the given kind, spawned from the "Projectiles" pool as the weapons do.
-	static T Shoot<T>(Vector3 from, Vector3 dir, float power = 10f, float speed = 30f, float dist = 100f, Transform target = null) where T : simpleProjectile
+	static T Shoot<T>(Vector3 from, Vector3 dir, float power = 10f, float speed = 30f, float dist = 100f, Transform target = null,
+		BaseProjectile.Type type = BaseProjectile.Type.KINETIC, GameObject decal = null) where T : simpleProjectile
 	{
 		GameObject prefab = EngineHost.NewPrefab(typeof(T).Name);
-		prefab.AddComponent<T>();
+		if (typeof(T) == typeof(RocketProjectile)) Child(Child(prefab, "body", 0f), "flame", 0f).AddComponent<AnimateMuzzleFlash>();
+		T kind = prefab.AddComponent<T>();
+		kind.projectileType = type;
+		kind.decalPrefab = decal;
 		Transform t = PoolManager.Pools["Projectiles"].Spawn(prefab.transform, from, Quaternion.LookRotation(dir));
 		T p = t.GetComponent<T>();
 		p.shooterInstanceID = 1;
@@ -69,6 +73,78 @@ public class ProjectileTests : MechTest
 		SceneKit.Seconds(1f);
 		Assert.Equal(50f, own.curHealth);
 		Assert.Equal(0, PoolManager.Pools["Effect"].Count);
+	}
+
+	[Fact]
+	public void BulletsLeaveDecalsOnTheSceneryButNotOnMechs()
+	{
+		LoadStage();
+		GameObject decal = EngineHost.NewPrefab("Decal");
+		var wall = new GameObject("Wall");
+		wall.layer = 19;
+		wall.AddComponent<BoxCollider>();
+		wall.transform.position = new Vector3(5f, 1f, 10f);
+		MwHealth mech = Target(new Vector3(0f, 1f, 10f));
+		Shoot<simpleProjectile>(new Vector3(5f, 1f, 0f), Vector3.forward, decal: decal);
+		Shoot<simpleProjectile>(new Vector3(0f, 1f, 0f), Vector3.forward, decal: decal);
+		SceneKit.Seconds(1f);
+		Assert.Equal(40f, mech.curHealth);
+		Assert.Equal(0, mech.transform.childCount);
+		Assert.Equal("Decal(Clone)", wall.transform.GetChild(0).name);
+	}
+
+	[Fact]
+	public void BeamShieldsStopOtherShootersBeamsAndLetBulletsAndTheirOwnBeamsThrough()
+	{
+		LoadStage();
+		var shield = new GameObject("Shield");
+		shield.layer = 22;
+		shield.AddComponent<BoxCollider>().size = new Vector3(30f, 3f, 0.2f);
+		shield.AddComponent<BeamShield>().shooterInstanceID = 1;
+		shield.transform.position = new Vector3(0f, 1f, 10f);
+		MwHealth a = Target(new Vector3(-5f, 1f, 20f)), b = Target(new Vector3(0f, 1f, 20f)), c = Target(new Vector3(5f, 1f, 20f));
+		Shoot<simpleProjectile>(new Vector3(-5f, 1f, 0f), Vector3.forward);
+		Shoot<simpleProjectile>(new Vector3(0f, 1f, 0f), Vector3.forward, type: BaseProjectile.Type.BEAM);
+		simpleProjectile other = Shoot<simpleProjectile>(new Vector3(5f, 1f, 0f), Vector3.forward, type: BaseProjectile.Type.BEAM);
+		other.shooterInstanceID = 2;
+		SceneKit.Seconds(1f);
+		Assert.Equal(40f, a.curHealth);
+		Assert.Equal(40f, b.curHealth);
+		Assert.Equal(50f, c.curHealth);
+		Assert.Equal(3, PoolManager.Pools["Effect"].Count);
+	}
+
+	[Fact]
+	public void AtLowQualityOnlyHitsOnMetalPlayAnEffect()
+	{
+		LoadStage(EffQuality.Low);
+		MwHealth plain = Target(new Vector3(0f, 1f, 10f)), metal = Target(new Vector3(5f, 1f, 10f));
+		metal.collider.sharedMaterial = Metal;
+		Shoot<simpleProjectile>(new Vector3(0f, 1f, 0f), Vector3.forward);
+		SceneKit.Seconds(0.5f);
+		Assert.Equal(40f, plain.curHealth);
+		Assert.Equal(0, PoolManager.Pools["Effect"].Count);
+		Shoot<simpleProjectile>(new Vector3(5f, 1f, 0f), Vector3.forward);
+		SceneKit.Seconds(0.5f);
+		Assert.Equal(40f, metal.curHealth);
+		Assert.Equal(1, PoolManager.Pools["Effect"].Count);
+	}
+
+	[Fact]
+	public void ARocketRisesThenLightsItsBoosterAndHomes()
+	{
+		LoadStage();
+		MwHealth hp = Target(new Vector3(5f, 1f, 20f));
+		hp.transform.localScale = new Vector3(2f, 4f, 2f);
+		RocketProjectile r = Shoot<RocketProjectile>(new Vector3(0f, 1f, 0f), Vector3.forward, target: hp.transform);
+		Transform flame = r.transform.Find("body/flame");
+		SceneKit.Seconds(0.6f);
+		Assert.True(r.transform.position.y > 3f);
+		Assert.Equal(0f, r.transform.position.z, 2);
+		Assert.Equal(Vector3.zero, flame.localScale);
+		SceneKit.Seconds(3f);
+		Assert.NotEqual(Vector3.zero, flame.localScale);
+		Assert.Equal(40f, hp.curHealth);
 	}
 
 	[Fact]
