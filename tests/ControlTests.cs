@@ -56,6 +56,14 @@ public class ControlTests : MechTest
 		stickBack.SendMessage("OnPress", press);
 	}
 
+	// The stick let go and pressed forward again a frame later.
+	void DoubleTap()
+	{
+		Stick(false);
+		SceneKit.Frames(1);
+		Stick(true, 0f, 0.9f);
+	}
+
 	[Fact]
 	public void TheStickMovesTheMechADoubleTapHoversADragAimsAndTheJumpButtonBoosts()
 	{
@@ -68,8 +76,7 @@ public class ControlTests : MechTest
 		Assert.InRange(p.transform.position.z, 3f, 5.5f);
 		Assert.False(motor.isHovering);
 
-		Stick(false);
-		Stick(true, 0f, 0.9f);
+		DoubleTap();
 		SceneKit.Seconds(0.5f);
 		Assert.True(motor.isHovering);
 		Assert.True(AudioController.IsPlaying("flame"));
@@ -120,5 +127,106 @@ public class ControlTests : MechTest
 		SceneKit.Seconds(0.5f);
 		Assert.InRange(PoolManager.Pools["Projectiles"].Count, 4, 6);
 		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void AnEmptyBoosterDropsTheMechAndLocksTheJumpForItsRechargeTime()
+	{
+		GameObject p = Player();
+		var info = p.GetComponent<MwEntityInfo>();
+		p.SendMessage("JumpButtonIsPressed");
+		SceneKit.Seconds(2f);
+		Assert.Equal(0f, info.curBoosterPower);
+		Assert.False(info.IsEnableBooster());
+		Assert.Equal(1f, p.transform.position.y, 2);
+		SceneKit.Seconds(0.8f);
+		Assert.Equal(1f, p.transform.position.y, 2);
+		SceneKit.Seconds(0.7f);
+		Assert.True(p.transform.position.y > 1.5f);
+	}
+
+	[Fact]
+	public void HoveringStopsWhenTheBoosterRunsDryUntilTheNextDoubleTap()
+	{
+		GameObject p = Player(300f);
+		var motor = p.GetComponent<MechMotor>();
+		Stick(true, 0f, 0.9f);
+		DoubleTap();
+		SceneKit.Seconds(0.3f);
+		Assert.True(motor.isHovering);
+		SceneKit.Seconds(3f);
+		Assert.False(motor.isHovering);
+		DoubleTap();
+		SceneKit.Seconds(0.2f);
+		Assert.True(motor.isHovering);
+	}
+
+	[Fact]
+	public void TheStickIgnoresSmallPushesCapsLargeOnesAndTheLowerBodyTurnsToTheWalk()
+	{
+		GameObject p = Player();
+		Stick(true, 0.3f, 0f);
+		Assert.Equal(Vector2.zero, UIJoystick.Instance.stickPosition);
+		Stick(true, 3f, 0f);
+		Assert.Equal(new Vector2(1f, 0f), UIJoystick.Instance.stickPosition);
+		SceneKit.Seconds(1f);
+		Assert.True(p.transform.position.x > 3f);
+		Assert.True(p.GetComponent<MechMotor>().lowPart.transform.forward.x > 0.9f);
+		Assert.Equal(Vector3.forward, p.GetComponent<MechMotor>().highPart.transform.forward);
+	}
+
+	[Fact]
+	public void OnlyFreeTouchesAimZoomSlowsAimingAndThePitchStopsAt25Degrees()
+	{
+		GameObject p = Player();
+		var motor = p.GetComponent<MechMotor>();
+		Stick(true, 0f, 0.9f);
+		EngineHost.SetTouches((1, TouchPhase.Moved, new Vector2(36f, 0f)));
+		SceneKit.Seconds(0.2f);
+		Assert.Equal(0f, motor.facingDirection.x, 3);
+
+		p.SendMessage("ZoomButtonIsPressed");
+		EngineHost.SetTouches((2, TouchPhase.Moved, new Vector2(36f, 0f)));
+		SceneKit.Seconds(0.2f);
+		EngineHost.SetTouches();
+		SceneKit.Seconds(0.3f);
+		Assert.Equal(Mathf.Sin(90f / 11f * Mathf.PI / 180f), motor.facingDirection.x, 2);
+
+		EngineHost.SetTouches((2, TouchPhase.Moved, new Vector2(0f, 500f)));
+		SceneKit.Seconds(1f);
+		Assert.Equal(Mathf.Sin(25f * Mathf.PI / 180f), motor.facingDirection.y, 2);
+	}
+
+	[Fact]
+	public void TheKeyboardDashIsASecondPressOfTheSameWayWithinATenthOfASecond()
+	{
+		LoadStage();
+		var dash = KeyboardDashDetecter.Instance;
+		Key("w", true, 0f, 1f);
+		Key("w", false);
+		Key("w", true, 0f, 1f);
+		Assert.True(dash.dash);
+		Key("w", false);
+		Assert.False(dash.dash);
+
+		Key("w", true, 0f, 1f);
+		Key("w", false);
+		Key("d", true, 1f, 0f);
+		Assert.False(dash.dash);
+		Key("d", false);
+		Key("w", true, 0f, 1f);
+		Key("w", false);
+		SceneKit.Frames(3);
+		Key("w", true, 0f, 1f);
+		Assert.False(dash.dash);
+	}
+
+	// A key goes down (with the axes it moves) or up, and a frame passes.
+	static void Key(string key, bool down, float x = 0f, float y = 0f)
+	{
+		EngineHost.SetKey(key, down);
+		EngineHost.SetAxis("Horizontal", x);
+		EngineHost.SetAxis("Vertical", y);
+		SceneKit.Frames(1);
 	}
 }
