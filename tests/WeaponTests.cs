@@ -153,4 +153,84 @@ public class WeaponTests : MechTest
 		Assert.True(AimLead(1, AIWeaponController.AIShootAccurate.LOW) < 0f);
 		Assert.True(AimLead(3, AIWeaponController.AIShootAccurate.HIGH) > 0f);
 	}
+
+	// A block on the entity-collision layer of the given team.
+	static GameObject Unit(string name, int team, Vector3 pos)
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		go.layer = 22;
+		go.transform.position = pos;
+		go.AddComponent<BoxCollider>().size = new Vector3(2f, 4f, 2f);
+		go.AddComponent<MwEntityInfo>().team = team;
+		go.SetActive(true);
+		return go;
+	}
+
+	[Fact]
+	public void BotsFireOnlyAtAnEnemyInAimingRangeWithNoAllyInTheWay()
+	{
+		LoadStage();
+		GameObject enemy = Unit("Enemy", 0, new Vector3(0f, 1f, 130f));
+		GameObject bot = Mech("Bot", Vector3.zero, typeof(AISearchTarget), typeof(AIWeaponController));
+		Init(bot, 1, false);
+		Gun<MachineGunWeapon>(bot, 0.2f);
+		bot.SetActive(true);
+		bot.GetComponent<MwEntityInfo>().OnTurnOnMechInGame(0f);
+		SceneKit.Seconds(1f);
+		Assert.Equal(enemy.transform, bot.GetComponent<AISearchTarget>().GetTarget());
+		Assert.Equal(0, Shots);
+
+		GameObject ally = Unit("Ally", 1, new Vector3(0f, 1f, 10f));
+		enemy.transform.position = new Vector3(0f, 1f, 30f);
+		SceneKit.Seconds(1f);
+		Assert.Equal(0, Shots);
+		UnityEngine.Object.Destroy(ally);
+		SceneKit.Seconds(0.5f);
+		Assert.True(Shots > 0);
+	}
+
+	[Fact]
+	public void ADyingMechStopsFiringAndIgnoresTheFireButton()
+	{
+		LoadStage();
+		GameObject player = Player();
+		Gun<MachineGunWeapon>(player, 0.2f);
+		player.SetActive(true);
+		player.GetComponent<MwEntityInfo>().OnTurnOnMechInGame(0f);
+		SceneKit.Frames(2);
+		player.SendMessage("FireButtonIsPressed");
+		SceneKit.Seconds(0.3f);
+		int fired = Shots;
+		Assert.True(fired > 0);
+		player.GetComponent<MwHealth>().maxDeathDelay = 5f;
+		player.GetComponent<MwHealth>().OnDamage(100f, Vector3.forward, -1);
+		player.SendMessage("FireButtonIsPressed");
+		SceneKit.Seconds(1f);
+		Assert.Equal(fired, Shots);
+	}
+
+	[Fact]
+	public void ThePlayersGunsAimAtWhatTheScreenCentreSeesElseBackToRest()
+	{
+		LoadStage();
+		Transform cam = Camera.main.transform;
+		cam.position = new Vector3(0f, 3f, -5f);
+		GameObject wall = new GameObject("Wall");
+		wall.layer = 19;
+		wall.AddComponent<BoxCollider>().size = new Vector3(40f, 40f, 1f);
+		wall.transform.position = new Vector3(0f, 3f, 30.5f);
+		GameObject player = Player();
+		BaseWeapon gun = Gun<MachineGunWeapon>(player);
+		gun.transform.localPosition = new Vector3(2f, 0.5f, 0f);
+		player.SetActive(true);
+		player.GetComponent<MwEntityInfo>().OnTurnOnMechInGame(0f);
+		SceneKit.Seconds(1f);
+		Vector3 want = (new Vector3(0f, 3f, 30f) - gun.transform.position).normalized;
+		Assert.True(Vector3.Dot(gun.transform.rotation * Vector3.down, want) > 0.999f);
+
+		UnityEngine.Object.Destroy(wall);
+		SceneKit.Seconds(1f);
+		Assert.True(Vector3.Dot(gun.transform.localRotation * Vector3.forward, Vector3.forward) > 0.999f);
+	}
 }
