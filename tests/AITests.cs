@@ -123,4 +123,88 @@ public class AITests : MechTest
 		Assert.InRange(fly.transform.position.z, 10f, 80f);
 		Assert.InRange(fly.transform.position.x, -2f, 2f);
 	}
+
+	static GameObject Wall(Vector3 pos, Vector3 size)
+	{
+		var wall = new GameObject("Wall");
+		wall.layer = 19;
+		wall.AddComponent<BoxCollider>().size = size;
+		wall.transform.position = pos;
+		return wall;
+	}
+
+	[Fact]
+	public void SearchersSeeOnlyEnemiesInSightRangeFieldAndLineOfView()
+	{
+		LoadStage();
+		MechAI ai = Bot(Vector3.zero);
+		ai.searcher.sightFOV = 120f;
+		ai.GetComponent<NavMeshAgent>().enabled = false;
+		GameObject p = Player(new Vector3(0f, 0f, -20f));
+		GameObject ally = Mech("Ally", new Vector3(0f, 0f, 20f));
+		ally.GetComponent<MwEntityInfo>().team = 1;
+		ally.SetActive(true);
+		SceneKit.Seconds(1f);
+		Assert.Null(ai.searcher.GetTarget());
+		p.transform.position = new Vector3(0f, 1f, 160f);
+		SceneKit.Seconds(1f);
+		Assert.Null(ai.searcher.GetTarget());
+		p.transform.position = new Vector3(10f, 1f, 40f);
+		GameObject wall = Wall(new Vector3(5f, 2f, 20f), new Vector3(4f, 4f, 1f));
+		SceneKit.Seconds(1f);
+		Assert.Null(ai.searcher.GetTarget());
+		UnityEngine.Object.Destroy(wall);
+		SceneKit.Seconds(1f);
+		Assert.Equal(p.transform, ai.searcher.GetTarget());
+	}
+
+	[Fact]
+	public void ABotThatLosesItsTargetGoesWhereItWasLastSeenThenBackToItsPatrol()
+	{
+		LoadStage();
+		GameObject p = Player(new Vector3(0f, 0f, 40f));
+		MechAI ai = Bot(Vector3.zero, MechAI.MoveAction.PatrolCircular, Route(new Vector3(-6f, 0f, 0f), new Vector3(-12f, 0f, 0f)), combatRange: 0.1f);
+		SceneKit.Seconds(1f);
+		int index = ai.curPatrolIndex;
+		p.transform.position = new Vector3(0f, 1f, 400f);
+		SceneKit.Seconds(6f);
+		Assert.Equal(index, ai.curPatrolIndex);
+		Assert.InRange(ai.transform.position.z, 30f, 45f);
+		SceneKit.Seconds(8f);
+		Assert.NotEqual(index, ai.curPatrolIndex);
+		Assert.InRange(ai.transform.position.x, -14f, -4f);
+	}
+
+	[Fact]
+	public void ABotWithNoRoomAtItsSidesFollowsItsTargetInstead()
+	{
+		LoadStage();
+		Player(new Vector3(0f, 0f, 30f));
+		Wall(new Vector3(-4f, 5f, 0f), new Vector3(1f, 10f, 60f));
+		Wall(new Vector3(4f, 5f, 0f), new Vector3(1f, 10f, 60f));
+		MechAI ai = Bot(Vector3.zero);
+		SceneKit.Seconds(3f);
+		Assert.InRange(ai.transform.position.x, -1f, 1f);
+		Assert.True(ai.transform.position.z > 5f);
+	}
+
+	[Fact]
+	public void AFlyingUnitNearItsTargetTakesPositionInFrontOfIt()
+	{
+		LoadStage();
+		Player(new Vector3(0f, 0f, 0f));
+		var fly = new GameObject("Flyer");
+		fly.SetActive(false);
+		fly.transform.position = new Vector3(0f, 10f, -20f);
+		fly.AddComponent<BoxCollider>();
+		fly.AddComponent<Rigidbody>().useGravity = false;
+		fly.AddComponent<FlyMotor2>().speed = 20f;
+		fly.AddComponent<BaseController>();
+		fly.AddComponent<MwEntityInfo>().team = 1;
+		fly.AddComponent<AISearchTarget>();
+		fly.AddComponent<MwFlyAI2>();
+		fly.SetActive(true);
+		SceneKit.Seconds(6f);
+		Assert.InRange(fly.transform.position.z, 35f, 85f);
+	}
 }
