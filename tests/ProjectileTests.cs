@@ -148,6 +148,38 @@ public class ProjectileTests : MechTest
 	}
 
 	[Fact]
+	public void ASpearMissileDivingNearItsTargetBurstsIntoShellsThatHitIt()
+	{
+		LoadStage();
+		MwHealth hp = Target(new Vector3(0f, 1f, 25f));
+		hp.transform.localScale = new Vector3(4f, 4f, 4f);
+		GameObject shell = EngineHost.NewPrefab("Shell");
+		shell.AddComponent<simpleProjectile>();
+		GameObject prefab = EngineHost.NewPrefab("Spear");
+		prefab.AddComponent<AudioSource>().clip = (AudioClip)Resources.Load("Sounds/spear", typeof(AudioClip));
+		prefab.AddComponent<SPMissileProjectile>().maxNoise = 0f;
+		MwNormalWeapon bomb = prefab.AddComponent<MwNormalWeapon>();
+		bomb.bulletPrefab = shell;
+		bomb.shellCountPerShot = 3;
+		bomb.coneAngle = 0f;
+		bomb.damagePerSecond = 30f;
+		bomb.fireDelay = 1f;
+		Vector3 from = new Vector3(0f, 20f, 0f);
+		Transform t = PoolManager.Pools["Projectiles"].Spawn(prefab.transform, from, Quaternion.LookRotation(new Vector3(0f, 1f, 25f) - from));
+		var spear = t.GetComponent<SPMissileProjectile>();
+		spear.speed = 10f;
+		spear.target = hp.transform;
+		spear.shooterInstanceID = 1;
+		SceneKit.Seconds(0.7f);
+		Assert.Equal(1, PoolManager.Pools["Projectiles"].Count);
+		SceneKit.Seconds(0.2f);
+		Assert.False(spear.gameObject.activeSelf);
+		Assert.Equal(3, PoolManager.Pools["Projectiles"].Count);
+		SceneKit.Seconds(1f);
+		Assert.Equal(20f, hp.curHealth, 3);
+	}
+
+	[Fact]
 	public void AMissileHomesOnItsTarget()
 	{
 		LoadStage();

@@ -71,17 +71,11 @@ namespace UnityEngine
 		}
 
 		public static Object Instantiate(Object original) { return Clone(original, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object copy = Clone(original, null);
-			Transform t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
-			if (t != null) { t.position = position; t.rotation = rotation; }
-			return copy;
-		}
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, (position, rotation)); }
 
-		// Copies the whole tree of the original's GameObject (or the object itself for assets), then wakes
-		// the copy. References to objects inside the copied tree point at their copies.
-		internal static Object Clone(Object original, Transform parent)
+		// Copies the whole tree of the original's GameObject (or the object itself for assets), placed at the
+		// pose when given, then wakes the copy. References to objects inside the copied tree point at their copies.
+		internal static Object Clone(Object original, Transform parent, (Vector3 position, Quaternion rotation)? pose = null)
 		{
 			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
@@ -98,6 +92,7 @@ namespace UnityEngine
 				if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map);
 			copyGo.name = srcGo.name + "(Clone)";
 			if (parent != null) copyGo.transform.SetParentKeepLocal(parent);
+			if (pose != null) { copyGo.transform.position = pose.Value.position; copyGo.transform.rotation = pose.Value.rotation; }
 			Engine.Adopt(copyGo);
 			return map.TryGetValue(original, out Object result) ? result : copyGo;
 		}
