@@ -6,19 +6,14 @@ public class ControlTests : MechTest
 	GameObject stickBack;
 	Camera uiCamera;
 
-	// The stage with a lock-on HUD on the main camera, the joystick on the UI camera (stick radius 1) and the
-	// player's mech set up from the tables, its gun selected.
+	// The stage with its HUD on the main camera, the joystick on the UI camera (stick radius 1) and the player's
+	// mech set up from the tables, its gun "MG" selected.
 	GameObject Player(float boostUse = 150f)
 	{
 		LoadStage();
 		Options.Instance.CameraView = Options.CAMERA_VIEW.THIRD_VIEW;
-		MwHUD hud = Camera.main.gameObject.AddComponent<MwHUD>();
-		hud.enabled = false;
-		hud.lt = new GameObject("lt");
-		hud.rt = new GameObject("rt");
-		hud.lb = new GameObject("lb");
-		hud.rb = new GameObject("rb");
-
+		Camera.main.transform.position = new Vector3(0f, 3f, -5f);
+		Hud();
 		uiCamera = SceneKit.Find("UI Root/Camera").GetComponent<Camera>();
 		GameObject stick = new GameObject("Joystick");
 		stick.SetActive(false);
@@ -39,12 +34,40 @@ public class ControlTests : MechTest
 		bullet.AddComponent<simpleProjectile>();
 		BaseWeapon gun = Child(p.transform.Find("high").gameObject, "Gun", 0f).AddComponent<MachineGunWeapon>();
 		gun.bulletPrefab = bullet;
+		gun.weaponName = "MG";
+		gun.coneAngle = 0f;
 		p.GetComponent<BaseWeaponController>().weaponSet = new[] { gun };
 		p.SetActive(true);
 		Init(p, 0, true, boostUse: boostUse);
 		p.GetComponent<MwEntityInfo>().OnTurnOnMechInGame(0f);
 		SceneKit.Frames(2);
 		return p;
+	}
+
+	// What the HUD looks up in the stage's two UI roots (placed out of the mechs' way): lock-on corners and circle, gauges, the phone's buttons
+	// (fire with its press and release messages) and two weapon buttons, each in its slot.
+	static void Hud()
+	{
+		const string ui = "UI Root/Camera/", sub = "UI Root 3D/Camera/";
+		foreach (string n in new[] { "WeaponChargeSet", "entityInfoSet", "lt", "rt", "lb", "rb", "EnemyTargets" }) SceneKit.Make(ui + n);
+		SceneKit.Add<LockTarget>(ui + "TargetCircleSet/Lock");
+		foreach (string n in new[] { "BoosterSlider", "WeaponSlider" })
+			SceneKit.Add<UISlider>(ui + n).foreground = SceneKit.Make(ui + n + "/Fore", typeof(UISlicedSprite)).transform;
+		GameObject fire = SceneKit.Make(ui + "ButtonsRoot/ControlButtonsPhone/BtnFire", typeof(BoxCollider));
+		fire.AddComponent<UIButtonMessage>();
+		fire.AddComponent<UIButtonMessage>();
+		SceneKit.Make("UI Root 3D", typeof(UIRoot));
+		SceneKit.Add<Camera>(sub.TrimEnd('/'));
+		SceneKit.Add<UILabel>(sub + "AP/Label");
+		SceneKit.Make(sub + "WingmanInfoSet");
+		for (int i = 1; i <= 2; i++)
+		{
+			SceneKit.Add<UISlicedSprite>(sub + "WeaponBtnsRoot/Slot" + i + "/BtnWeapon" + i + "/Back");
+			SceneKit.Add<UILabel>(sub + "WeaponBtnsRoot/Slot" + i + "/BtnWeapon" + i + "/Label");
+		}
+		SceneKit.Find("UI Root").transform.position = SceneKit.Find("UI Root 3D").transform.position = new Vector3(0f, -50f, 0f);
+		Camera.main.gameObject.AddComponent<MwHUD>();
+		SceneKit.Frames(1);
 	}
 
 	// The stick pressed (or let go) at a point of its pad, in stick radii from its centre.
@@ -126,6 +149,36 @@ public class ControlTests : MechTest
 		p.SendMessage("FireButtonIsPressed");
 		SceneKit.Seconds(0.5f);
 		Assert.InRange(PoolManager.Pools["Projectiles"].Count, 4, 6);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void TheHudsFireAndWeaponButtonsReachTheWeaponController()
+	{
+		GameObject p = Player();
+		BaseStage.instance.ControlPlayer = p;
+		GameObject fire = SceneKit.Find("BtnFire"), weapon = SceneKit.Find("BtnWeapon1");
+		Assert.Equal("MG", weapon.GetComponentInChildren<UILabel>().text);
+		Assert.Null(GameObject.Find("BtnWeapon2"));
+		fire.SendMessage("OnPress", true);
+		SceneKit.Seconds(0.3f);
+		fire.SendMessage("OnPress", false);
+		int shots = PoolManager.Pools["Projectiles"].Count;
+		Assert.InRange(shots, 2, 4);
+
+		SceneKit.Click(weapon);
+		SceneKit.Seconds(0.5f);
+		Assert.False(p.GetComponent<BaseWeaponController>().weaponSet[0].IsSelected);
+		Assert.Equal(60f, weapon.transform.parent.localPosition.x, 1);
+		Assert.Equal(new Color(1f, 1f, 0.188f), weapon.GetComponentInChildren<UILabel>().color);
+		fire.SendMessage("OnPress", true);
+		SceneKit.Seconds(0.3f);
+		Assert.Equal(shots, PoolManager.Pools["Projectiles"].Count);
+
+		SceneKit.Click(weapon);
+		SceneKit.Seconds(0.5f);
+		Assert.Equal(0f, weapon.transform.parent.localPosition.x, 1);
+		Assert.True(PoolManager.Pools["Projectiles"].Count > shots);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
