@@ -39,13 +39,15 @@ public class ControlTests : MechTest
 		p.GetComponent<BaseWeaponController>().weaponSet = new[] { gun };
 		p.SetActive(true);
 		Init(p, 0, true, boostUse: boostUse);
+		BaseStage.instance.ControlPlayer = p;
 		p.GetComponent<MwEntityInfo>().OnTurnOnMechInGame(0f);
 		SceneKit.Frames(2);
 		return p;
 	}
 
-	// What the HUD looks up in the stage's two UI roots (placed out of the mechs' way): lock-on corners and circle, gauges, the phone's buttons
-	// (fire with its press and release messages) and two weapon buttons, each in its slot.
+	// What the HUD looks up in the stage's two UI roots (placed out of the mechs' way): lock-on corners and circle,
+	// gauges, the phone's buttons (each with its press and release messages), the camera button and two weapon
+	// buttons, each in its slot.
 	static void Hud()
 	{
 		const string ui = "UI Root/Camera/", sub = "UI Root 3D/Camera/";
@@ -53,9 +55,12 @@ public class ControlTests : MechTest
 		SceneKit.Add<LockTarget>(ui + "TargetCircleSet/Lock");
 		foreach (string n in new[] { "BoosterSlider", "WeaponSlider" })
 			SceneKit.Add<UISlider>(ui + n).foreground = SceneKit.Make(ui + n + "/Fore", typeof(UISlicedSprite)).transform;
-		GameObject fire = SceneKit.Make(ui + "ButtonsRoot/ControlButtonsPhone/BtnFire", typeof(BoxCollider));
-		fire.AddComponent<UIButtonMessage>();
-		fire.AddComponent<UIButtonMessage>();
+		foreach (string n in new[] { "BtnFire", "BtnJump", "BtnZoom" })
+		{
+			GameObject button = SceneKit.Make(ui + "ButtonsRoot/ControlButtonsPhone/" + n, typeof(BoxCollider), typeof(UIButtonMessage));
+			button.AddComponent<UIButtonMessage>();
+		}
+		SceneKit.Make(ui + "ButtonsRoot/BtnChangeCamera", typeof(UIButtonMessage));
 		SceneKit.Make("UI Root 3D", typeof(UIRoot));
 		SceneKit.Add<Camera>(sub.TrimEnd('/'));
 		SceneKit.Add<UILabel>(sub + "AP/Label");
@@ -69,6 +74,8 @@ public class ControlTests : MechTest
 		Camera.main.gameObject.AddComponent<MwHUD>();
 		SceneKit.Frames(1);
 	}
+
+	static void Press(string button, bool down) { SceneKit.Find(button).SendMessage("OnPress", down); }
 
 	// The stick pressed (or let go) at a point of its pad, in stick radii from its centre.
 	void Stick(bool press, float x = 0f, float y = 0f)
@@ -116,12 +123,12 @@ public class ControlTests : MechTest
 		Assert.True(motor.highPart.transform.forward.x > 0.9f);
 
 		SceneKit.Seconds(2f);
-		p.SendMessage("JumpButtonIsPressed");
+		Press("BtnJump", true);
 		SceneKit.Seconds(0.3f);
 		Assert.True(motor.isBooster);
 		Assert.True(p.transform.position.y > 2f);
 		Assert.True(info.curBoosterPower < 80f);
-		p.SendMessage("JumpButtonIsReleased");
+		Press("BtnJump", false);
 		SceneKit.Seconds(1f);
 		Assert.Equal(1f, p.transform.position.y, 2);
 		Assert.Empty(EngineHost.Exceptions);
@@ -132,21 +139,23 @@ public class ControlTests : MechTest
 	{
 		GameObject p = Player();
 		Camera cam = Camera.main;
-		p.SendMessage("ZoomButtonIsPressed");
+		Press("BtnZoom", true);
+		Press("BtnZoom", false);
 		SceneKit.Seconds(1f);
 		Assert.Equal(10f, cam.fieldOfView);
-		p.SendMessage("ZoomButtonIsPressed");
+		Press("BtnZoom", true);
+		Press("BtnZoom", false);
 		SceneKit.Seconds(1f);
 		Assert.Equal(60f, cam.fieldOfView);
 
-		p.SendMessage("OnClickChangeCamera");
+		SceneKit.Click("BtnChangeCamera");
 		Assert.True(p.GetComponent<PlayerMechController>().fpsMode);
 		Assert.Equal(Options.CAMERA_VIEW.FIRST_VIEW, Options.Instance.CameraView);
 		Assert.Equal(0.07f, TrembleManager.instance.scale);
-		p.SendMessage("OnClickChangeCamera");
+		SceneKit.Click("BtnChangeCamera");
 		Assert.Equal(Options.CAMERA_VIEW.THIRD_VIEW, Options.Instance.CameraView);
 
-		p.SendMessage("FireButtonIsPressed");
+		Press("BtnFire", true);
 		SceneKit.Seconds(0.5f);
 		Assert.InRange(PoolManager.Pools["Projectiles"].Count, 4, 6);
 		Assert.Empty(EngineHost.Exceptions);
@@ -156,13 +165,12 @@ public class ControlTests : MechTest
 	public void TheHudsFireAndWeaponButtonsReachTheWeaponController()
 	{
 		GameObject p = Player();
-		BaseStage.instance.ControlPlayer = p;
-		GameObject fire = SceneKit.Find("BtnFire"), weapon = SceneKit.Find("BtnWeapon1");
+		GameObject weapon = SceneKit.Find("BtnWeapon1");
 		Assert.Equal("MG", weapon.GetComponentInChildren<UILabel>().text);
 		Assert.Null(GameObject.Find("BtnWeapon2"));
-		fire.SendMessage("OnPress", true);
+		Press("BtnFire", true);
 		SceneKit.Seconds(0.3f);
-		fire.SendMessage("OnPress", false);
+		Press("BtnFire", false);
 		int shots = PoolManager.Pools["Projectiles"].Count;
 		Assert.InRange(shots, 2, 4);
 
@@ -171,7 +179,7 @@ public class ControlTests : MechTest
 		Assert.False(p.GetComponent<BaseWeaponController>().weaponSet[0].IsSelected);
 		Assert.Equal(60f, weapon.transform.parent.localPosition.x, 1);
 		Assert.Equal(new Color(1f, 1f, 0.188f), weapon.GetComponentInChildren<UILabel>().color);
-		fire.SendMessage("OnPress", true);
+		Press("BtnFire", true);
 		SceneKit.Seconds(0.3f);
 		Assert.Equal(shots, PoolManager.Pools["Projectiles"].Count);
 
@@ -183,14 +191,15 @@ public class ControlTests : MechTest
 	}
 
 	[Fact]
-	public void AnEmptyBoosterDropsTheMechAndLocksTheJumpForItsRechargeTime()
+	public void AnEmptyBoosterDropsTheMechWithALandingShakeAndLocksTheJumpForItsRechargeTime()
 	{
 		GameObject p = Player();
 		var info = p.GetComponent<MwEntityInfo>();
-		p.SendMessage("JumpButtonIsPressed");
+		Press("BtnJump", true);
 		SceneKit.Seconds(2f);
 		Assert.Equal(0f, info.curBoosterPower);
 		Assert.False(info.IsEnableBooster());
+		Assert.NotEqual(Vector3.zero, TrembleManager.instance.translateResult);
 		Assert.Equal(1f, p.transform.position.y, 2);
 		SceneKit.Seconds(0.8f);
 		Assert.Equal(1f, p.transform.position.y, 2);
@@ -238,7 +247,8 @@ public class ControlTests : MechTest
 		SceneKit.Seconds(0.2f);
 		Assert.Equal(0f, motor.facingDirection.x, 3);
 
-		p.SendMessage("ZoomButtonIsPressed");
+		Press("BtnZoom", true);
+		Press("BtnZoom", false);
 		EngineHost.SetTouches((2, TouchPhase.Moved, new Vector2(36f, 0f)));
 		SceneKit.Seconds(0.2f);
 		EngineHost.SetTouches();
