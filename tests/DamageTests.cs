@@ -124,11 +124,22 @@ public class DamageTests : MechTest
 		return e;
 	}
 
+	// The reward template: a fading panel with its gold, points and score lines.
+	static void RewardTemplate()
+	{
+		GameObject t = SceneKit.Prefab("GUI/Templates/RewardIndicator", "Label1", "Label2", "LabelScore");
+		t.AddComponent<RewardIndicator>();
+		t.AddComponent<UIPanelAlphaEx>();
+		foreach (Transform line in t.transform) line.gameObject.AddComponent<UILabel>();
+	}
+
+	static string Line(string name) { return SceneKit.Find("HUDPanel").transform.GetChild(0).Find(name).GetComponent<UILabel>().text; }
+
 	[Fact]
 	public void APlayersKillHidesTheUnitAfterItsDelayPaysTheRewardsAndCountsTheDestroy()
 	{
 		LoadStage();
-		SceneKit.Prefab("GUI/Templates/RewardIndicator");
+		RewardTemplate();
 		GameObject player = Player();
 		GameObject enemy = Enemy(Vector3.zero);
 		MwHealth hp = enemy.GetComponent<MwHealth>();
@@ -148,6 +159,8 @@ public class DamageTests : MechTest
 		Assert.Equal(10, BaseStage.instance.destroyRewardExp);
 		Assert.Equal(destroyed + 1, SaveData.Instance.DestroyCount);
 		Assert.Equal(1, SceneKit.Find("HUDPanel").transform.childCount);
+		Assert.Equal("+20G", Line("Label1"));
+		Assert.Equal("+10P", Line("Label2"));
 		Assert.NotNull(GameObject.Find("DeathFx(Clone)"));
 		Assert.Empty(EngineHost.Exceptions);
 	}
@@ -168,6 +181,29 @@ public class DamageTests : MechTest
 		Assert.Equal(0, BaseStage.instance.destroyRewardGold);
 		Assert.Equal(destroyed + 1, SaveData.Instance.DestroyCount);
 		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(Transform)) as Transform[], t => t.name == "DeathFx(Clone)");
+	}
+
+	[Fact]
+	public void ArenaKillsShowNoScore()
+	{
+		LoadStage();
+		RewardTemplate();
+		int player = Player().transform.GetInstanceID();
+		GameObject enemy = Enemy(Vector3.zero);
+		enemy.GetComponent<RewardIndicatorSetter>().score = 50;
+		CommonData.Instance.StageMode = CommonData.STAGE_TYPE.ARENA;
+		enemy.GetComponent<MwHealth>().OnDamage(60f, Vector3.forward, player);
+		SceneKit.Seconds(1.2f);
+		Assert.Equal("", Line("LabelScore") ?? "");
+		Assert.Equal(20, BaseStage.instance.destroyRewardGold);
+
+		UnityEngine.Object.Destroy(SceneKit.Find("HUDPanel").transform.GetChild(0).gameObject);
+		enemy = Enemy(Vector3.zero);
+		enemy.GetComponent<RewardIndicatorSetter>().score = 50;
+		CommonData.Instance.StageMode = CommonData.STAGE_TYPE.CAMPAIGN;
+		enemy.GetComponent<MwHealth>().OnDamage(60f, Vector3.forward, player);
+		SceneKit.Seconds(1.2f);
+		Assert.Equal("+50", Line("LabelScore"));
 	}
 
 	[Fact]
