@@ -233,4 +233,44 @@ public class WeaponTests : MechTest
 		SceneKit.Seconds(1f);
 		Assert.True(Vector3.Dot(gun.transform.localRotation * Vector3.forward, Vector3.forward) > 0.999f);
 	}
+
+	[Fact]
+	public void TheBarrelSpinsWhileFiringAndSlowsToAStopAfter()
+	{
+		LoadStage();
+		GameObject player = Player();
+		MwNormalWeapon gun = Gun<MwNormalWeapon>(player);
+		gun.rotationNode = Child(gun.gameObject, "Barrel", 0f).transform;
+		gun.rotSpeed = 900f;
+		gun.decRotSpeed = 300f;
+		player.SetActive(true);
+		Transform barrel = gun.rotationNode;
+		player.SendMessage("FireButtonIsPressed");
+		SceneKit.Seconds(0.1f);
+		Assert.Equal(90f, barrel.localEulerAngles.y, 0);
+		player.SendMessage("FireButtonIsReleased");
+		SceneKit.Seconds(2.9f);
+		float slowing = barrel.localEulerAngles.y;
+		SceneKit.Seconds(0.2f);
+		float stopped = barrel.localEulerAngles.y;
+		Assert.NotEqual(slowing, stopped, 1);
+		SceneKit.Seconds(1f);
+		Assert.Equal(stopped, barrel.localEulerAngles.y, 3);
+	}
+
+	[Fact]
+	public void AtMediumQualityAndBelowGunsFireTheirLowBullets()
+	{
+		LoadStage(EffQuality.Medium);
+		GameObject player = Player();
+		BaseWeapon gun = Gun<MachineGunWeapon>(player);
+		GameObject low = EngineHost.NewPrefab("BulletLow");
+		low.AddComponent<simpleProjectile>();
+		gun.bulletPrefab_low = low;
+		player.SetActive(true);
+		player.GetComponent<MwEntityInfo>().OnTurnOnMechInGame(0f);
+		player.SendMessage("FireButtonIsPressed");
+		SceneKit.Seconds(0.2f);
+		Assert.Equal("BulletLow(Clone)", PoolManager.Pools["Projectiles"][0].name);
+	}
 }
