@@ -224,6 +224,26 @@ public class ControlTests : MechTest
 	}
 
 	[Fact]
+	public void ADoubleTapHoversOnlyIfQuickAndTheSameWay()
+	{
+		GameObject p = Player();
+		Stick(true, 0f, 0.9f);
+		Stick(false);
+		SceneKit.Frames(1);
+		Stick(true, 0.9f, 0f);
+		Assert.False(UIJoystick.Instance.dash);
+		Stick(false);
+		SceneKit.Frames(4);
+		Stick(true, 0.9f, 0f);
+		SceneKit.Seconds(0.3f);
+		Assert.False(p.GetComponent<MechMotor>().isHovering);
+		Stick(false);
+		SceneKit.Frames(1);
+		Stick(true, 0.9f, 0f);
+		Assert.True(UIJoystick.Instance.dash);
+	}
+
+	[Fact]
 	public void TheStickIgnoresSmallPushesCapsLargeOnesAndTheLowerBodyTurnsToTheWalk()
 	{
 		GameObject p = Player();
