@@ -151,7 +151,8 @@ public class WeaponTests : MechTest
 	public void BotsLeadAMovingTargetOnlyAsTheDifficultyAndTheirAccuracyAllow()
 	{
 		Assert.True(AimLead(1, AIWeaponController.AIShootAccurate.LOW) < 0f);
-		Assert.True(AimLead(3, AIWeaponController.AIShootAccurate.HIGH) > 0f);
+		Assert.True(AimLead(1, AIWeaponController.AIShootAccurate.HIGH) > 0f);
+		Assert.True(AimLead(3, AIWeaponController.AIShootAccurate.MEDIUM) > 0f);
 	}
 
 	// A block on the entity-collision layer of the given team.
