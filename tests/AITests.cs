@@ -81,12 +81,15 @@ public class AITests : MechTest
 	}
 
 	[Fact]
-	public void AFollowerWalksToItsBossAndStopsNearIt()
+	public void AFollowerWalksToItsBossStopsNearItAndGoesAfterItWhenItMoves()
 	{
 		LoadStage();
 		var boss = new GameObject("Boss");
 		boss.transform.position = new Vector3(0f, 1f, 20f);
 		MechAI ai = Bot(Vector3.zero, MechAI.MoveAction.FollowBoss, boss: boss.transform);
+		SceneKit.Seconds(8f);
+		Assert.InRange(Vector3.Distance(ai.transform.position, boss.transform.position), 0f, 6f);
+		boss.transform.position = new Vector3(20f, 1f, 20f);
 		SceneKit.Seconds(8f);
 		Assert.InRange(Vector3.Distance(ai.transform.position, boss.transform.position), 0f, 6f);
 	}
