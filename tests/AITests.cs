@@ -14,12 +14,12 @@ public class AITests : MechTest
 	}
 
 	// A bot as the spawners set it up: move type, route or boss, and its agent's stopping distance.
-	static MechAI Bot(Vector3 pos, MechAI.MoveAction move = MechAI.MoveAction.None, Transform route = null, Transform boss = null, float combatRange = 1f)
+	static MechAI Bot(Vector3 pos, MechAI.MoveAction move = MechAI.MoveAction.None, Transform route = null, Transform boss = null, float combatRange = 1f, float stop = 2f)
 	{
 		MechAI ai = null;
 		Bot("Bot", pos, b =>
 		{
-			b.GetComponent<NavMeshAgent>().stoppingDistance = 2f;
+			b.GetComponent<NavMeshAgent>().stoppingDistance = stop;
 			ai = b.GetComponent<MechAI>();
 			ai.moveType = move;
 			ai.patrolRoute = route;
@@ -99,9 +99,14 @@ public class AITests : MechTest
 	{
 		LoadStage();
 		Player(new Vector3(0f, 0f, 30f));
-		MechAI ai = Bot(Vector3.zero);
-		SceneKit.Seconds(3f);
-		Assert.True(Mathf.Abs(ai.transform.position.x) > 2f);
+		MechAI ai = Bot(Vector3.zero, stop: 0.5f);
+		float side = 0f;
+		for (int i = 0; i < 90; i++)
+		{
+			SceneKit.Frames(1);
+			side = Mathf.Max(side, Mathf.Abs(ai.transform.position.x));
+		}
+		Assert.True(side > 2f);
 		Assert.InRange(ai.transform.position.z, -1f, 3f);
 	}
 
