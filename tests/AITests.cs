@@ -110,26 +110,55 @@ public class AITests : MechTest
 		Assert.InRange(ai.transform.position.z, -1f, 3f);
 	}
 
+	// A flying unit of team 1 (rigidbody without gravity, fly motor, controller, searcher) with the given AI.
+	static GameObject Flyer(Vector3 pos, System.Type ai)
+	{
+		var fly = new GameObject("Flyer");
+		fly.SetActive(false);
+		fly.transform.position = pos;
+		fly.AddComponent<BoxCollider>();
+		fly.AddComponent<Rigidbody>().useGravity = false;
+		fly.AddComponent<FlyMotor2>().speed = 20f;
+		fly.AddComponent<BaseController>();
+		fly.AddComponent<MwEntityInfo>().team = 1;
+		fly.AddComponent<AISearchTarget>();
+		fly.AddComponent(ai);
+		fly.SetActive(true);
+		return fly;
+	}
+
 	[Fact]
 	public void AFlyingUnitSteersToItsFarTarget()
 	{
 		LoadStage();
 		Player(new Vector3(0f, 0f, 100f));
-		var fly = new GameObject("Flyer");
-		fly.SetActive(false);
-		fly.transform.position = new Vector3(0f, 10f, 0f);
-		fly.AddComponent<BoxCollider>();
-		fly.AddComponent<Rigidbody>().useGravity = false;
-		fly.AddComponent<FlyMotor2>();
-		fly.AddComponent<BaseController>();
-		MwEntityInfo info = fly.AddComponent<MwEntityInfo>();
-		info.team = 1;
-		fly.AddComponent<AISearchTarget>();
-		fly.AddComponent<MwFlyAI>();
-		fly.SetActive(true);
-		SceneKit.Seconds(3f);
-		Assert.InRange(fly.transform.position.z, 10f, 80f);
+		GameObject fly = Flyer(new Vector3(0f, 10f, 0f), typeof(MwFlyAI));
+		SceneKit.Seconds(2f);
+		Assert.InRange(fly.transform.position.z, 20f, 70f);
 		Assert.InRange(fly.transform.position.x, -2f, 2f);
+	}
+
+	[Fact]
+	public void AFlyingUnitNearItsTargetTakesPositionInFrontOfIt()
+	{
+		LoadStage();
+		Player(new Vector3(0f, 0f, 0f));
+		GameObject fly = Flyer(new Vector3(0f, 10f, -20f), typeof(MwFlyAI2));
+		SceneKit.Seconds(6f);
+		Assert.InRange(fly.transform.position.z, 35f, 85f);
+	}
+
+	[Fact]
+	public void AFlyingUnitOverTerrainKeepsItsFlyHeight()
+	{
+		LoadStage();
+		Player(new Vector3(0f, 0f, 100f));
+		GameObject terrain = Wall(new Vector3(0f, -0.5f, 0f), new Vector3(400f, 1f, 400f));
+		terrain.layer = 30;
+		GameObject fly = Flyer(new Vector3(0f, 5f, 0f), typeof(MwFlyAI3));
+		SceneKit.Seconds(2f);
+		Assert.True(fly.transform.position.y > 10f);
+		Assert.True(fly.transform.position.z > 20f);
 	}
 
 	static GameObject Wall(Vector3 pos, Vector3 size)
@@ -194,25 +223,5 @@ public class AITests : MechTest
 		SceneKit.Seconds(3f);
 		Assert.InRange(ai.transform.position.x, -1f, 1f);
 		Assert.True(ai.transform.position.z > 5f);
-	}
-
-	[Fact]
-	public void AFlyingUnitNearItsTargetTakesPositionInFrontOfIt()
-	{
-		LoadStage();
-		Player(new Vector3(0f, 0f, 0f));
-		var fly = new GameObject("Flyer");
-		fly.SetActive(false);
-		fly.transform.position = new Vector3(0f, 10f, -20f);
-		fly.AddComponent<BoxCollider>();
-		fly.AddComponent<Rigidbody>().useGravity = false;
-		fly.AddComponent<FlyMotor2>().speed = 20f;
-		fly.AddComponent<BaseController>();
-		fly.AddComponent<MwEntityInfo>().team = 1;
-		fly.AddComponent<AISearchTarget>();
-		fly.AddComponent<MwFlyAI2>();
-		fly.SetActive(true);
-		SceneKit.Seconds(6f);
-		Assert.InRange(fly.transform.position.z, 35f, 85f);
 	}
 }
