@@ -190,24 +190,38 @@ public class ProjectileTests : MechTest
 		Assert.Equal(40f, hp.curHealth);
 	}
 
+	static GameObject Explode(Vector3 at)
+	{
+		GameObject prefab = EngineHost.NewPrefab("Explosion");
+		prefab.AddComponent<AudioSource>();
+		MwExplosion ex = prefab.AddComponent<MwExplosion>();
+		ex.Sound = (AudioClip)Resources.Load("Sounds/boom", typeof(AudioClip));
+		ex.FXPrefabs.Add(EngineHost.NewPrefab("Smoke"));
+		return (GameObject)Object.Instantiate(prefab, at, Quaternion.identity);
+	}
+
 	[Fact]
 	public void AnExplosionDamagesTheBodiesInItsRadiusByDistance()
 	{
 		LoadStage();
 		MwHealth near = Target(new Vector3(5f, 0f, 0f), true), far = Target(new Vector3(20f, 0f, 0f), true), still = Target(new Vector3(0f, 0f, 5f));
-		GameObject prefab = EngineHost.NewPrefab("Explosion");
-		prefab.AddComponent<AudioSource>();
-		MwExplosion ex = prefab.AddComponent<MwExplosion>();
-		ex.Sound = (AudioClip)Resources.Load("Sounds/boom", typeof(AudioClip));
-		ex.FXPrefabs.Add(HitFx);
-
-		GameObject boom = (GameObject)Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
+		GameObject boom = Explode(Vector3.zero);
 		Assert.Equal(50f - 10f * (1f - 5f / 15f), near.curHealth, 3);
 		Assert.Equal(50f, far.curHealth);
 		Assert.Equal(50f, still.curHealth);
 		Assert.True(near.rigidbody.velocity.x > 0f);
-		Assert.NotNull(GameObject.Find("HitFx(Clone)"));
+		Assert.NotNull(GameObject.Find("Smoke(Clone)"));
 		SceneKit.Seconds(1.1f);
 		Assert.True(boom == null);
+	}
+
+	[Fact]
+	public void AtLowQualityAnExplosionOnlyShows()
+	{
+		LoadStage(EffQuality.Low);
+		MwHealth near = Target(new Vector3(5f, 0f, 0f), true);
+		Explode(Vector3.zero);
+		Assert.Equal(50f, near.curHealth);
+		Assert.NotNull(GameObject.Find("Smoke(Clone)"));
 	}
 }
