@@ -71,15 +71,11 @@ namespace UnityEngine
 		}
 
 		public static Object Instantiate(Object original) { return Clone(original, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Clone(original, null, t => { t.position = position; t.rotation = rotation; });
-		}
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, (position, rotation)); }
 
-		// Copies the whole tree of the original's GameObject (or the object itself for assets), then wakes
-		// the copy. References to objects inside the copied tree point at their copies.
-		// pose: placed before the copy wakes, as the engine's Instantiate(original, position, rotation) does.
-		internal static Object Clone(Object original, Transform parent, Action<Transform> pose = null)
+		// Copies the whole tree of the original's GameObject (or the object itself for assets), placed at the
+		// pose when given, then wakes the copy. References to objects inside the copied tree point at their copies.
+		internal static Object Clone(Object original, Transform parent, (Vector3 position, Quaternion rotation)? pose = null)
 		{
 			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
@@ -96,7 +92,7 @@ namespace UnityEngine
 				if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map);
 			copyGo.name = srcGo.name + "(Clone)";
 			if (parent != null) copyGo.transform.SetParentKeepLocal(parent);
-			pose?.Invoke(copyGo.transform);
+			if (pose != null) { copyGo.transform.position = pose.Value.position; copyGo.transform.rotation = pose.Value.rotation; }
 			Engine.Adopt(copyGo);
 			return map.TryGetValue(original, out Object result) ? result : copyGo;
 		}
