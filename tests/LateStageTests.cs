@@ -1,0 +1,217 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static SceneKit;
+
+// The rules of stage13 to stage23 (and stage16_2): the kills a mission counts, driven to MissionSuccess.
+public class LateStageTests : GameTest
+{
+	const string Res = "UIRoot/HudCam/ResultPanAnchor/";
+
+	// What a stage scene holds where BaseStage looks it up; extra builds the stage's own objects.
+	internal static BaseStage Stage(string scene, int stage, Action extra = null)
+	{
+		SaveData.Instance.Load();
+		SaveData.Instance.CurStage = stage;
+		SaveData.Instance.CurDifficultyLevel = 1;
+		CommonData.Instance.StageMode = CommonData.STAGE_TYPE.CAMPAIGN;
+		var mim = new GameObject("MIM");
+		mim.SetActive(false);
+		MaterialImpactManager.Instance = mim.AddComponent<MaterialImpactManager>();
+		Parts();
+		EngineHost.SceneBuilders[scene] = () =>
+		{
+			Make("Main Camera", typeof(Camera), typeof(MwHUD)).tag = "MainCamera";
+			Make("PathCamera", typeof(Camera));
+			Make("UIRoot", typeof(UIRoot));
+			Make("UIRoot/HudCam", typeof(Camera)).GetComponent<Camera>().orthographic = true;
+			Make("UISub", typeof(UIRoot));
+			Make("UISub/Cam", typeof(Camera));
+			foreach (string p in "MinimapRoot DamageIndicatorsRoot TargetCircleSet WeaponChargeSet lt rt lb rb EnemyTargets ButtonsRoot/ControlButtonsPhone ButtonsRoot/CinematicButtons ButtonsRoot/JoystickRootPhone DashboardRoot MenuRoot HUDPanel/entityInfoSet".Split(' '))
+				Make("UIRoot/HudCam/" + p);
+			Add<UIPanel>("UIRoot/HudCam/HUDPanel");
+			foreach (string p in "WeaponBtnsRoot WingmanInfoSet Mission/MissionListPanel".Split(' ')) Make("UISub/Cam/" + p);
+			Add<UILabel>("UISub/Cam/AP");
+			Add<UIPanelAlphaEx>("UISub/Cam/Mission/MissionHeaderPanel");
+			Add<UIMissionManager>("UISub/Cam/Mission");
+			Add<FadeScreen>("Fade");
+			Add<InGameDialog>("UISub/Cam/Dialog");
+			Add<UILabel>("UISub/Cam/Caption/CaptionText");
+			Make("UISub/Cam/Caption", typeof(UIPanelAlpha), typeof(InGameCaption));
+			foreach (string p in new[] { "UIRoot/HudCam/BoosterSlider", "UIRoot/HudCam/WeaponSlider" })
+				Add<UISlider>(p).foreground = Make(p + "/Fore", typeof(UISlicedSprite)).transform;
+			foreach (string p in "MissionResultTextFrameRoot MissionDetailedResultsFrameRoot MissionFailedResultsFrameRoot InfinityEndedResultsFrameRoot".Split(' '))
+				Add<UIPanelAlphaEx>(Res + p);
+			foreach (string p in new[] { "MissionComplete", "MissionFailed", "InfinityEnded" })
+				foreach (string s in new[] { "", "/" + p + "Text1", "/" + p + "Text2" }) Add<UIPanelAlphaEx>(Res + p + "TextRoot" + s);
+			foreach (string p in "HeaderAnchor/ClearedTime HeaderAnchor/RemainAP ValueAnchor/ClearedTime ValueAnchor/RemainAP BonusAnchor/BonusClearedTime BonusAnchor/BonusRemainAP BonusAnchor/BonusDestroyedTargets BonusAnchor/SecondaryMissionCleared RankAnchor/RankLabel RankAnchor/RankValue".Split(' '))
+				Make(Res + "MissionDetailedResultsRoot/" + p, typeof(UILabel), typeof(UIPanelAlphaEx));
+			foreach (string root in new[] { "MissionDetailedResultsRoot", "MissionFailedResultsRoot", "InfinityEndedResultsRoot" })
+				foreach (string p in "DestroyRewardAnchor/DestroyRewardLabelRoot DestroyRewardAnchor/DestroyRewardGoldRoot DestroyRewardAnchor/DestroyRewardPointsRoot CompleteRewardAnchor/CompleteRewardLabelRoot CompleteRewardAnchor/CompleteRewardGoldRoot CompleteRewardAnchor/CompleteRewardPointsRoot HeaderAnchor/PlayTime HeaderAnchor/DestroyedTargets ValueAnchor/PlayTime ValueAnchor/DestroyedTargets ScoreAnchor/ScoreLabel ScoreAnchor/ScoreValue".Split(' '))
+					Make(Res + root + "/" + p, typeof(UILabel), typeof(UIPanelAlphaEx));
+			Add<ControlPlayerSpawner>("PlayerSpawner");
+			Add<WingmanSpawner>("WingmanSpawner");
+			foreach (string p in "AircraftPath FollowEnemyCameraPath aircraft/cameraPath".Split(' ')) Add<CameraPathBezierAnimator>(p);
+			Add<MwAircraft>("aircraft");
+			Add<MwAircraftTremble>("aircraft/aircraft1");
+			Make("aircraft/joint1"); Make("aircraft/joint2");
+			extra?.Invoke();
+		};
+		EngineHost.LoadScene(scene);
+		Frames(2);
+		return BaseStage.instance;
+	}
+
+	// Prefabs for every part and the two mech presets, registered with Resources.
+	static void Parts()
+	{
+		foreach (string p in new[] { "mechPreset/BasePlayer", "mechPreset/BaseEnemy" })
+		{
+			var go = Prefab(p, "low", "high/top_point");
+			go.AddComponent<MwEntityInfo>().startGimicList = new List<StartGimic>();
+			go.AddComponent<MwHealth>(); go.AddComponent<CharacterController>(); go.AddComponent<RewardIndicatorSetter>();
+			var motor = go.AddComponent<MechMotor>();
+			motor.highPart = go.transform.Find("high").gameObject; motor.lowPart = go.transform.Find("low").gameObject;
+			if (p.EndsWith("Player")) { go.AddComponent<PlayerSearchTarget>(); go.AddComponent<playerWeaponController>().weaponSet = new BaseWeapon[0]; }
+			else { go.AddComponent<AISearchTarget>(); go.AddComponent<AIWeaponController>().weaponSet = new BaseWeapon[0]; }
+			go.transform.Find("high").gameObject.AddComponent<highPartMovement>();
+		}
+		var item = Prefab("GUI/TableItems/MissionItem", "LabelName", "LabelCounter", "Frame");
+		item.AddComponent<UIPanelAlphaEx>();
+		foreach (string c in new[] { "LabelName", "LabelCounter" }) item.transform.Find(c).gameObject.AddComponent<UILabel>();
+		var dialog = Prefab("GUI/Templates/Dialog", "DialogFrame", "DialogText", "DialogPortrait");
+		dialog.AddComponent<UIPanelAlphaEx>();
+		dialog.transform.Find("DialogText").gameObject.AddComponent<UILabel>();
+		dialog.transform.Find("DialogFrame").gameObject.AddComponent<UISprite>();
+		dialog.transform.Find("DialogPortrait").gameObject.AddComponent<UITexture>();
+		var im = ItemManager.Instance;
+		foreach (var i in im.highSet.dataSet.Values) { Prefab("parts/high/" + i.prefabName); Prefab("parts/cockpit/" + i.cockpitName); }
+		foreach (var i in im.lowSet.dataSet.Values) Prefab("parts/low/" + i.prefabName);
+		foreach (var i in im.utilSet.dataSet.Values) Prefab("parts/util/" + i.prefabName);
+		foreach (var i in im.weaponSet.dataSet.Values) Prefab("parts/weapon/" + i.prefabName);
+	}
+
+	// A squad spawner at path whose bots (one per number) spawn under it as bot1, bot2 ...
+	internal static SquadSpawner Squad(string path, params int[] bots)
+	{
+		for (int i = 0; i < bots.Length; i++) Make(path + "/bot" + (i + 1));
+		var s = Add<SquadSpawner>(path);
+		s.botList = bots; s.team = 1;
+		return s;
+	}
+
+	// A unit of the given name dies as MwHealth reports it to the stage.
+	internal static void Kill(string name, int team = 1)
+	{
+		var go = new GameObject(name);
+		go.AddComponent<BoxCollider>();
+		go.AddComponent<MwEntityInfo>().team = team;
+		var health = go.AddComponent<MwHealth>();
+		health.destroyEffLevel = -1;
+		health.deadReceiveObj = BaseStage.instance.gameObject;
+		health.Die();
+	}
+
+	internal static void Kills(string name, int count) { for (int i = 0; i < count; i++) Kill(name); }
+
+	internal static void Dump() { System.IO.File.WriteAllLines("/tmp/p7c/ex.txt", EngineHost.Exceptions.Select(e => e.ToString()).Distinct().Concat(EngineHost.Log.Take(400))); }
+
+	static string Rank() { return Find(Res + "MissionDetailedResultsRoot/RankAnchor/RankValue").GetComponent<UILabel>().text; }
+
+	[Fact]
+	public void Stage23EndsAtTheEighteenthEnemyKill()
+	{
+		Stage("stage23", 23);
+		Seconds(3);
+		Kills("enemy", 17);
+		Kill("mate", 0);
+		Seconds(1);
+		Assert.Equal("", SaveData.Instance.GetStageRank(23));
+		Kill("enemy");
+		Seconds(4);
+		Dump();
+		Assert.Equal(Rank(), SaveData.Instance.GetStageRank(23));
+		Assert.NotEqual("", Rank());
+	}
+
+	static void Won(int stage)
+	{
+		Assert.NotEqual("", Rank());
+		Assert.Equal(Rank(), SaveData.Instance.GetStageRank(stage));
+	}
+
+	static void Open(int stage) { Assert.Equal("", SaveData.Instance.GetStageRank(stage)); }
+
+	[Fact]
+	public void Stage22EndsAfterTwoShipsAndTheSquadsFourWalkers()
+	{
+		Stage("stage22", 22, () => Squad("SquadSpawner", 21, 21));
+		Seconds(17);
+		Kills("walker", 4);
+		Kills("FlyShipMedium", 2);
+		Seconds(16);
+		Kills("walker", 3);
+		Seconds(1);
+		Open(22);
+		Kill("walker");
+		Seconds(1);
+		Won(22);
+		Dump();
+	}
+
+	[Fact]
+	public void Stage21FollowsItsEscortThenEndsAfterTwoWalkerTrios()
+	{
+		Stage("stage21", 21, () =>
+		{
+			Add<CameraPathBezierAnimator>("StartEventCameraPath");
+			Add<CameraPathBezierAnimator>("FollowEnemyCameraPath2");
+			var escort = Add<BotSpawner>("BotSpawner2");
+			escort.botNum = 21; escort.team = 1;
+			Squad("SquadSpawner", 21, 21);
+		});
+		Seconds(35);
+		Kills("walker", 3);
+		Seconds(16);
+		Kills("walker", 2);
+		Seconds(1);
+		Open(21);
+		Kill("walker");
+		Seconds(1);
+		Won(21);
+		Dump();
+	}
+
+	[Fact]
+	public void Stage20EndsAtTheFourthBoxWhateverTheWalkers()
+	{
+		Stage("stage20", 20, () => Squad("SquadSpawner", 21, 21));
+		Seconds(17);
+		Kills("Box", 3);
+		Kills("walker", 6);
+		Seconds(16);
+		Kills("walker", 3);
+		Seconds(1);
+		Open(20);
+		Kill("Box");
+		Seconds(1);
+		Won(20);
+	}
+
+	[Fact]
+	public void Stage19EndsAfterFourWalkersAndThreeOfTheSquad()
+	{
+		Stage("stage19", 19, () => Squad("SquadSpawner", 21, 21));
+		Seconds(17);
+		Kills("walker", 4);
+		Seconds(16);
+		Kills("walker", 2);
+		Seconds(1);
+		Open(19);
+		Kill("walker");
+		Seconds(1);
+		Won(19);
+	}
+}
