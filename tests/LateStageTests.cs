@@ -11,7 +11,7 @@ public class LateStageTests : GameTest
 	const string Res = "UIRoot/HudCam/ResultPanAnchor/";
 
 	// What a stage scene holds where BaseStage looks it up; extra builds the stage's own objects.
-	internal static BaseStage Stage(string scene, int stage, Action extra = null)
+	internal static BaseStage Stage(string scene, int stage, Action extra = null, Action<BaseStage> wire = null)
 	{
 		SaveData.Instance.Load();
 		SaveData.Instance.CurStage = stage;
@@ -60,6 +60,7 @@ public class LateStageTests : GameTest
 			extra?.Invoke();
 		};
 		EngineHost.LoadScene(scene);
+		wire?.Invoke(BaseStage.instance);
 		Frames(2);
 		return BaseStage.instance;
 	}
@@ -80,7 +81,7 @@ public class LateStageTests : GameTest
 		}
 		var item = Prefab("GUI/TableItems/MissionItem", "LabelName", "LabelCounter", "Frame");
 		item.AddComponent<UIPanelAlphaEx>();
-		foreach (string c in new[] { "LabelName", "LabelCounter" }) item.transform.Find(c).gameObject.AddComponent<UILabel>();
+		foreach (string c in new[] { "LabelName", "LabelCounter" }) item.transform.Find(c).gameObject.AddComponent<UILabel>().font = item.AddComponent<UIFont>();
 		var dialog = Prefab("GUI/Templates/Dialog", "DialogFrame", "DialogText", "DialogPortrait");
 		dialog.AddComponent<UIPanelAlphaEx>();
 		dialog.transform.Find("DialogText").gameObject.AddComponent<UILabel>();
@@ -117,6 +118,9 @@ public class LateStageTests : GameTest
 	internal static void Kills(string name, int count) { for (int i = 0; i < count; i++) Kill(name); }
 
 	internal static void Dump() { System.IO.File.WriteAllLines("/tmp/p7c/ex.txt", EngineHost.Exceptions.Select(e => e.ToString()).Distinct().Concat(EngineHost.Log.Take(400))); }
+
+	// The texts of the labels of that name on screen.
+	internal static string[] Labels(string name) { return UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Where(l => l.name == name).Select(l => l.text).ToArray(); }
 
 	static string Rank() { return Find(Res + "MissionDetailedResultsRoot/RankAnchor/RankValue").GetComponent<UILabel>().text; }
 
@@ -213,5 +217,86 @@ public class LateStageTests : GameTest
 		Kill("walker");
 		Seconds(1);
 		Won(19);
+	}
+
+	// An aircraft (name/cameraPath, name/aircraft1) and its path, as AircraftEventBot finds them.
+	static void Aircraft(string name, string path)
+	{
+		Add<MwAircraft>(name);
+		Add<CameraPathBezierAnimator>(name + "/cameraPath");
+		Add<MwAircraftTremble>(name + "/aircraft1");
+		Add<CameraPathBezierAnimator>(path);
+		for (int i = 1; i <= 3; i++) Make(name + "/joint" + i);
+	}
+
+	[Fact]
+	public void Stage18HoldsFourMinutesThenEndsWhenTheLastThreeFall()
+	{
+		PrefabSpawner[] waves = null;
+		Stage("stage18", 18, () =>
+		{
+			Make("Timer/TimerRoot", typeof(UIPanelAlphaEx));
+			Add<UITimer>("Timer").timerLabel = Add<UILabel>("Timer/TimerRoot/Label");
+			var tower = Prefab("tower");
+			tower.AddComponent<MwEntityInfo>().startGimicList = new List<StartGimic>(); tower.AddComponent<MwHealth>(); tower.AddComponent<BoxCollider>();
+			waves = new[] { 1, 2, 3 }.Select(i => { Make("Wave" + i + "/p"); var w = Add<PrefabSpawner>("Wave" + i); w.team = 1; w.prefabList = new[] { tower }; return w; }).ToArray();
+			Squad("SquadSpawner", 21);
+			Squad("SquadSpawner_team", 41).team = 0;
+			Squad("SquadSpawnerLast", 21, 21, 21);
+			Aircraft("aircraftBot", "AircraftBotPath");
+		}, s => { var st = (stage18)s; st.prefabSpawner1 = waves[0]; st.prefabSpawner2 = waves[1]; st.prefabSpawner3 = waves[2]; st.squadSpawner = GameObject.Find("SquadSpawner").GetComponent<SquadSpawner>(); });
+		Seconds(30);
+		Assert.Equal("03:51", Find("Timer/TimerRoot/Label").GetComponent<UILabel>().text);
+		Kills("last", 3);
+		Seconds(265);
+		Assert.Equal(0, GameObject.Find("patrol1").GetComponent<MwEntityInfo>().team);
+		Kills("last", 2);
+		Seconds(5);
+		Open(18);
+		Kill("last");
+		Seconds(4);
+		Won(18);
+		Dump();
+	}
+
+	// A trigger box of script T at (x, 0, 0) that calls function on the stage object.
+	internal static GameObject Trigger<T>(string name, float x, string target, string function) where T : MonoBehaviour
+	{
+		var go = Make(name, typeof(BoxCollider), typeof(AudioSource), typeof(T));
+		go.transform.position = new Vector3(x, 0, 0);
+		go.GetComponent<BoxCollider>().size = new Vector3(4, 4, 4);
+		typeof(T).GetField("sceneLogicObjectName")?.SetValue(go.GetComponent<T>(), target);
+		typeof(T).GetField("functionName")?.SetValue(go.GetComponent<T>(), function);
+		return go;
+	}
+
+	// The player walks (is put) to x and moves on for a second.
+	internal static void WalkTo(float x)
+	{
+		BaseStage.instance.ControlPlayer.transform.position = new Vector3(x, 1, 0);
+		Seconds(1);
+	}
+
+	[Fact]
+	public void Stage16EndsWhenThePlayerPicksUpTheFourthItem()
+	{
+		var items = new List<GameObject>();
+		Stage("stage16", 16, () =>
+		{
+			Squad("SquadSpawner", 21, 21);
+			for (int i = 1; i <= 4; i++) items.Add(Trigger<itemTrigger>("Item" + i, 100 * i, "stage16", "EnterItemTrigger"));
+		});
+		Seconds(17);
+		Kills("walker", 4);
+		Seconds(16);
+		Kills("walker", 3);
+		for (int i = 1; i <= 3; i++) WalkTo(100 * i);
+		WalkTo(300);
+		Open(16);
+		Assert.False(items[0].activeSelf);
+		Assert.Contains("3/4", Labels("LabelCounter"));
+		WalkTo(400);
+		Won(16);
+		Dump();
 	}
 }

@@ -76,6 +76,7 @@ namespace UnityEngine
 		internal float height = 2f;
 		internal Vector3 center = Vector3.zero;
 		internal float stepOffset = 0.3f;
+		[NonSerialized] HashSet<Collider> touching = new HashSet<Collider>();
 
 		internal CharacterController() { }
 
@@ -120,12 +121,17 @@ namespace UnityEngine
 			// Each collider touched after the move gets reported to the controller's scripts.
 			Bounds after = bounds;
 			after.size += Vector3.one * 0.02f;
+			var touched = new HashSet<Collider>();
 			foreach (Collider c in Physics.Colliders(~0))
 			{
 				if (c == this || Physics.IsBelow(c.transform, t) || !c.bounds.Intersects(after)) continue;
 				var hit = new ControllerColliderHit { collider = c, moveDirection = motion.normalized };
 				gameObject.SendMessage("OnControllerColliderHit", hit, SendMessageOptions.DontRequireReceiver);
+				// A collider not touched at the last move is entered: its scripts get OnTriggerEnter.
+				touched.Add(c);
+				if (!touching.Contains(c)) c.gameObject.SendMessage("OnTriggerEnter", this, SendMessageOptions.DontRequireReceiver);
 			}
+			touching = touched;
 			return flags;
 		}
 	}
