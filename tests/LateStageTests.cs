@@ -299,4 +299,83 @@ public class LateStageTests : GameTest
 		Won(16);
 		Dump();
 	}
+
+	[Fact]
+	public void Stage17EndsAfterFourWalkersAndThreeOfTheSquad()
+	{
+		Stage("stage17", 17, () => Squad("SquadSpawner", 21, 21));
+		Seconds(17);
+		Kills("walker", 3);
+		Kills("Strike", 2);
+		Seconds(16);
+		Open(17);
+		Kill("walker");
+		Seconds(16);
+		Kills("walker", 2);
+		Seconds(1);
+		Open(17);
+		Kill("walker");
+		Seconds(1);
+		Won(17);
+	}
+
+	[Fact]
+	public void Stage16_2EndsAfterFourWalkersAndThreeOfTheSquad()
+	{
+		Stage("stage16_2", 16, () => Squad("SquadSpawner", 21, 21));
+		Seconds(17);
+		Kills("walker", 4);
+		Seconds(16);
+		Kills("walker", 2);
+		Seconds(1);
+		Open(16);
+		Kill("walker");
+		Seconds(1);
+		Won(16);
+	}
+
+	[Fact]
+	public void Stage15BringsReinforcementsWhenTwoMatesFallAndEndsAfterTenWalkers()
+	{
+		Stage("stage15", 15, () =>
+		{
+			Squad("SquadSpawner", 21, 21);
+			Squad("SquadSpawner_team", 41, 42).team = 0;
+			Aircraft("aircraftBot", "AircraftBotPath");
+		});
+		Seconds(17);
+		Kill("team_mech", 0);
+		Seconds(20);
+		Assert.Null(GameObject.Find("patrol1"));
+		Kill("team_mech2", 0);
+		Seconds(20);
+		Assert.Equal(0, GameObject.Find("patrol1").GetComponent<MwEntityInfo>().team);
+		Kills("walker", 4);
+		Seconds(16);
+		Kills("walker", 5);
+		Seconds(1);
+		Open(15);
+		Kill("walker");
+		Seconds(1);
+		Won(15);
+	}
+
+	[Fact]
+	public void Stage13IgnoresOwnLossesAndEndsAfterFiveWalkersAndThreeOfTheSquad()
+	{
+		Stage("stage13", 13, () => Squad("SquadSpawner", 21, 21));
+		Seconds(17);
+		Kill("walker", 0);
+		Kills("walker", 4);
+		Seconds(16);
+		Open(13);
+		Kill("walker");
+		Seconds(16);
+		Kills("walker", 2);
+		Seconds(1);
+		Open(13);
+		Kill("walker");
+		Seconds(1);
+		Won(13);
+	}
 }
