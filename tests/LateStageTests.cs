@@ -229,6 +229,14 @@ public class LateStageTests : GameTest
 		for (int i = 1; i <= 3; i++) Make(name + "/joint" + i);
 	}
 
+	// Three prefab spawners (Wave1-3) of one tower each.
+	static PrefabSpawner[] Waves()
+	{
+		var tower = Prefab("tower");
+		tower.AddComponent<MwEntityInfo>().startGimicList = new List<StartGimic>(); tower.AddComponent<MwHealth>(); tower.AddComponent<BoxCollider>();
+		return new[] { 1, 2, 3 }.Select(i => { Make("Wave" + i + "/p"); var w = Add<PrefabSpawner>("Wave" + i); w.team = 1; w.prefabList = new[] { tower }; return w; }).ToArray();
+	}
+
 	[Fact]
 	public void Stage18HoldsFourMinutesThenEndsWhenTheLastThreeFall()
 	{
@@ -237,9 +245,7 @@ public class LateStageTests : GameTest
 		{
 			Make("Timer/TimerRoot", typeof(UIPanelAlphaEx));
 			Add<UITimer>("Timer").timerLabel = Add<UILabel>("Timer/TimerRoot/Label");
-			var tower = Prefab("tower");
-			tower.AddComponent<MwEntityInfo>().startGimicList = new List<StartGimic>(); tower.AddComponent<MwHealth>(); tower.AddComponent<BoxCollider>();
-			waves = new[] { 1, 2, 3 }.Select(i => { Make("Wave" + i + "/p"); var w = Add<PrefabSpawner>("Wave" + i); w.team = 1; w.prefabList = new[] { tower }; return w; }).ToArray();
+			waves = Waves();
 			Squad("SquadSpawner", 21);
 			Squad("SquadSpawner_team", 41).team = 0;
 			Squad("SquadSpawnerLast", 21, 21, 21);
@@ -377,5 +383,44 @@ public class LateStageTests : GameTest
 		Kill("walker");
 		Seconds(1);
 		Won(13);
+	}
+
+	[Fact]
+	public void Stage14SendsThreeWavesThenAWalkerSquadAndEndsAfterTheSecondSquad()
+	{
+		PrefabSpawner[] waves = null;
+		Stage("stage14", 14, () =>
+		{
+			Add<CameraPathBezierAnimator>("StartEventCameraPath");
+			waves = Waves();
+			Squad("SquadSpawner", 21, 21);
+			Squad("SquadSpawner2", 21, 21);
+			Make("NewSpawnPoint").transform.position = new Vector3(50, 0, 0);
+		}, s => { var st = (stage14)s; st.prefabSpawner1 = waves[0]; st.prefabSpawner2 = waves[1]; st.prefabSpawner3 = waves[2]; });
+		Seconds(14);
+		int Towers() => UnityEngine.Object.FindObjectsOfType(typeof(MwHealth)).Count(h => h.name.StartsWith("tower"));
+		Assert.Equal(1, Towers());
+		Kills("bot", 3);
+		Kill("mate", 0);
+		Assert.Equal(2, Towers());
+		Kills("bot", 2);
+		Assert.Equal(2, Towers());
+		Kill("bot");
+		Assert.Equal(3, Towers());
+		Kills("bot", 3);
+		Seconds(2);
+		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(typeof(MwEntityInfo)).Count(e => e.name == "walker"));
+		Kill("walker");
+		Seconds(10);
+		Assert.Equal(50, BaseStage.instance.ControlPlayer.transform.position.x);
+		Kills("walker", 2);
+		Seconds(16);
+		Kills("walker", 2);
+		Seconds(1);
+		Open(14);
+		Kill("walker");
+		Seconds(1);
+		Won(14);
+		Dump();
 	}
 }
