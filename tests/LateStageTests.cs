@@ -72,7 +72,7 @@ public class LateStageTests : GameTest
 		{
 			var go = Prefab(p, "low", "high/top_point");
 			go.AddComponent<MwEntityInfo>().startGimicList = new List<StartGimic>();
-			go.AddComponent<MwHealth>(); go.AddComponent<CharacterController>(); go.AddComponent<RewardIndicatorSetter>();
+			go.AddComponent<MwHealth>().destroyEffLevel = -1; go.AddComponent<CharacterController>(); go.AddComponent<RewardIndicatorSetter>();
 			var motor = go.AddComponent<MechMotor>();
 			motor.highPart = go.transform.Find("high").gameObject; motor.lowPart = go.transform.Find("low").gameObject;
 			if (p.EndsWith("Player")) { go.AddComponent<PlayerSearchTarget>(); go.AddComponent<playerWeaponController>().weaponSet = new BaseWeapon[0]; }
@@ -115,12 +115,23 @@ public class LateStageTests : GameTest
 		health.Die();
 	}
 
+	// Count of the living units of that name are shot down (MwHealth.OnDamage), as the player's fire would.
+	static void Shoot(string name, int count)
+	{
+		foreach (var h in UnityEngine.Object.FindObjectsOfType(typeof(MwHealth)).Cast<MwHealth>().Where(h => h.name.StartsWith(name) && h.curHealth > 0).Take(count).ToList())
+			h.OnDamage(1e6f, Vector3.zero, -1);
+		Frames(1);
+	}
+
+	static int Alive(string name) { return UnityEngine.Object.FindObjectsOfType(typeof(MwHealth)).Cast<MwHealth>().Count(h => h.name.StartsWith(name) && h.curHealth > 0); }
+
 	internal static void Kills(string name, int count) { for (int i = 0; i < count; i++) Kill(name); }
 
-	internal static void Dump() { System.IO.File.WriteAllLines("/tmp/p7c/ex.txt", EngineHost.Exceptions.Select(e => e.ToString()).Distinct().Concat(EngineHost.Log.Take(400))); }
 
 	// The texts of the labels of that name on screen.
 	internal static string[] Labels(string name) { return UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Where(l => l.name == name).Select(l => l.text).ToArray(); }
+
+	static UILabel Line(string text) { return UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Single(l => l.name == "LabelName" && l.text == text); }
 
 	static string Rank() { return Find(Res + "MissionDetailedResultsRoot/RankAnchor/RankValue").GetComponent<UILabel>().text; }
 
@@ -135,7 +146,7 @@ public class LateStageTests : GameTest
 		Assert.Equal("", SaveData.Instance.GetStageRank(23));
 		Kill("enemy");
 		Seconds(4);
-		Dump();
+		Assert.Equal("18", Find(Res + "MissionDetailedResultsRoot/ValueAnchor/DestroyedTargets").GetComponent<UILabel>().text);
 		Assert.Equal(Rank(), SaveData.Instance.GetStageRank(23));
 		Assert.NotEqual("", Rank());
 	}
@@ -162,7 +173,6 @@ public class LateStageTests : GameTest
 		Kill("walker");
 		Seconds(1);
 		Won(22);
-		Dump();
 	}
 
 	[Fact]
@@ -185,7 +195,6 @@ public class LateStageTests : GameTest
 		Kill("walker");
 		Seconds(1);
 		Won(21);
-		Dump();
 	}
 
 	[Fact]
@@ -196,6 +205,7 @@ public class LateStageTests : GameTest
 		Kills("Box", 3);
 		Kills("walker", 6);
 		Seconds(16);
+		Assert.Equal(new[] { "MISSION20_OBJECTIVE1ABR" }, Labels("LabelName"));
 		Kills("walker", 3);
 		Seconds(1);
 		Open(20);
@@ -209,8 +219,11 @@ public class LateStageTests : GameTest
 	{
 		Stage("stage19", 19, () => Squad("SquadSpawner", 21, 21));
 		Seconds(17);
+		Assert.Equal(new[] { "MISSION19_OBJECTIVE1" }, Labels("LabelName"));
 		Kills("walker", 4);
 		Seconds(16);
+		Assert.Equal(new[] { "MISSION19_OBJECTIVE1", "MISSION19_OBJECTIVE2" }, Labels("LabelName").OrderBy(t => t));
+		Assert.Equal(0.5f, Line("MISSION19_OBJECTIVE1").color.r);
 		Kills("walker", 2);
 		Seconds(1);
 		Open(19);
@@ -233,7 +246,7 @@ public class LateStageTests : GameTest
 	static PrefabSpawner[] Waves()
 	{
 		var tower = Prefab("tower");
-		tower.AddComponent<MwEntityInfo>().startGimicList = new List<StartGimic>(); tower.AddComponent<MwHealth>(); tower.AddComponent<BoxCollider>();
+		tower.AddComponent<MwEntityInfo>().startGimicList = new List<StartGimic>(); tower.AddComponent<MwHealth>().destroyEffLevel = -1; tower.AddComponent<BoxCollider>();
 		return new[] { 1, 2, 3 }.Select(i => { Make("Wave" + i + "/p"); var w = Add<PrefabSpawner>("Wave" + i); w.team = 1; w.prefabList = new[] { tower }; return w; }).ToArray();
 	}
 
@@ -248,7 +261,7 @@ public class LateStageTests : GameTest
 			waves = Waves();
 			Squad("SquadSpawner", 21);
 			Squad("SquadSpawner_team", 41).team = 0;
-			Squad("SquadSpawnerLast", 21, 21, 21);
+			Squad("SquadSpawnerLast", 185, 186, 187);
 			Aircraft("aircraftBot", "AircraftBotPath");
 		}, s => { var st = (stage18)s; st.prefabSpawner1 = waves[0]; st.prefabSpawner2 = waves[1]; st.prefabSpawner3 = waves[2]; st.squadSpawner = GameObject.Find("SquadSpawner").GetComponent<SquadSpawner>(); });
 		Seconds(30);
@@ -256,13 +269,12 @@ public class LateStageTests : GameTest
 		Kills("last", 3);
 		Seconds(265);
 		Assert.Equal(0, GameObject.Find("patrol1").GetComponent<MwEntityInfo>().team);
-		Kills("last", 2);
+		Shoot("walker_last", 2);
 		Seconds(5);
 		Open(18);
-		Kill("last");
+		Shoot("walker_last", 1);
 		Seconds(4);
 		Won(18);
-		Dump();
 	}
 
 	// A trigger box of script T at (x, 0, 0) that calls function on the stage object.
@@ -303,7 +315,6 @@ public class LateStageTests : GameTest
 		Assert.Contains("3/4", Labels("LabelCounter"));
 		WalkTo(400);
 		Won(16);
-		Dump();
 	}
 
 	[Fact]
@@ -421,6 +432,33 @@ public class LateStageTests : GameTest
 		Kill("walker");
 		Seconds(1);
 		Won(14);
-		Dump();
+	}
+
+	[Fact]
+	public void Stage18SendsTheNextWaveWhenMoreThanHalfOfOneFalls()
+	{
+		PrefabSpawner[] waves = null;
+		Stage("stage18", 18, () =>
+		{
+			waves = Waves();
+			Make("Wave1/q");
+			Squad("SquadSpawner", 41);
+		}, s => { var st = (stage18)s; st.prefabSpawner1 = waves[0]; st.prefabSpawner2 = waves[1]; st.prefabSpawner3 = waves[2]; st.squadSpawner = GameObject.Find("SquadSpawner").GetComponent<SquadSpawner>(); });
+		waves[0].prefabList = new[] { waves[0].prefabList[0], waves[0].prefabList[0] };
+		Seconds(17);
+		Assert.Equal(2, Alive("tower"));
+		Shoot("tower", 1);
+		Seconds(1);
+		Assert.Equal(1, Alive("tower"));
+		Shoot("tower", 1);
+		Seconds(1);
+		Assert.Equal(1, Alive("tower"));
+		Assert.Equal(1, Alive("patrol1"));
+		Shoot("tower", 1);
+		Seconds(1);
+		Shoot("tower", 1);
+		Seconds(1);
+		Assert.Equal(2, Alive("tower"));
+		Assert.Equal(1, Alive("patrol1"));
 	}
 }

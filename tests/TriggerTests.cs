@@ -43,19 +43,19 @@ public class TriggerTests : GameTest
 		Assert.False(gate.activeSelf);
 		Seconds(10);
 		Assert.NotNull(GameObject.Find("patrol1"));
-		Dump();
 	}
 
 	[Fact]
 	public void TriggersLetEnemiesPass()
 	{
 		GameObject[] gates = null;
-		Stage("stage16", 16, () =>
+		Stage("stage2", 2, () =>
 		{
-			var b = Add<BotSpawner>("BotSpawner1");
+			Add<CameraPathBezierAnimator>("MissileCameraPath");
+			var b = Add<BotSpawner>("BotSpawner3");
 			b.botNum = 41; b.team = 1;
-			gates = new[] { Trigger<stageTrigger>("Escape", 100, "stage16", "EnterItemTrigger"), Trigger<itemTrigger>("Item", 200, "stage16", "EnterItemTrigger"), Trigger<stage2Trigger>("Gate", 300, null, null) };
-		});
+			gates = new[] { Trigger<stageTrigger>("Escape", 100, "GameSceneLogic2", "OnTriggerEnter"), Trigger<itemTrigger>("Item", 200, "GameSceneLogic2", "OnTriggerEnter"), Trigger<stage2Trigger>("Gate", 300, null, null) };
+		}, s => s.gameObject.name = "GameSceneLogic2");
 		Seconds(17);
 		var enemy = GameObject.Find("patrol1");
 		foreach (var g in gates)
