@@ -76,7 +76,7 @@ public class LateStageTests : GameTest
 			var motor = go.AddComponent<MechMotor>();
 			motor.highPart = go.transform.Find("high").gameObject; motor.lowPart = go.transform.Find("low").gameObject;
 			if (p.EndsWith("Player")) { go.AddComponent<PlayerSearchTarget>(); go.AddComponent<playerWeaponController>().weaponSet = new BaseWeapon[0]; }
-			else { go.AddComponent<AISearchTarget>(); go.AddComponent<AIWeaponController>().weaponSet = new BaseWeapon[0]; }
+			else { go.AddComponent<AISearchTarget>(); go.AddComponent<AIWeaponController>().weaponSet = new BaseWeapon[0]; go.AddComponent<NavMeshAgent>(); go.AddComponent<NavController>(); go.AddComponent<MechAI>(); }
 			go.transform.Find("high").gameObject.AddComponent<highPartMovement>();
 		}
 		var item = Prefab("GUI/TableItems/MissionItem", "LabelName", "LabelCounter", "Frame");
@@ -124,6 +124,7 @@ public class LateStageTests : GameTest
 	}
 
 	static int Alive(string name) { return UnityEngine.Object.FindObjectsOfType(typeof(MwHealth)).Cast<MwHealth>().Count(h => h.name.StartsWith(name) && h.curHealth > 0); }
+
 
 	internal static void Kills(string name, int count) { for (int i = 0; i < count; i++) Kill(name); }
 
@@ -366,7 +367,9 @@ public class LateStageTests : GameTest
 		Assert.Null(GameObject.Find("patrol1"));
 		Kill("team_mech2", 0);
 		Seconds(20);
-		Assert.Equal(0, GameObject.Find("patrol1").GetComponent<MwEntityInfo>().team);
+		var mate = GameObject.Find("patrol1");
+		Assert.Equal(0, mate.GetComponent<MwEntityInfo>().team);
+		Assert.True(mate.GetComponent<MechAI>().enabled);
 		Kills("walker", 4);
 		Seconds(16);
 		Kills("walker", 5);
