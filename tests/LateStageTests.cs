@@ -166,8 +166,12 @@ public class LateStageTests : GameTest
 		Stage("stage22", 22, () => Squad("SquadSpawner", 21, 21));
 		Seconds(17);
 		Kills("walker", 4);
-		Kills("FlyShipMedium", 2);
+		Kill("FlyShipMedium");
 		Seconds(16);
+		Assert.Equal(0, Alive("walker"));
+		Kill("FlyShipMedium");
+		Seconds(16);
+		Assert.Equal(2, Alive("walker"));
 		Kills("walker", 3);
 		Seconds(1);
 		Open(22);
@@ -248,7 +252,7 @@ public class LateStageTests : GameTest
 	{
 		var tower = Prefab("tower");
 		tower.AddComponent<MwEntityInfo>().startGimicList = new List<StartGimic>(); tower.AddComponent<MwHealth>().destroyEffLevel = -1; tower.AddComponent<BoxCollider>();
-		return new[] { 1, 2, 3 }.Select(i => { Make("Wave" + i + "/p"); var w = Add<PrefabSpawner>("Wave" + i); w.team = 1; w.prefabList = new[] { tower }; return w; }).ToArray();
+		return new[] { 1, 2, 3 }.Select(i => { Make("Wave" + i + "/p").transform.position = new Vector3(10 * i, 0, 0); var w = Add<PrefabSpawner>("Wave" + i); w.team = 1; w.prefabList = new[] { tower }; return w; }).ToArray();
 	}
 
 	[Fact]
@@ -412,15 +416,15 @@ public class LateStageTests : GameTest
 			Make("NewSpawnPoint").transform.position = new Vector3(50, 0, 0);
 		}, s => { var st = (stage14)s; st.prefabSpawner1 = waves[0]; st.prefabSpawner2 = waves[1]; st.prefabSpawner3 = waves[2]; });
 		Seconds(14);
-		int Towers() => UnityEngine.Object.FindObjectsOfType(typeof(MwHealth)).Count(h => h.name.StartsWith("tower"));
-		Assert.Equal(1, Towers());
+		string Towers() => string.Join(" ", UnityEngine.Object.FindObjectsOfType(typeof(MwHealth)).Where(h => h.name.StartsWith("tower")).Select(h => ((MwHealth)h).transform.position.x).OrderBy(x => x));
+		Assert.Equal("10", Towers());
 		Kills("bot", 3);
 		Kill("mate", 0);
-		Assert.Equal(2, Towers());
+		Assert.Equal("10 20", Towers());
 		Kills("bot", 2);
-		Assert.Equal(2, Towers());
+		Assert.Equal("10 20", Towers());
 		Kill("bot");
-		Assert.Equal(3, Towers());
+		Assert.Equal("10 20 30", Towers());
 		Kills("bot", 3);
 		Seconds(2);
 		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(typeof(MwEntityInfo)).Count(e => e.name == "walker"));
