@@ -430,7 +430,9 @@ public class LateStageTests : GameTest
 		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(typeof(MwEntityInfo)).Count(e => e.name == "walker"));
 		Kill("walker");
 		Seconds(10);
-		Assert.Equal(50, BaseStage.instance.ControlPlayer.transform.position.x);
+		var player = BaseStage.instance.ControlPlayer;
+		Assert.Equal(50, player.transform.position.x);
+		Assert.False(player.GetComponent<MwHealth>().isImmortal);
 		Kills("walker", 2);
 		Seconds(16);
 		Kills("walker", 2);
