@@ -125,9 +125,7 @@ public class LateStageTests : GameTest
 
 	static int Alive(string name) { return UnityEngine.Object.FindObjectsOfType(typeof(MwHealth)).Cast<MwHealth>().Count(h => h.name.StartsWith(name) && h.curHealth > 0); }
 
-
 	internal static void Kills(string name, int count) { for (int i = 0; i < count; i++) Kill(name); }
-
 
 	// The texts of the labels of that name on screen.
 	internal static string[] Labels(string name) { return UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Where(l => l.name == name).Select(l => l.text).ToArray(); }
@@ -135,6 +133,15 @@ public class LateStageTests : GameTest
 	static UILabel Line(string text) { return UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Single(l => l.name == "LabelName" && l.text == text); }
 
 	static string Rank() { return Find(Res + "MissionDetailedResultsRoot/RankAnchor/RankValue").GetComponent<UILabel>().text; }
+
+	// The stage's rank is on the results panel and saved (won), or nothing is saved yet (open).
+	static void Won(int stage)
+	{
+		Assert.NotEqual("", Rank());
+		Assert.Equal(Rank(), SaveData.Instance.GetStageRank(stage));
+	}
+
+	static void Open(int stage) { Assert.Equal("", SaveData.Instance.GetStageRank(stage)); }
 
 	[Fact]
 	public void Stage23EndsAtTheEighteenthEnemyKill()
@@ -144,21 +151,12 @@ public class LateStageTests : GameTest
 		Kills("enemy", 17);
 		Kill("mate", 0);
 		Seconds(1);
-		Assert.Equal("", SaveData.Instance.GetStageRank(23));
+		Open(23);
 		Kill("enemy");
 		Seconds(4);
 		Assert.Equal("18", Find(Res + "MissionDetailedResultsRoot/ValueAnchor/DestroyedTargets").GetComponent<UILabel>().text);
-		Assert.Equal(Rank(), SaveData.Instance.GetStageRank(23));
-		Assert.NotEqual("", Rank());
+		Won(23);
 	}
-
-	static void Won(int stage)
-	{
-		Assert.NotEqual("", Rank());
-		Assert.Equal(Rank(), SaveData.Instance.GetStageRank(stage));
-	}
-
-	static void Open(int stage) { Assert.Equal("", SaveData.Instance.GetStageRank(stage)); }
 
 	[Fact]
 	public void Stage22EndsAfterTwoShipsAndTheSquadsFourWalkers()
