@@ -401,8 +401,8 @@ public class LateStageTests : GameTest
 		Won(13);
 	}
 
-	[Fact]
-	public void Stage14SendsThreeWavesThenAWalkerSquadAndEndsAfterTheSecondSquad()
+	// Stage14's scene: three waves, two walker squads and the spot where the player takes a new machine.
+	static void Stage14()
 	{
 		PrefabSpawner[] waves = null;
 		Stage("stage14", 14, () =>
@@ -413,6 +413,12 @@ public class LateStageTests : GameTest
 			Squad("SquadSpawner2", 21, 21);
 			Make("NewSpawnPoint").transform.position = new Vector3(50, 0, 0);
 		}, s => { var st = (stage14)s; st.prefabSpawner1 = waves[0]; st.prefabSpawner2 = waves[1]; st.prefabSpawner3 = waves[2]; });
+	}
+
+	[Fact]
+	public void Stage14SendsThreeWavesThenAWalkerSquadAndEndsAfterTheSecondSquad()
+	{
+		Stage14();
 		Seconds(14);
 		string Towers() => string.Join(" ", UnityEngine.Object.FindObjectsOfType(typeof(MwHealth)).Where(h => h.name.StartsWith("tower")).Select(h => ((MwHealth)h).transform.position.x).OrderBy(x => x));
 		Assert.Equal("10", Towers());
@@ -467,5 +473,20 @@ public class LateStageTests : GameTest
 		Seconds(1);
 		Assert.Equal(2, Alive("tower"));
 		Assert.Equal(1, Alive("patrol1"));
+	}
+
+	[Fact]
+	public void Stage14GivesNoNewMachineToAPlayerShotDown()
+	{
+		Stage14();
+		Seconds(14);
+		Kills("bot", 9);
+		Seconds(2);
+		var health = BaseStage.instance.ControlPlayer.GetComponent<MwHealth>();
+		health.minDeathDelay = health.maxDeathDelay = 2;
+		health.OnDamage(1e6f, Vector3.zero, -1);
+		Kill("walker");
+		Seconds(10);
+		Assert.True(BaseStage.instance.ControlPlayer == null);
 	}
 }
