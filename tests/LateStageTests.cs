@@ -71,7 +71,8 @@ public class LateStageTests : GameTest
 		foreach (string p in new[] { "mechPreset/BasePlayer", "mechPreset/BaseEnemy" })
 		{
 			var go = Prefab(p, "low", "high/top_point");
-			go.AddComponent<MwEntityInfo>().startGimicList = new List<StartGimic>();
+			var info = go.AddComponent<MwEntityInfo>();
+			info.startGimicList = new List<StartGimic>(); info.projectileList = new List<Transform>();
 			go.AddComponent<MwHealth>().destroyEffLevel = -1; go.AddComponent<CharacterController>(); go.AddComponent<RewardIndicatorSetter>();
 			var motor = go.AddComponent<MechMotor>();
 			motor.highPart = go.transform.Find("high").gameObject; motor.lowPart = go.transform.Find("low").gameObject;
@@ -253,8 +254,8 @@ public class LateStageTests : GameTest
 		return new[] { 1, 2, 3 }.Select(i => { Make("Wave" + i + "/p").transform.position = new Vector3(10 * i, 0, 0); var w = Add<PrefabSpawner>("Wave" + i); w.team = 1; w.prefabList = new[] { tower }; return w; }).ToArray();
 	}
 
-	[Fact]
-	public void Stage18HoldsFourMinutesThenEndsWhenTheLastThreeFall()
+	// Stage18's scene: the timer, three waves (two towers in the first), the walker squad, the mates' aircraft and the last squad.
+	static void Stage18()
 	{
 		PrefabSpawner[] waves = null;
 		Stage("stage18", 18, () =>
@@ -262,11 +263,19 @@ public class LateStageTests : GameTest
 			Make("Timer/TimerRoot", typeof(UIPanelAlphaEx));
 			Add<UITimer>("Timer").timerLabel = Add<UILabel>("Timer/TimerRoot/Label");
 			waves = Waves();
+			Make("Wave1/q");
+			waves[0].prefabList = new[] { waves[0].prefabList[0], waves[0].prefabList[0] };
 			Squad("SquadSpawner", 21);
 			Squad("SquadSpawner_team", 41).team = 0;
 			Squad("SquadSpawnerLast", 185, 186, 187);
 			Aircraft("aircraftBot", "AircraftBotPath");
 		}, s => { var st = (stage18)s; st.prefabSpawner1 = waves[0]; st.prefabSpawner2 = waves[1]; st.prefabSpawner3 = waves[2]; st.squadSpawner = GameObject.Find("SquadSpawner").GetComponent<SquadSpawner>(); });
+	}
+
+	[Fact]
+	public void Stage18HoldsFourMinutesThenEndsWhenTheLastThreeFall()
+	{
+		Stage18();
 		Seconds(30);
 		Assert.Equal("03:51", Find("Timer/TimerRoot/Label").GetComponent<UILabel>().text);
 		Kills("last", 3);
@@ -450,14 +459,7 @@ public class LateStageTests : GameTest
 	[Fact]
 	public void Stage18SendsTheNextWaveWhenMoreThanHalfOfOneFalls()
 	{
-		PrefabSpawner[] waves = null;
-		Stage("stage18", 18, () =>
-		{
-			waves = Waves();
-			Make("Wave1/q");
-			Squad("SquadSpawner", 41);
-		}, s => { var st = (stage18)s; st.prefabSpawner1 = waves[0]; st.prefabSpawner2 = waves[1]; st.prefabSpawner3 = waves[2]; st.squadSpawner = GameObject.Find("SquadSpawner").GetComponent<SquadSpawner>(); });
-		waves[0].prefabList = new[] { waves[0].prefabList[0], waves[0].prefabList[0] };
+		Stage18();
 		Seconds(17);
 		Assert.Equal(2, Alive("tower"));
 		Shoot("tower", 1);
@@ -466,13 +468,13 @@ public class LateStageTests : GameTest
 		Shoot("tower", 1);
 		Seconds(1);
 		Assert.Equal(1, Alive("tower"));
-		Assert.Equal(1, Alive("patrol1"));
+		Assert.Equal(1, Alive("walker"));
 		Shoot("tower", 1);
 		Seconds(1);
 		Shoot("tower", 1);
 		Seconds(1);
 		Assert.Equal(2, Alive("tower"));
-		Assert.Equal(1, Alive("patrol1"));
+		Assert.Equal(1, Alive("walker"));
 	}
 
 	[Fact]
