@@ -11,7 +11,7 @@ public class StageRuleTests : GameTest
 	const string Det = Res + "MissionDetailedResultsRoot/";
 
 	// What the stage scene holds where BaseStage looks it up: cameras, HUD, result panels, spawners, aircraft.
-	internal static BaseStage Boot(string scene, int stage = 1, params string[] squads)
+	internal static BaseStage Boot(string scene, int stage)
 	{
 		SaveData.Instance.Load();
 		SaveData.Instance.CurStage = stage;
@@ -64,14 +64,16 @@ public class StageRuleTests : GameTest
 					"ValueAnchor/DestroyedTargets", "ScoreAnchor/ScoreLabel", "ScoreAnchor/ScoreValue" })
 					Make(Res + root + "/" + p, typeof(UILabel), typeof(UIPanelAlphaEx));
 			Make("PlayerSpawner", typeof(ControlPlayerSpawner));
+			for (int i = 1; i <= 3; i++) Make("BotSpawner" + i, typeof(BotSpawner)).GetComponent<BotSpawner>().botNum = 21;
 			Make("WingmanSpawner", typeof(WingmanSpawner));
-			Make("AircraftPath", typeof(CameraPathBezierAnimator));
-			Make("FollowEnemyCameraPath", typeof(CameraPathBezierAnimator));
+			foreach (string p in new[] { "AircraftPath", "FollowEnemyCameraPath", "FollowEnemyCameraPath2", "StartEventCameraPath", "EscapeCameraPath",
+				"EnemyCameraPath", "EnemyCameraPath2", "MissileCameraPath" })
+				Make(p, typeof(CameraPathBezierAnimator));
 			Make("aircraft", typeof(MwAircraft));
 			Make("aircraft/cameraPath", typeof(CameraPathBezierAnimator));
 			Make("aircraft/aircraft1", typeof(MwAircraftTremble));
 			Make("aircraft/joint1"); Make("aircraft/joint2");
-			foreach (string s in squads) Make(s + "/bot1", typeof(Transform)).transform.parent.gameObject.AddComponent<SquadSpawner>().botList = new[] { 21 };
+			foreach (string s in new[] { "SquadSpawner", "SquadSpawner2", "SquadEliteSpawner", "SquadSpawnerLast" }) Make(s + "/bot1", typeof(Transform)).transform.parent.gameObject.AddComponent<SquadSpawner>().botList = new[] { 21 };
 		};
 		EngineHost.LoadScene(scene);
 		Frames(2);
@@ -121,19 +123,40 @@ public class StageRuleTests : GameTest
 		health.Die();
 	}
 
-	static void Dump() { System.IO.File.WriteAllLines("/tmp/p7b_ex.txt", EngineHost.Exceptions.Select(e => e.ToString()).Distinct().Concat(EngineHost.Log.Take(300))); }
-
-	[Fact]
-	public void Stage7EndsWhenThreeWalkersFallTwice()
+	// Boots the stage and waits out its opening; each step then kills units ("walker*3") or sends the scene
+	// script a trigger's message ("!OnEscapeEnter"); the rank is saved and "mapselect" loaded after the last step only.
+	static void Clear(string scene, int stage, params string[] steps)
 	{
-		var stage = Boot("stage7", 7, "SquadSpawner");
-		Seconds(20);
-		for (int i = 0; i < 3; i++) Kill("walker" + i);
-		Seconds(20);
+		Boot(scene, stage);
+		Seconds(40);
+		foreach (string step in steps)
+		{
+			Dump();
+			Assert.Equal("", SaveData.Instance.GetStageRank(stage));
+			Assert.Empty(EngineHost.Exceptions);
+			Run(step);
+			Seconds(20);
+		}
 		Dump();
-		for (int i = 0; i < 3; i++) Kill("walker" + i);
-		Seconds(15);
-		Dump();
-		Assert.NotEqual("", SaveData.Instance.GetStageRank(7));
+		Assert.NotEqual("", SaveData.Instance.GetStageRank(stage));
+		Assert.Equal("mapselect", Application.loadedLevelName);
 	}
+
+	static void Dump() { System.IO.File.AppendAllLines("/tmp/p7b_ex.txt", new[] { "#### " + Application.loadedLevelName }.Concat(EngineHost.Exceptions.Select(e => e.ToString()).Distinct())); }
+
+	static void Run(string step)
+	{
+		if (step.StartsWith("!")) { BaseStage.instance.gameObject.SendMessage(step.Substring(1)); return; }
+		string[] p = step.Split('*');
+		for (int i = 0; i < (p.Length > 1 ? int.Parse(p[1]) : 1); i++) Kill(p[0]);
+	}
+
+	[Theory]
+	[InlineData("stage3", 3, "walker*3", "walker*3")]
+	[InlineData("stage6", 6, "walker*3", "walker*3")]
+	[InlineData("stage7", 7, "walker*3", "walker*3")]
+	[InlineData("stage10", 10, "Strike*16", "walker*3")]
+	[InlineData("stage12_2", 12, "walker*4", "walker*3")]
+	[InlineData("stage13", 13, "walker*5", "walker*3")]
+	public void WalkerWavesEndTheMission(string scene, int stage, params string[] steps) { Clear(scene, stage, steps); }
 }
