@@ -63,6 +63,9 @@ public class StageRuleTests : GameTest
 					"CompleteRewardAnchor/CompleteRewardPointsRoot", "HeaderAnchor/PlayTime", "HeaderAnchor/DestroyedTargets", "ValueAnchor/PlayTime",
 					"ValueAnchor/DestroyedTargets", "ScoreAnchor/ScoreLabel", "ScoreAnchor/ScoreValue" })
 					Make(Res + root + "/" + p, typeof(UILabel), typeof(UIPanelAlphaEx));
+			foreach (string p in new[] { "TutorialRoot/StickPhone", "TutorialRoot/Aim", "TutorialRoot/ButtonsPhone", "TutorialRoot/ButtonsWeapon",
+				"TutorialRoot/Menu", "TutorialRoot2/AutoTarget" })
+				Make("UIRoot/HudCam/" + p);
 			Make("PlayerSpawner", typeof(ControlPlayerSpawner));
 			for (int i = 1; i <= 3; i++) Make("BotSpawner" + i, typeof(BotSpawner)).GetComponent<BotSpawner>().botNum = 21;
 			Make("WingmanSpawner", typeof(WingmanSpawner));
@@ -108,7 +111,7 @@ public class StageRuleTests : GameTest
 
 	static GameObject Labels(GameObject root, params string[] children)
 	{
-		foreach (string c in children) root.transform.Find(c).gameObject.AddComponent<UILabel>();
+		foreach (string c in children) root.transform.Find(c).gameObject.AddComponent<UILabel>().font = root.AddComponent<UIFont>();
 		return root;
 	}
 
@@ -128,7 +131,7 @@ public class StageRuleTests : GameTest
 	static void Clear(string scene, int stage, params string[] steps)
 	{
 		Boot(scene, stage);
-		Seconds(40);
+		Seconds(60);
 		foreach (string step in steps)
 		{
 			Dump();
@@ -137,6 +140,7 @@ public class StageRuleTests : GameTest
 			Run(step);
 			Seconds(20);
 		}
+		Seconds(10);
 		Dump();
 		Assert.NotEqual("", SaveData.Instance.GetStageRank(stage));
 		Assert.Equal("mapselect", Application.loadedLevelName);
@@ -158,5 +162,17 @@ public class StageRuleTests : GameTest
 	[InlineData("stage10", 10, "Strike*16", "walker*3")]
 	[InlineData("stage12_2", 12, "walker*4", "walker*3")]
 	[InlineData("stage13", 13, "walker*5", "walker*3")]
+	[InlineData("stage15", 15, "walker*4", "walker*6")]
+	[InlineData("stage16_2", 16, "walker*4", "walker*3")]
+	[InlineData("stage17", 17, "walker*4", "walker*3")]
+	[InlineData("Stage19", 19, "walker*4", "walker*3")]
+	[InlineData("stage21", 21, "walker*3", "walker*3")]
+	[InlineData("stage22", 22, "FlyShipMedium*2", "walker*4")]
+	[InlineData("stage12", 12, "walker*7", "walker")]
+	[InlineData("stage23", 23, "walker*17", "walker")]
+	[InlineData("stage1", 1, "Turret*10", "Strike*2")]
+	[InlineData("Stage2", 2, "walker*2", "Turret*4")]
+	[InlineData("stage9", 9, "Box*5", "Box")]
+	[InlineData("Stage20", 20, "Box*3", "Box")]
 	public void WalkerWavesEndTheMission(string scene, int stage, params string[] steps) { Clear(scene, stage, steps); }
 }
