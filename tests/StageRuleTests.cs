@@ -70,15 +70,30 @@ public class StageRuleTests : GameTest
 			for (int i = 1; i <= 3; i++) Make("BotSpawner" + i, typeof(BotSpawner)).GetComponent<BotSpawner>().botNum = 21;
 			Make("WingmanSpawner", typeof(WingmanSpawner));
 			foreach (string p in new[] { "AircraftPath", "FollowEnemyCameraPath", "FollowEnemyCameraPath2", "StartEventCameraPath", "EscapeCameraPath",
-				"EnemyCameraPath", "EnemyCameraPath2", "MissileCameraPath" })
+				"EnemyCameraPath", "EnemyCameraPath2", "MissileCameraPath", "AircraftBotPath" })
 				Make(p, typeof(CameraPathBezierAnimator));
-			Make("aircraft", typeof(MwAircraft));
-			Make("aircraft/cameraPath", typeof(CameraPathBezierAnimator));
-			Make("aircraft/aircraft1", typeof(MwAircraftTremble));
-			Make("aircraft/joint1"); Make("aircraft/joint2");
-			foreach (string s in new[] { "SquadSpawner", "SquadSpawner2", "SquadEliteSpawner", "SquadSpawnerLast" }) Make(s + "/bot1", typeof(Transform)).transform.parent.gameObject.AddComponent<SquadSpawner>().botList = new[] { 21 };
+			foreach (string a in new[] { "aircraft", "aircraftBot" })
+			{
+				Make(a, typeof(MwAircraft));
+				Make(a + "/cameraPath", typeof(CameraPathBezierAnimator));
+				Make(a + "/aircraft1", typeof(MwAircraftTremble));
+				for (int i = 1; i <= 3; i++) Make(a + "/joint" + i);
+			}
+			Make("NewSpawnPoint");
+			Make("UISub/Cam/Timer/TimerRoot", typeof(UILabel), typeof(UIPanelAlphaEx));
+			Make("UISub/Cam/Timer", typeof(UITimer));
+			foreach (string s in new[] { "SquadSpawner", "SquadSpawner2", "SquadEliteSpawner", "SquadSpawnerLast", "SquadSpawner_team" }) Make(s + "/bot1", typeof(Transform)).transform.parent.gameObject.AddComponent<SquadSpawner>().botList = new[] { 21 };
 		};
 		EngineHost.LoadScene(scene);
+		// The scene script's inspector fields: empty prefab spawners and the squad spawner.
+		foreach (var f in BaseStage.instance.GetType().GetFields())
+		{
+			if (f.FieldType == typeof(SquadSpawner)) f.SetValue(BaseStage.instance, Add<SquadSpawner>("SquadSpawner"));
+			if (f.FieldType != typeof(PrefabSpawner)) continue;
+			var spawner = Add<PrefabSpawner>(f.Name);
+			spawner.prefabList = new GameObject[0];
+			f.SetValue(BaseStage.instance, spawner);
+		}
 		Frames(2);
 		return BaseStage.instance;
 	}
@@ -113,6 +128,18 @@ public class StageRuleTests : GameTest
 	{
 		foreach (string c in children) root.transform.Find(c).gameObject.AddComponent<UILabel>().font = root.AddComponent<UIFont>();
 		return root;
+	}
+
+	// The player walks into a trigger that calls the scene script's function.
+	internal static GameObject Enter<T>(string function) where T : MonoBehaviour
+	{
+		var go = new GameObject("Trigger");
+		go.AddComponent<AudioSource>();
+		var t = go.AddComponent<T>();
+		typeof(T).GetField("sceneLogicObjectName").SetValue(t, BaseStage.instance.gameObject.name);
+		typeof(T).GetField("functionName").SetValue(t, function);
+		go.SendMessage("OnTriggerEnter", BaseStage.instance.ControlPlayer.collider);
+		return go;
 	}
 
 	// A unit of the given name dies as MwHealth reports it to the stage.
@@ -150,6 +177,9 @@ public class StageRuleTests : GameTest
 
 	static void Run(string step)
 	{
+		if (step.StartsWith("@")) { Enter<stageTrigger>(step.Substring(1)); return; }
+		if (step.StartsWith("#")) { Enter<itemTrigger>(step.Substring(1)); return; }
+		if (step.StartsWith("~")) { Seconds(float.Parse(step.Substring(1))); return; }
 		if (step.StartsWith("!")) { BaseStage.instance.gameObject.SendMessage(step.Substring(1)); return; }
 		string[] p = step.Split('*');
 		for (int i = 0; i < (p.Length > 1 ? int.Parse(p[1]) : 1); i++) Kill(p[0]);
@@ -175,4 +205,16 @@ public class StageRuleTests : GameTest
 	[InlineData("stage9", 9, "Box*5", "Box")]
 	[InlineData("Stage20", 20, "Box*3", "Box")]
 	public void WalkerWavesEndTheMission(string scene, int stage, params string[] steps) { Clear(scene, stage, steps); }
+
+	[Theory]
+	[InlineData("stage4", 4, "patrol*3", "@OnTriggerEnter", "@OnRadarTriggerEnter", "~10", "@OnEscapeEnter")]
+	[InlineData("stage11", 11, "walker*3", "walker*3", "#EnterItemTrigger", "#EnterItemTrigger", "#EnterItemTrigger", "#EnterItemTrigger")]
+	[InlineData("stage16", 16, "walker*4", "walker*3", "#EnterItemTrigger", "#EnterItemTrigger", "#EnterItemTrigger", "#EnterItemTrigger")]
+	[InlineData("stage8", 8, "@aicraftDebriTriggerEnter", "~230")]
+	[InlineData("stage18", 18, "~230", "last*2", "last")]
+	[InlineData("stage5", 5, "Strike*3", "Strike*3", "Strike*3", "walker*3", "walker*3")]
+	[InlineData("stage14", 14, "Strike*3", "Strike*3", "Strike*3", "walker*3", "walker*3")]
+	[InlineData("stage1_test", 1, "Turret*10", "Strike*2")]
+	[InlineData("sceneScript", 1, "Strike*6", "Strike")]
+	public void TriggersItemsAndTimersEndTheMission(string scene, int stage, params string[] steps) { Clear(scene, stage, steps); }
 }
