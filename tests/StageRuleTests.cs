@@ -161,19 +161,15 @@ public class StageRuleTests : GameTest
 		Seconds(60);
 		foreach (string step in steps)
 		{
-			Dump();
 			Assert.Equal("", SaveData.Instance.GetStageRank(stage));
 			Assert.Empty(EngineHost.Exceptions);
 			Run(step);
 			Seconds(20);
 		}
 		Seconds(10);
-		Dump();
 		Assert.NotEqual("", SaveData.Instance.GetStageRank(stage));
 		Assert.Equal("mapselect", Application.loadedLevelName);
 	}
-
-	static void Dump() { System.IO.File.AppendAllLines("/tmp/p7b_ex.txt", new[] { "#### " + Application.loadedLevelName }.Concat(EngineHost.Exceptions.Select(e => e.ToString()).Distinct())); }
 
 	static void Run(string step)
 	{
@@ -182,28 +178,28 @@ public class StageRuleTests : GameTest
 		if (step.StartsWith("~")) { Seconds(float.Parse(step.Substring(1))); return; }
 		if (step.StartsWith("!")) { BaseStage.instance.gameObject.SendMessage(step.Substring(1)); return; }
 		string[] p = step.Split('*');
-		for (int i = 0; i < (p.Length > 1 ? int.Parse(p[1]) : 1); i++) Kill(p[0]);
+		for (int i = 0; i < (p.Length > 1 ? int.Parse(p[1]) : 1); i++) Kill(p[0], p[0] == "ally" ? 0 : 1);
 	}
 
 	[Theory]
 	[InlineData("stage3", 3, "walker*3", "walker*3")]
 	[InlineData("stage6", 6, "walker*3", "walker*3")]
 	[InlineData("stage7", 7, "walker*3", "walker*3")]
-	[InlineData("stage10", 10, "Strike*16", "walker*3")]
+	[InlineData("stage10", 10, "ally*3", "Strike*16", "walker*3")]
 	[InlineData("stage12_2", 12, "walker*4", "walker*3")]
-	[InlineData("stage13", 13, "walker*5", "walker*3")]
-	[InlineData("stage15", 15, "walker*4", "walker*6")]
+	[InlineData("stage13", 13, "ally*5", "walker*5", "walker*3")]
+	[InlineData("stage15", 15, "team_mech*2", "walker*4", "team_mech", "walker*6")]
 	[InlineData("stage16_2", 16, "walker*4", "walker*3")]
 	[InlineData("stage17", 17, "walker*4", "walker*3")]
 	[InlineData("Stage19", 19, "walker*4", "walker*3")]
 	[InlineData("stage21", 21, "walker*3", "walker*3")]
 	[InlineData("stage22", 22, "FlyShipMedium*2", "walker*4")]
 	[InlineData("stage12", 12, "walker*7", "walker")]
-	[InlineData("stage23", 23, "walker*17", "walker")]
+	[InlineData("stage23", 23, "walker*17", "ally*3", "walker")]
 	[InlineData("stage1", 1, "Turret*10", "Strike*2")]
 	[InlineData("Stage2", 2, "walker*2", "Turret*4")]
-	[InlineData("stage9", 9, "Box*5", "Box")]
-	[InlineData("Stage20", 20, "Box*3", "Box")]
+	[InlineData("stage9", 9, "walker*4", "walker*3", "walker*3", "Box*5", "Box")]
+	[InlineData("Stage20", 20, "walker*3", "walker*3", "Box*3", "Box")]
 	public void WalkerWavesEndTheMission(string scene, int stage, params string[] steps) { Clear(scene, stage, steps); }
 
 	[Theory]
@@ -215,6 +211,6 @@ public class StageRuleTests : GameTest
 	[InlineData("stage5", 5, "Strike*3", "Strike*3", "Strike*3", "walker*3", "walker*3")]
 	[InlineData("stage14", 14, "Strike*3", "Strike*3", "Strike*3", "walker*3", "walker*3")]
 	[InlineData("stage1_test", 1, "Turret*10", "Strike*2")]
-	[InlineData("sceneScript", 1, "Strike*6", "Strike")]
+	[InlineData("sceneScript", 1, "ally*3", "Strike*6", "Strike")]
 	public void TriggersItemsAndTimersEndTheMission(string scene, int stage, params string[] steps) { Clear(scene, stage, steps); }
 }
