@@ -205,6 +205,7 @@ public class StageRuleTests : GameTest
 	[Theory]
 	[InlineData("stage4", 4, "patrol*3", "@OnTriggerEnter", "@OnRadarTriggerEnter", "~10", "@OnEscapeEnter")]
 	[InlineData("stage11", 11, "walker*3", "walker*3", "#EnterItemTrigger", "#EnterItemTrigger", "#EnterItemTrigger", "#EnterItemTrigger")]
+	[InlineData("stage11", 11, "#EnterItemTrigger", "#EnterItemTrigger", "#EnterItemTrigger", "#EnterItemTrigger", "walker*3", "walker*2", "walker")]
 	[InlineData("stage16", 16, "walker*4", "walker*3", "#EnterItemTrigger", "#EnterItemTrigger", "#EnterItemTrigger", "#EnterItemTrigger")]
 	[InlineData("stage8", 8, "@aicraftDebriTriggerEnter", "~230")]
 	[InlineData("stage18", 18, "~230", "last*2", "last")]
