@@ -214,4 +214,25 @@ public class StageRuleTests : GameTest
 	[InlineData("stage1_test", 1, "Turret*10", "Strike*2")]
 	[InlineData("sceneScript", 1, "ally*3", "Strike*6", "Strike")]
 	public void TriggersItemsAndTimersEndTheMission(string scene, int stage, params string[] steps) { Clear(scene, stage, steps); }
+
+	// A stage's own reward settings: stage7 cleared fast, unhurt, with all six kills on Hard grades S and pays
+	// its base (120 gold, 60 points) x 1.25 for Hard x 1.5 for S; the rank is kept for Hard only.
+	[Fact]
+	public void Stage7OnHardGradesSAndPaysItsOwnBaseScaled()
+	{
+		Boot("stage7", 7);
+		SaveData.Instance.CurDifficultyLevel = 3;
+		int gold = SaveData.Instance.Gold, points = SaveData.Instance.Points;
+		Seconds(60);
+		Run("walker*3");
+		Seconds(20);
+		Run("walker*3");
+		Assert.Equal("S", Find(Det + "RankAnchor/RankValue").GetComponent<UILabel>().text);
+		Assert.Equal("225", Find(Det + "CompleteRewardAnchor/CompleteRewardGoldRoot").GetComponent<UILabel>().text);
+		Assert.Equal("6", Find(Det + "ValueAnchor/DestroyedTargets").GetComponent<UILabel>().text);
+		Seconds(15);
+		Assert.Equal("mapselect", Application.loadedLevelName);
+		Assert.Equal((gold + 225, points + 112), (SaveData.Instance.Gold, SaveData.Instance.Points));
+		Assert.Equal(("S", ""), (SaveData.Instance.GetStageRank(7, 3), SaveData.Instance.GetStageRank(7, 1)));
+	}
 }
