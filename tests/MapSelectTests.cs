@@ -13,6 +13,8 @@ public class MapSelectTests : GameTest
 
 	// The mapselect scene as its script looks it up: the panels by name, the stage list table
 	// (inspector field), the difficulty panels, the tab and main buttons, the loading screen.
+	public MapSelectTests() { CommonData.Instance.UnlockedInfinityStage = -1; }  // no unlock left over from another test
+
 	void Open()
 	{
 		GameObject item = SceneKit.Prefab("GUI/TableItems/MapItem", "Frame", "Border", "StageTitle", "StageRank");
