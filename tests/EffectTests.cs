@@ -63,6 +63,18 @@ public class EffectTests : GameTest
 		Assert.Equal(EffQuality.Low, MwQualityCheck.GetQuality());
 	}
 
+	[Fact]
+	public void AnUnreportedFillRateIsEstimatedAndTheGpuNameAdjustsTheTier()
+	{
+		EngineHost.SetScreen(1280, 720);
+		EngineHost.SetDevice("Phone", "Adreno (TM) 330", 256, -1, 30, 4, 2048);  // estimated 3000 x 2 cores = 6000
+		Assert.Equal(EffQuality.High, MwQualityCheck.GetQuality());
+		EngineHost.SetDevice("Phone", "PowerVR SGX 540", 256, -1, 30, 4, 2048);  // an old PowerVR loses a level
+		Assert.Equal(EffQuality.Medium, MwQualityCheck.GetQuality());
+		EngineHost.SetDevice("Phone", "Adreno (TM) 330", 256, -1, 30, 2, 512);  // little memory: a level less, no core bonus
+		Assert.Equal(EffQuality.Low, MwQualityCheck.GetQuality());
+	}
+
 	static GameObject Box(string name, Vector3 pos, Vector3 size, int layer = 0)
 	{
 		GameObject go = SceneKit.Make(name);

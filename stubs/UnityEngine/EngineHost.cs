@@ -40,6 +40,7 @@ namespace UnityEngine
 			exceptions.Clear();
 			quitRequested = false;
 			Screen.SetSize(960, 640);
+			SystemInfo.Set("PC", "Adreno (TM) 305", 512, 4000, 30, 4, 1024);
 			Input.ResetState();
 		}
 
@@ -73,6 +74,12 @@ namespace UnityEngine
 		}
 
 		public static void SetScreen(int width, int height) { Screen.SetSize(width, height); }
+
+		// The device's figures as SystemInfo gives them (a fill rate below 0: not reported).
+		public static void SetDevice(string model, string gpu, int gpuMemory, int fillrate, int shaderLevel, int cores, int memory)
+		{
+			SystemInfo.Set(model, gpu, gpuMemory, fillrate, shaderLevel, cores, memory);
+		}
 		public static void SetKey(string key, bool down) { Input.SetKey(key, down); }
 		public static void SetAxis(string axis, float value) { Input.SetAxis(axis, value); }
 		public static void SetMousePosition(Vector3 position) { Input.SetMousePosition(position); }

@@ -310,13 +310,26 @@ namespace UnityEngine
 	// Figures of a plain mid-range phone (the game rates it Medium); tests may set them.
 	public static class SystemInfo
 	{
-		public static string deviceModel { get; internal set; } = "PC";
-		public static string graphicsDeviceName { get; internal set; } = "Adreno (TM) 305";
-		public static int graphicsMemorySize { get; internal set; } = 512;
-		public static int graphicsPixelFillrate { get; internal set; } = 4000;
-		public static int graphicsShaderLevel { get; internal set; } = 30;
-		public static int processorCount { get; internal set; } = Environment.ProcessorCount;
-		public static int systemMemorySize { get; internal set; } = 1024;
+		public static string deviceModel { get; internal set; }
+		public static string graphicsDeviceName { get; internal set; }
+		public static int graphicsMemorySize { get; internal set; }
+		public static int graphicsPixelFillrate { get; internal set; }
+		public static int graphicsShaderLevel { get; internal set; }
+		public static int processorCount { get; internal set; }
+		public static int systemMemorySize { get; internal set; }
+
+		static SystemInfo() { Set("PC", "Adreno (TM) 305", 512, 4000, 30, 4, 1024); }
+
+		internal static void Set(string model, string gpu, int gpuMemory, int fillrate, int shaderLevel, int cores, int memory)
+		{
+			deviceModel = model;
+			graphicsDeviceName = gpu;
+			graphicsMemorySize = gpuMemory;
+			graphicsPixelFillrate = fillrate;
+			graphicsShaderLevel = shaderLevel;
+			processorCount = cores;
+			systemMemorySize = memory;
+		}
 	}
 
 	public static class QualitySettings
