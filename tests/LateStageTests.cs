@@ -4,118 +4,11 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using static SceneKit;
+using static StageScene;
 
 // The rules of stage13 to stage23 (and stage16_2): the kills a mission counts, driven to MissionSuccess.
 public class LateStageTests : GameTest
 {
-	const string Res = "UIRoot/HudCam/ResultPanAnchor/";
-
-	// What a stage scene holds where BaseStage looks it up; extra builds the stage's own objects.
-	internal static BaseStage Stage(string scene, int stage, Action extra = null, Action<BaseStage> wire = null)
-	{
-		SaveData.Instance.Load();
-		SaveData.Instance.CurStage = stage;
-		SaveData.Instance.CurDifficultyLevel = 1;
-		CommonData.Instance.StageMode = CommonData.STAGE_TYPE.CAMPAIGN;
-		var mim = new GameObject("MIM");
-		mim.SetActive(false);
-		MaterialImpactManager.Instance = mim.AddComponent<MaterialImpactManager>();
-		Parts();
-		EngineHost.SceneBuilders[scene] = () =>
-		{
-			Make("Main Camera", typeof(Camera), typeof(MwHUD)).tag = "MainCamera";
-			Make("PathCamera", typeof(Camera));
-			Make("UIRoot", typeof(UIRoot));
-			Make("UIRoot/HudCam", typeof(Camera)).GetComponent<Camera>().orthographic = true;
-			Make("UISub", typeof(UIRoot));
-			Make("UISub/Cam", typeof(Camera));
-			foreach (string p in "MinimapRoot DamageIndicatorsRoot TargetCircleSet WeaponChargeSet lt rt lb rb EnemyTargets ButtonsRoot/ControlButtonsPhone ButtonsRoot/CinematicButtons ButtonsRoot/JoystickRootPhone DashboardRoot MenuRoot HUDPanel/entityInfoSet".Split(' '))
-				Make("UIRoot/HudCam/" + p);
-			Add<UIPanel>("UIRoot/HudCam/HUDPanel");
-			foreach (string p in "WeaponBtnsRoot WingmanInfoSet Mission/MissionListPanel".Split(' ')) Make("UISub/Cam/" + p);
-			Add<UILabel>("UISub/Cam/AP");
-			Add<UIPanelAlphaEx>("UISub/Cam/Mission/MissionHeaderPanel");
-			Add<UIMissionManager>("UISub/Cam/Mission");
-			Add<FadeScreen>("Fade");
-			Add<InGameDialog>("UISub/Cam/Dialog");
-			Add<UILabel>("UISub/Cam/Caption/CaptionText");
-			Make("UISub/Cam/Caption", typeof(UIPanelAlpha), typeof(InGameCaption));
-			foreach (string p in new[] { "UIRoot/HudCam/BoosterSlider", "UIRoot/HudCam/WeaponSlider" })
-				Add<UISlider>(p).foreground = Make(p + "/Fore", typeof(UISlicedSprite)).transform;
-			foreach (string p in "MissionResultTextFrameRoot MissionDetailedResultsFrameRoot MissionFailedResultsFrameRoot InfinityEndedResultsFrameRoot".Split(' '))
-				Add<UIPanelAlphaEx>(Res + p);
-			foreach (string p in new[] { "MissionComplete", "MissionFailed", "InfinityEnded" })
-				foreach (string s in new[] { "", "/" + p + "Text1", "/" + p + "Text2" }) Add<UIPanelAlphaEx>(Res + p + "TextRoot" + s);
-			foreach (string p in "HeaderAnchor/ClearedTime HeaderAnchor/RemainAP ValueAnchor/ClearedTime ValueAnchor/RemainAP BonusAnchor/BonusClearedTime BonusAnchor/BonusRemainAP BonusAnchor/BonusDestroyedTargets BonusAnchor/SecondaryMissionCleared RankAnchor/RankLabel RankAnchor/RankValue".Split(' '))
-				Make(Res + "MissionDetailedResultsRoot/" + p, typeof(UILabel), typeof(UIPanelAlphaEx));
-			foreach (string root in new[] { "MissionDetailedResultsRoot", "MissionFailedResultsRoot", "InfinityEndedResultsRoot" })
-				foreach (string p in "DestroyRewardAnchor/DestroyRewardLabelRoot DestroyRewardAnchor/DestroyRewardGoldRoot DestroyRewardAnchor/DestroyRewardPointsRoot CompleteRewardAnchor/CompleteRewardLabelRoot CompleteRewardAnchor/CompleteRewardGoldRoot CompleteRewardAnchor/CompleteRewardPointsRoot HeaderAnchor/PlayTime HeaderAnchor/DestroyedTargets ValueAnchor/PlayTime ValueAnchor/DestroyedTargets ScoreAnchor/ScoreLabel ScoreAnchor/ScoreValue".Split(' '))
-					Make(Res + root + "/" + p, typeof(UILabel), typeof(UIPanelAlphaEx));
-			Add<ControlPlayerSpawner>("PlayerSpawner");
-			Add<WingmanSpawner>("WingmanSpawner");
-			foreach (string p in "AircraftPath FollowEnemyCameraPath aircraft/cameraPath".Split(' ')) Add<CameraPathBezierAnimator>(p);
-			Add<MwAircraft>("aircraft");
-			Add<MwAircraftTremble>("aircraft/aircraft1");
-			Make("aircraft/joint1"); Make("aircraft/joint2");
-			extra?.Invoke();
-		};
-		EngineHost.LoadScene(scene);
-		wire?.Invoke(BaseStage.instance);
-		Frames(2);
-		return BaseStage.instance;
-	}
-
-	// Prefabs for every part and the two mech presets, registered with Resources.
-	static void Parts()
-	{
-		foreach (string p in new[] { "mechPreset/BasePlayer", "mechPreset/BaseEnemy" })
-		{
-			var go = Prefab(p, "low", "high/top_point");
-			var info = go.AddComponent<MwEntityInfo>();
-			info.startGimicList = new List<StartGimic>(); info.projectileList = new List<Transform>();
-			go.AddComponent<MwHealth>().destroyEffLevel = -1; go.AddComponent<CharacterController>(); go.AddComponent<RewardIndicatorSetter>();
-			var motor = go.AddComponent<MechMotor>();
-			motor.highPart = go.transform.Find("high").gameObject; motor.lowPart = go.transform.Find("low").gameObject;
-			if (p.EndsWith("Player")) { go.AddComponent<PlayerSearchTarget>(); go.AddComponent<playerWeaponController>().weaponSet = new BaseWeapon[0]; }
-			else { go.AddComponent<AISearchTarget>(); go.AddComponent<AIWeaponController>().weaponSet = new BaseWeapon[0]; go.AddComponent<NavMeshAgent>(); go.AddComponent<NavController>(); go.AddComponent<MechAI>(); }
-			go.transform.Find("high").gameObject.AddComponent<highPartMovement>();
-		}
-		var item = Prefab("GUI/TableItems/MissionItem", "LabelName", "LabelCounter", "Frame");
-		item.AddComponent<UIPanelAlphaEx>();
-		foreach (string c in new[] { "LabelName", "LabelCounter" }) item.transform.Find(c).gameObject.AddComponent<UILabel>().font = item.AddComponent<UIFont>();
-		var dialog = Prefab("GUI/Templates/Dialog", "DialogFrame", "DialogText", "DialogPortrait");
-		dialog.AddComponent<UIPanelAlphaEx>();
-		dialog.transform.Find("DialogText").gameObject.AddComponent<UILabel>();
-		dialog.transform.Find("DialogFrame").gameObject.AddComponent<UISprite>();
-		dialog.transform.Find("DialogPortrait").gameObject.AddComponent<UITexture>();
-		var im = ItemManager.Instance;
-		foreach (var i in im.highSet.dataSet.Values) { Prefab("parts/high/" + i.prefabName); Prefab("parts/cockpit/" + i.cockpitName); }
-		foreach (var i in im.lowSet.dataSet.Values) Prefab("parts/low/" + i.prefabName);
-		foreach (var i in im.utilSet.dataSet.Values) Prefab("parts/util/" + i.prefabName);
-		foreach (var i in im.weaponSet.dataSet.Values) Prefab("parts/weapon/" + i.prefabName);
-	}
-
-	// A squad spawner at path whose bots (one per number) spawn under it as bot1, bot2 ...
-	internal static SquadSpawner Squad(string path, params int[] bots)
-	{
-		for (int i = 0; i < bots.Length; i++) Make(path + "/bot" + (i + 1));
-		var s = Add<SquadSpawner>(path);
-		s.botList = bots; s.team = 1;
-		return s;
-	}
-
-	// A unit of the given name dies as MwHealth reports it to the stage.
-	internal static void Kill(string name, int team = 1)
-	{
-		var go = new GameObject(name);
-		go.AddComponent<BoxCollider>();
-		go.AddComponent<MwEntityInfo>().team = team;
-		var health = go.AddComponent<MwHealth>();
-		health.destroyEffLevel = -1;
-		health.deadReceiveObj = BaseStage.instance.gameObject;
-		health.Die();
-	}
-
 	// Count of the living units of that name are shot down (MwHealth.OnDamage), as the player's fire would.
 	static void Shoot(string name, int count)
 	{
@@ -125,8 +18,6 @@ public class LateStageTests : GameTest
 	}
 
 	static int Alive(string name) { return UnityEngine.Object.FindObjectsOfType(typeof(MwHealth)).Cast<MwHealth>().Count(h => h.name.StartsWith(name) && h.curHealth > 0); }
-
-	internal static void Kills(string name, int count) { for (int i = 0; i < count; i++) Kill(name); }
 
 	// The texts of the labels of that name on screen.
 	internal static string[] Labels(string name) { return UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Where(l => l.name == name).Select(l => l.text).ToArray(); }
@@ -236,16 +127,6 @@ public class LateStageTests : GameTest
 		Won(19);
 	}
 
-	// An aircraft (name/cameraPath, name/aircraft1) and its path, as AircraftEventBot finds them.
-	static void Aircraft(string name, string path)
-	{
-		Add<MwAircraft>(name);
-		Add<CameraPathBezierAnimator>(name + "/cameraPath");
-		Add<MwAircraftTremble>(name + "/aircraft1");
-		Add<CameraPathBezierAnimator>(path);
-		for (int i = 1; i <= 3; i++) Make(name + "/joint" + i);
-	}
-
 	// Three prefab spawners (Wave1-3) of one tower each.
 	static PrefabSpawner[] Waves()
 	{
@@ -287,24 +168,6 @@ public class LateStageTests : GameTest
 		Shoot("walker_last", 1);
 		Seconds(4);
 		Won(18);
-	}
-
-	// A trigger box of script T at (x, 0, 0) that calls function on the stage object.
-	internal static GameObject Trigger<T>(string name, float x, string target, string function) where T : MonoBehaviour
-	{
-		var go = Make(name, typeof(BoxCollider), typeof(AudioSource), typeof(T));
-		go.transform.position = new Vector3(x, 0, 0);
-		go.GetComponent<BoxCollider>().size = new Vector3(4, 4, 4);
-		typeof(T).GetField("sceneLogicObjectName")?.SetValue(go.GetComponent<T>(), target);
-		typeof(T).GetField("functionName")?.SetValue(go.GetComponent<T>(), function);
-		return go;
-	}
-
-	// The player walks (is put) to x and moves on for a second.
-	internal static void WalkTo(float x)
-	{
-		BaseStage.instance.ControlPlayer.transform.position = new Vector3(x, 1, 0);
-		Seconds(1);
 	}
 
 	[Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using static SceneKit;
-using static LateStageTests;
+using static StageScene;
 
 // The triggers a stage lays out: the player walking in starts the stage's event, once.
 public class TriggerTests : GameTest
