@@ -145,15 +145,27 @@ public static class StageScene
 		foreach (var p in im.weaponSet.dataSet.Values) SceneKit.Prefab("parts/weapon/" + p.prefabName).AddComponent<BaseWeapon>();
 		foreach (string j in new JointsSet().dataSet.Values) SceneKit.Prefab("parts/joint/" + j, "joint");
 		foreach (var p in im.utilSet.dataSet.Values) SceneKit.Prefab("parts/util/" + p.prefabName);
-		GameObject item = SceneKit.Prefab("GUI/TableItems/MissionItem", "LabelName", "LabelCounter", "Frame");
-		item.AddComponent<UIPanelAlphaEx>();
-		foreach (string n in new[] { "LabelName", "LabelCounter" }) item.transform.Find(n).gameObject.AddComponent<UILabel>();
-		item.transform.Find("Frame").gameObject.AddComponent<UISprite>();
+		Templates(false);
 		SceneKit.Prefab("GUI/Templates/ScoreBall", "TransformProxy").AddComponent<UIPanelAlphaEx>();
-		GameObject dialog = SceneKit.Prefab("GUI/Templates/Dialog", "DialogFrame", "DialogText", "DialogPortrait");
-		dialog.AddComponent<UIPanelAlphaEx>(); dialog.transform.Find("DialogText").gameObject.AddComponent<UILabel>();
+	}
+
+	// The mission list's item and the in-game dialog; fonts gives each label a font (as a counter is measured with).
+	static void Templates(bool fonts)
+	{
+		GameObject item = Prefab("GUI/TableItems/MissionItem", "LabelName", "LabelCounter", "Frame");
+		item.AddComponent<UIPanelAlphaEx>();
+		foreach (string n in new[] { "LabelName", "LabelCounter" }) Label(item, n, fonts);
+		item.transform.Find("Frame").gameObject.AddComponent<UISprite>();
+		GameObject dialog = Prefab("GUI/Templates/Dialog", "DialogFrame", "DialogText", "DialogPortrait");
+		dialog.AddComponent<UIPanelAlphaEx>(); Label(dialog, "DialogText", fonts);
 		dialog.transform.Find("DialogFrame").gameObject.AddComponent<UISprite>();
 		dialog.transform.Find("DialogPortrait").gameObject.AddComponent<UITexture>();
+	}
+
+	static void Label(GameObject root, string child, bool font)
+	{
+		var l = root.transform.Find(child).gameObject.AddComponent<UILabel>();
+		if (font) l.font = root.AddComponent<UIFont>();
 	}
 
 	// A campaign stage in the UIRoot/UISub layout: cameras, HUD, result panels, the player's and wingman's
@@ -227,14 +239,7 @@ public static class StageScene
 			if (ai && !p.EndsWith("Player")) { go.AddComponent<NavMeshAgent>(); go.AddComponent<NavController>(); go.AddComponent<MechAI>(); }
 			go.transform.Find("high").gameObject.AddComponent<highPartMovement>();
 		}
-		var item = Prefab("GUI/TableItems/MissionItem", "LabelName", "LabelCounter", "Frame");
-		item.AddComponent<UIPanelAlphaEx>();
-		foreach (string c in new[] { "LabelName", "LabelCounter" }) item.transform.Find(c).gameObject.AddComponent<UILabel>().font = item.AddComponent<UIFont>();
-		var dialog = Prefab("GUI/Templates/Dialog", "DialogFrame", "DialogText", "DialogPortrait");
-		dialog.AddComponent<UIPanelAlphaEx>();
-		dialog.transform.Find("DialogText").gameObject.AddComponent<UILabel>().font = dialog.AddComponent<UIFont>();
-		dialog.transform.Find("DialogFrame").gameObject.AddComponent<UISprite>();
-		dialog.transform.Find("DialogPortrait").gameObject.AddComponent<UITexture>();
+		Templates(true);
 		var im = ItemManager.Instance;
 		foreach (var i in im.highSet.dataSet.Values) { Prefab("parts/high/" + i.prefabName); Prefab("parts/cockpit/" + i.cockpitName); }
 		foreach (var i in im.lowSet.dataSet.Values) Prefab("parts/low/" + i.prefabName);
