@@ -7,6 +7,7 @@ using static SceneKit;
 // script, the path camera, the HUD's UI root (ortho camera) with its panels and the result panels
 // by name, the second UI root with weapon buttons, mission list, game menu, score, dialogs, the
 // spawners, the aircraft and the unit prefabs in Resources. Stage scripts load by scene name.
+// Stage(...) builds and loads the other layout (UIRoot/UISub), with the kills and triggers its tests drive.
 public static class StageScene
 {
 	public const string Hud = "HUD/Camera/", Sub = "Sub/Camera/";
