@@ -64,13 +64,20 @@ public class UtilTests : GameTest
 		return p;
 	}
 
+	// A mech in the world carrying a beam defence that fires DefenseProjectiles.
+	BeamDefenseUtil BeamDefense(out GameObject mech)
+	{
+		World();
+		BeamDefenseUtil util = MechWith<BeamDefenseUtil>(out mech, "fire");
+		util.defenseBullet = EngineHost.NewPrefab("DefenseBullet");
+		util.defenseBullet.AddComponent<DefenseProjectile>();
+		return util;
+	}
+
 	[Fact]
 	public void BeamDefenseShootsDownMissilesAimedAtItsMechButNotBeams()
 	{
-		World();
-		BeamDefenseUtil util = MechWith<BeamDefenseUtil>(out GameObject mech, "fire");
-		util.defenseBullet = EngineHost.NewPrefab("DefenseBullet");
-		util.defenseBullet.AddComponent<DefenseProjectile>();
+		BeamDefenseUtil util = BeamDefense(out GameObject mech);
 		MissileProjectile missile = Shot<MissileProjectile>(new Vector3(0, 0, 34), mech.transform, 8, BaseProjectile.Type.EXPLOSION);
 		simpleProjectile beam = Shot<simpleProjectile>(new Vector3(3, 0, 34), mech.transform, 8, BaseProjectile.Type.BEAM);
 		MwEntityInfo info = mech.GetComponent<MwEntityInfo>();
@@ -132,10 +139,7 @@ public class UtilTests : GameTest
 	[Fact]
 	public void BeamDefenseFiresAClipOfThreeThenWaitsForTheClipToCharge()
 	{
-		World();
-		BeamDefenseUtil util = MechWith<BeamDefenseUtil>(out GameObject mech, "fire");
-		util.defenseBullet = EngineHost.NewPrefab("DefenseBullet");
-		util.defenseBullet.AddComponent<DefenseProjectile>();
+		BeamDefenseUtil util = BeamDefense(out GameObject mech);
 		var missiles = new List<MissileProjectile>();
 		for (int i = 0; i < 5; i++)
 		{
