@@ -356,10 +356,10 @@ public class HudTests : GameTest
 		{
 			SceneKit.Add<UILabel>("UI3D/Camera/WeaponBtnsRoot/Slot" + i + "/BtnWeapon" + i + "/Label");
 			SceneKit.Add<UISlicedSprite>("UI3D/Camera/WeaponBtnsRoot/Slot" + i + "/BtnWeapon" + i + "/Background");
-			SceneKit.Make("UI2D/Camera/WeaponChargeSet/Circle" + i, typeof(BuildCircleMesh), typeof(WeaponChargeCircle));
+			SceneKit.Make("UI2D/Camera/WeaponChargeSet/Circle" + i, typeof(MeshFilter), typeof(BuildCircleMesh), typeof(WeaponChargeCircle));
 		}
 		SceneKit.Frames(1);
-		GameObject player = SceneKit.Make("Player", typeof(MwHealth), typeof(MwEntityInfo), typeof(BaseWeaponController), typeof(PlayerSearchTarget));
+		GameObject player = SceneKit.Make("Player", typeof(MwHealth), typeof(MwEntityInfo), typeof(BaseWeaponController), typeof(PlayerSearchTarget), typeof(MwExcuteManager));
 		BaseWeapon gun = SceneKit.Add<BaseWeapon>("Player/Gun"), rocket = SceneKit.Add<BaseWeapon>("Player/Rocket");
 		gun.weaponName = "MG M01";
 		rocket.weaponName = "Rocket";
@@ -372,6 +372,21 @@ public class HudTests : GameTest
 		Assert.Null(GameObject.Find("UI3D/Camera/WeaponBtnsRoot/Slot3/BtnWeapon3"));
 		Assert.Same(rocket, SceneKit.Find("UI2D/Camera/WeaponChargeSet/Circle2").GetComponent<WeaponChargeCircle>().weapon);
 		Assert.Null(GameObject.Find("UI2D/Camera/WeaponChargeSet/Circle3"));
+
+		// The gun's circle is a ring of 64 segments, two vertices a step: all of it right after a shot (no time
+		// charged of a long delay), 108 degrees (20 steps) at 70% charged, none once charged. Two frames each:
+		// the ring may be rebuilt before the charge is read in a frame.
+		Mesh ring = SceneKit.Find("UI2D/Camera/WeaponChargeSet/Circle1").GetComponent<MeshFilter>().mesh;
+		gun.fireDelay = 1e6f;
+		SceneKit.Frames(2);
+		Assert.Equal(2 * 65, ring.vertices.Length);
+		Assert.Equal(6 * 64, ring.triangles.Length);
+		gun.fireDelay = (Time.time + 1f / 30f + 1f) / 0.7f;
+		SceneKit.Frames(2);
+		Assert.Equal(2 * 21, ring.vertices.Length);
+		gun.fireDelay = 0.01f;
+		SceneKit.Frames(2);
+		Assert.Empty(ring.vertices);
 
 		GameObject button = SceneKit.Find("UI3D/Camera/WeaponBtnsRoot/Slot2/BtnWeapon2");
 		SceneKit.Click(button);

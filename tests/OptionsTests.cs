@@ -87,7 +87,8 @@ public class OptionsTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Cancel puts the volumes, the panel and the stick size back as Options has them, and saves nothing.
+	// Cancel puts the volumes, the panel, the enemy AP side (one box of its group) and the stick size back as
+	// Options has them, and saves nothing; the next OK keeps the saved side.
 	[Fact]
 	public void CancelRestoresThePreviousValues()
 	{
@@ -97,6 +98,12 @@ public class OptionsTests : GameTest
 		Slider("SFXRoot").sliderValue = 0f;
 		Slider("StickRoot").sliderValue = 1f;
 		SceneKit.Click(Part<Transform>("Checkbox").gameObject);
+		SceneKit.Click(Part<Transform>("BtnDisplay").gameObject);
+		SceneKit.Frames(1);
+		SceneKit.Click(Part<Transform>("CheckboxL").gameObject);
+		SceneKit.Click(Part<Transform>("CheckboxL").gameObject);
+		Assert.True(Part<UICheckbox>("CheckboxL").isChecked);
+		Assert.False(Part<UICheckbox>("CheckboxT").isChecked);
 		SceneKit.Click(Part<Transform>("BtnCancel").gameObject);
 
 		Assert.False(UIOptions.Instance.IsShow);
@@ -107,6 +114,12 @@ public class OptionsTests : GameTest
 		Assert.Equal(0.25f, script.stick);
 		Assert.Equal(0.25f, Launch().StickSize);
 		Assert.Equal(0.3f, Options.Instance.MusicVolume);
+		Assert.False(Part<UICheckbox>("CheckboxL").isChecked);
+		Assert.True(Part<UICheckbox>("CheckboxT").isChecked);
+
+		UIOptions.Instance.Show(script.gameObject);
+		SceneKit.Click(Part<Transform>("BtnOK").gameObject);
+		Assert.Equal(Options.ENEMY_AP_SIDE.TOP, script.side);
 	}
 
 	// On the title (no machine loaded) the panel offers erase (signed out, no cloud): it asks, and only yes deletes save0.

@@ -37,7 +37,10 @@ public class TitleTests : GameTest
 		foreach (Transform t in options.GetComponentsInChildren<Transform>(true))
 		{
 			if (t.name == "Slider") t.gameObject.AddComponent<UISlider>();
-			if (t.name.StartsWith("Checkbox")) t.gameObject.AddComponent<UICheckbox>().isChecked = t.name == "CheckboxR";
+			if (!t.name.StartsWith("Checkbox")) continue;
+			UICheckbox checkbox = t.gameObject.AddComponent<UICheckbox>();
+			checkbox.isChecked = t.name == "CheckboxR";
+			if (t.parent.name == "EnemyAPSideRoot") checkbox.radioButtonRoot = t.parent;
 		}
 		Wired<UIOptions>("UI Root/Camera/Options", c => c.prefabOptions = options);
 
@@ -141,8 +144,11 @@ public class TitleTests : GameTest
 		Assert.False(UILoadingScreen.Instance.IsShow);
 		Assert.False(logo.activeSelf);
 
-		SceneKit.Seconds(3.5f);
+		SceneKit.Seconds(2f);
 		Assert.True(mainRoot.activeSelf);
+		Assert.InRange(titleImage.color.a, 0.01f, 0.99f);
+		Assert.False(tap.activeSelf);
+		SceneKit.Seconds(1.5f);
 		Assert.Equal(1f, titleImage.color.a, 3);
 		Assert.True(tap.activeSelf);
 

@@ -6,8 +6,16 @@ public static class NGUITools
 {
 	static GameObject sSoundObject;
 
-	// Sets every object of the tree to the state (as NGUI 2's SetActiveRecursively).
-	public static void SetActive(GameObject go, bool state) { go.SetActiveRecursively(state); }
+	// As NGUI 2 on nested active states: activating sets the object active, and its children too (by the same
+	// rule) only when none of them is active; deactivating sets the object alone inactive.
+	public static void SetActive(GameObject go, bool state)
+	{
+		go.SetActive(state);
+		if (!state) return;
+		Transform t = go.transform;
+		for (int i = 0; i < t.childCount; i++) if (t.GetChild(i).gameObject.activeSelf) return;
+		for (int i = 0; i < t.childCount; i++) SetActive(t.GetChild(i).gameObject, true);
+	}
 
 	public static bool GetActive(GameObject go) { return go != null && go.activeInHierarchy; }
 

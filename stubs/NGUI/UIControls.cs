@@ -104,6 +104,8 @@ public class UIButton : UIButtonColor
 // A click toggles isChecked. A change calls onStateChange and sends functionName to eventReceiver with the new state.
 // As in NGUI, values set before Start are kept quietly; Start then reports the state once (eventReceiver
 // defaults to the checkbox's own object then), and the box starts checked unless told otherwise.
+// Boxes sharing a radioButtonRoot form a group: once started, checking one unchecks the others under that
+// root, and a checked box of a group can't be unchecked by itself.
 public class UICheckbox : MonoBehaviour
 {
 	public delegate void OnStateChange(bool state);
@@ -111,10 +113,11 @@ public class UICheckbox : MonoBehaviour
 	public GameObject eventReceiver;
 	public string functionName = "OnActivate";
 	public OnStateChange onStateChange;
+	public Transform radioButtonRoot;
 	bool mChecked = true;
 	[System.NonSerialized] bool mStarted;
 
-	public bool isChecked { get { return mChecked; } set { Set(value); } }
+	public bool isChecked { get { return mChecked; } set { if (radioButtonRoot == null || value || !mStarted) Set(value); } }
 
 	void Start()
 	{
@@ -128,6 +131,9 @@ public class UICheckbox : MonoBehaviour
 	void Set(bool state)
 	{
 		if (mChecked == state) return;
+		if (mStarted && state && radioButtonRoot != null)
+			foreach (UICheckbox other in radioButtonRoot.GetComponentsInChildren<UICheckbox>(true))
+				if (other != this && other.radioButtonRoot == radioButtonRoot) other.Set(false);
 		mChecked = state;
 		if (mStarted) Notify();
 	}

@@ -1,4 +1,4 @@
-// Stand-in for the Google Play OBB downloader plug-in: not running on Android; the expansion folder is
+// Stand-in for the Google Play OBB downloader plug-in: on Android when Application.platform says so; the expansion folder is
 // the OBB_PATH environment variable, and its main expansion file is "main.obb" in that folder;
 // fetching only logs; written for this project's build.
 using System;
@@ -10,7 +10,7 @@ public static class GooglePlayDownloader
 	internal const string FolderVariable = "OBB_PATH";
 	internal const string MainFile = "main.obb";
 
-	public static bool RunningOnAndroid() { return false; }
+	public static bool RunningOnAndroid() { return Application.platform == RuntimePlatform.Android; }
 
 	// The expansion folder, or null when OBB_PATH is not set.
 	public static string GetExpansionFilePath()

@@ -5,7 +5,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, LinuxPlayer = 13 }
+	public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, Android = 11, LinuxPlayer = 13 }
 	public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Spanish = 34 }
 
 	public class AsyncOperation : YieldInstruction
@@ -18,7 +18,7 @@ namespace UnityEngine
 	{
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.LinuxPlayer;
 		public static SystemLanguage systemLanguage { get; internal set; } = SystemLanguage.English;
 		public static int targetFrameRate { get; set; } = -1;
 		public static string loadedLevelName { get { return Engine.loadedLevelName; } }

@@ -40,6 +40,7 @@ namespace UnityEngine
 			exceptions.Clear();
 			quitRequested = false;
 			Screen.SetSize(960, 640);
+			Application.platform = RuntimePlatform.LinuxPlayer;
 			SystemInfo.Set("PC", "Adreno (TM) 305", 512, 4000, 30, 4, 1024);
 			Input.ResetState();
 		}
@@ -74,6 +75,7 @@ namespace UnityEngine
 		}
 
 		public static void SetScreen(int width, int height) { Screen.SetSize(width, height); }
+		public static void SetPlatform(RuntimePlatform platform) { Application.platform = platform; }
 
 		// The device's figures as SystemInfo gives them (a fill rate below 0: not reported).
 		public static void SetDevice(string model, string gpu, int gpuMemory, int fillrate, int shaderLevel, int cores, int memory)

@@ -13,10 +13,20 @@ namespace UnityEngine
 		internal Mesh() { }
 
 		public Bounds bounds { get; set; }
+		public Vector3[] vertices { get; set; } = new Vector3[0];
+		public Vector2[] uv { get; set; } = new Vector2[0];
+		public int[] triangles { get; set; } = new int[0];
+
+		public void Clear()
+		{
+			vertices = new Vector3[0];
+			uv = new Vector2[0];
+			triangles = new int[0];
+		}
 
 		internal Mesh Copy()
 		{
-			return new Mesh { name = name + " Instance", bounds = bounds };
+			return new Mesh { name = name + " Instance", bounds = bounds, vertices = vertices, uv = uv, triangles = triangles };
 		}
 	}
 
