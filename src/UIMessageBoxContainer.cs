@@ -9,13 +9,10 @@
  * (objects of these names already under the container are used as they are):
  *   UIMessageBoxContainer (UIPanel)
  *     MessageBox
- *       Blocker (a collider behind the box: nothing under it takes touches)
- *       Frame (UITexture), Title (UILabel), Body (UILabel)
- *       ButtonOK, ButtonCancel (BoxCollider, UIEventListener; children Background (UITexture)
- *         and Label (UILabel))
+ *       Title (UILabel), Body (UILabel)
+ *       ButtonOK, ButtonCancel (collider, UIEventListener; child Label (UILabel))
  */
 using UnityEngine;
-using System.Collections.Generic;
 
 [AddComponentMenu("MW Scripts/UI/Message Box Container")]
 public class UIMessageBoxContainer : MonoBehaviour
@@ -25,20 +22,9 @@ public class UIMessageBoxContainer : MonoBehaviour
 	#region variables
 	static private UIMessageBoxContainer instance = null;
 	
-	private const float BOX_WIDTH = 520.0f;
-	private const float BOX_HEIGHT = 300.0f;
-	private const float BUTTON_WIDTH = 180.0f;
-	private const float BUTTON_HEIGHT = 56.0f;
-	private const float BUTTON_POS_Y = -100.0f;
-	private const float BUTTON_GAP_X = 120.0f;			// x of each button when there are two
-	private const float TITLE_SIZE = 28.0f;
-	private const float TEXT_SIZE = 22.0f;
-	private const int DEPTH = 100;
-	
 	private GameObject mBox;
 	private UILabel mTitle;
 	private UILabel mBody;
-	private GameObject mButtonOK;
 	private GameObject mButtonCancel;
 	private UILabel mOKLabel;
 	private UILabel mCancelLabel;
@@ -79,9 +65,6 @@ public class UIMessageBoxContainer : MonoBehaviour
 					go.layer = root.gameObject.layer;
 					MwUtil.AttachKeepLocal(root, go.transform);
 				}
-				// in front of the rest of the UI
-				go.transform.localPosition = new Vector3(0.0f, 0.0f, -500.0f);
-				
 				instance = go.AddComponent<UIMessageBoxContainer>();
 			}
 		}
@@ -113,12 +96,6 @@ public class UIMessageBoxContainer : MonoBehaviour
 		if (hasCancel)
 		{
 			mCancelLabel.text = cancelText;
-			mButtonOK.transform.localPosition = new Vector3(-BUTTON_GAP_X, BUTTON_POS_Y, 0.0f);
-			mButtonCancel.transform.localPosition = new Vector3(BUTTON_GAP_X, BUTTON_POS_Y, 0.0f);
-		}
-		else
-		{
-			mButtonOK.transform.localPosition = new Vector3(0.0f, BUTTON_POS_Y, 0.0f);
 		}
 		mButtonCancel.SetActive(hasCancel);
 		
@@ -144,22 +121,11 @@ public class UIMessageBoxContainer : MonoBehaviour
 	}
 	#endregion
 	#region private & protected functions
+	// The UI root of the orthographic UI camera, else the first one.
 	private static Transform FindUIRoot()
 	{
-		List<UIRoot> roots = UIRoot.list;
-		if (roots == null || roots.Count == 0)
+		foreach (UIRoot root in UIRoot.list)
 		{
-			return null;
-		}
-		
-		// The representative UI root: the one of the orthographic camera.
-		foreach (UIRoot root in roots)
-		{
-			if (root == null)
-			{
-				continue;
-			}
-			
 			Camera cam = root.gameObject.GetComponentInChildren<Camera>();
 			if (cam != null && cam.orthographic)
 			{
@@ -167,31 +133,7 @@ public class UIMessageBoxContainer : MonoBehaviour
 			}
 		}
 		
-		return (roots[0] != null) ? roots[0].transform : null;
-	}
-	
-	private static UIFont FindFont()
-	{
-		Resources.LoadAll("GUI/Fonts", typeof(UIFont));
-		UIFont[] allFonts = Resources.FindObjectsOfTypeAll(typeof(UIFont)) as UIFont[];
-		UIFont found = null;
-		
-		if (allFonts != null)
-		{
-			foreach (UIFont fnt in allFonts)
-			{
-				if (fnt.name == "Play24")
-				{
-					return fnt;
-				}
-				if (found == null)
-				{
-					found = fnt;
-				}
-			}
-		}
-		
-		return found;
+		return (UIRoot.list.Count > 0) ? UIRoot.list[0].transform : null;
 	}
 	
 	// Finds the box's objects, making the missing ones.
@@ -207,35 +149,11 @@ public class UIMessageBoxContainer : MonoBehaviour
 			gameObject.AddComponent<UIPanel>();
 		}
 		
-		UIFont font = FindFont();
-		Texture2D white = new Texture2D(1, 1, TextureFormat.ARGB32, false);
-		white.SetPixel(0, 0, Color.white);
-		white.filterMode = FilterMode.Point;
-		white.Apply();
-		
 		mBox = Child(transform, "MessageBox");
-		
-		GameObject blocker = Child(mBox.transform, "Blocker");
-		BoxCollider blockerCollider = blocker.GetComponent<BoxCollider>();
-		if (blockerCollider == null)
-		{
-			blockerCollider = blocker.AddComponent<BoxCollider>();
-			blockerCollider.size = new Vector3(10000.0f, 10000.0f, 1.0f);
-			blockerCollider.center = new Vector3(0.0f, 0.0f, 10.0f);
-		}
-		
-		GameObject frame = Child(mBox.transform, "Frame");
-		MakeTexture(frame, white, new Color(0.05f, 0.08f, 0.1f, 0.9f), BOX_WIDTH, BOX_HEIGHT, DEPTH);
-		
-		mTitle = MakeLabel(Child(mBox.transform, "Title"), font, TITLE_SIZE, new Vector3(0.0f, 110.0f, -1.0f));
-		mBody = MakeLabel(Child(mBox.transform, "Body"), font, TEXT_SIZE, new Vector3(0.0f, 20.0f, -1.0f));
-		mBody.lineWidth = (int)(BOX_WIDTH - 60.0f);
-		
-		mButtonOK = MakeButton("ButtonOK", font, white, out mOKLabel);
-		UIEventListener.Get(mButtonOK).onClick = OnButtonOK;
-		
-		mButtonCancel = MakeButton("ButtonCancel", font, white, out mCancelLabel);
-		UIEventListener.Get(mButtonCancel).onClick = OnButtonCancel;
+		mTitle = Label(Child(mBox.transform, "Title"));
+		mBody = Label(Child(mBox.transform, "Body"));
+		MakeButton("ButtonOK", OnButtonOK, out mOKLabel);
+		mButtonCancel = MakeButton("ButtonCancel", OnButtonCancel, out mCancelLabel);
 	}
 	
 	private GameObject Child(Transform parent, string childName)
@@ -252,51 +170,21 @@ public class UIMessageBoxContainer : MonoBehaviour
 		return go;
 	}
 	
-	private UILabel MakeLabel(GameObject go, UIFont font, float size, Vector3 pos)
+	private UILabel Label(GameObject go)
 	{
 		UILabel label = go.GetComponent<UILabel>();
-		if (label == null)
-		{
-			label = go.AddComponent<UILabel>();
-			label.font = font;
-			label.depth = DEPTH + 2;
-			go.transform.localPosition = pos;
-			go.transform.localScale = new Vector3(size, size, 1.0f);
-		}
-		return label;
+		return (label != null) ? label : go.AddComponent<UILabel>();
 	}
 	
-	private void MakeTexture(GameObject go, Texture2D tex, Color color, float width, float height, int depth)
-	{
-		if (go.GetComponent<UITexture>() != null)
-		{
-			return;
-		}
-		
-		UITexture uitex = go.AddComponent<UITexture>();
-		uitex.shader = Shader.Find("Unlit/Transparent Colored");
-		uitex.mainTexture = tex;
-		uitex.color = color;
-		uitex.depth = depth;
-		go.transform.localScale = new Vector3(width, height, 1.0f);
-	}
-	
-	private GameObject MakeButton(string buttonName, UIFont font, Texture2D tex, out UILabel label)
+	private GameObject MakeButton(string buttonName, UIEventListener.VoidDelegate onClick, out UILabel label)
 	{
 		GameObject button = Child(mBox.transform, buttonName);
-		
-		BoxCollider col = button.GetComponent<BoxCollider>();
-		if (col == null)
+		label = Label(Child(button.transform, "Label"));
+		if (button.GetComponent<Collider>() == null)
 		{
-			col = button.AddComponent<BoxCollider>();
-			col.size = new Vector3(BUTTON_WIDTH, BUTTON_HEIGHT, 1.0f);
-			col.center = new Vector3(0.0f, 0.0f, -2.0f);
+			NGUITools.AddWidgetCollider(button);
 		}
-		
-		GameObject background = Child(button.transform, "Background");
-		MakeTexture(background, tex, new Color(0.25f, 0.35f, 0.45f, 1.0f), BUTTON_WIDTH, BUTTON_HEIGHT, DEPTH + 1);
-		
-		label = MakeLabel(Child(button.transform, "Label"), font, TEXT_SIZE, new Vector3(0.0f, 0.0f, -1.0f));
+		UIEventListener.Get(button).onClick = onClick;
 		return button;
 	}
 	#endregion

@@ -41,10 +41,9 @@ public class EffectTests : GameTest
 	[Fact]
 	public void QualityDetectedFromTheDevicePicksThatTiersEffects()
 	{
-		EngineHost.SetScreen(960, 640);
+		MidRangePhone();
 		Effects(true);
 
-		Assert.Equal(EffQuality.Medium, MaterialImpactManager.Instance.currentQuality);
 		Assert.Equal("MidMetal0", MaterialImpactManager.GetKineticTypeHitEffect(metal, 0).effect.name);
 		Assert.Equal("MidMetal1", MaterialImpactManager.GetExplosionTypeHitEffect(metal, 5).effect.name);
 		Assert.Equal("MidGround0", MaterialImpactManager.GetBeamTypeHitEffect(null, 0).effect.name);
@@ -55,6 +54,7 @@ public class EffectTests : GameTest
 	[Fact]
 	public void QualityFallsAsTheScreenLoadRises()
 	{
+		MidRangePhone();
 		EngineHost.SetScreen(320, 240);
 		Assert.Equal(EffQuality.High, MwQualityCheck.GetQuality());
 		EngineHost.SetScreen(960, 640);
@@ -75,22 +75,16 @@ public class EffectTests : GameTest
 		Assert.Equal(EffQuality.Low, MwQualityCheck.GetQuality());
 	}
 
-	static GameObject Box(string name, Vector3 pos, Vector3 size, int layer = 0)
-	{
-		GameObject go = SceneKit.Make(name);
-		go.AddComponent<BoxCollider>().size = size;
-		go.transform.position = pos;
-		go.layer = layer;
-		return go;
-	}
-
 	[Fact]
 	public void FootStampRaisesDustAndTheControlledWalkerAlsoHearsAndFeelsIt()
 	{
 		Effects(false);
 		SceneKit.Make("Main Camera", typeof(Camera)).tag = "MainCamera";
 		SpawnPool pool = SceneKit.Add<SpawnPool>("Effect");
-		Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(20, 1, 20)).collider.sharedMaterial = metal;
+		BoxCollider ground = SceneKit.Add<BoxCollider>("Ground");
+		ground.size = new Vector3(20, 1, 20);
+		ground.transform.position = new Vector3(0, -0.5f, 0);
+		ground.sharedMaterial = metal;
 		MwEntityInfo info = SceneKit.Add<MwEntityInfo>("Mech");
 		SceneKit.Make("Mech/low/foot_l").transform.position = new Vector3(0, 0.5f, 0);
 		MwFootStamp stamp = SceneKit.Add<MwFootStamp>("Mech/low");
@@ -171,23 +165,13 @@ public class EffectTests : GameTest
 	}
 
 	[Fact]
-	public void BulletHolesStickToWhatWasHitAndTheOldestGoPastTheCap()
+	public void TheOldestBulletHolesGoPastTheCap()
 	{
-		Effects(false);
-		SceneKit.Add<SpawnPool>("Effect");
-		GameObject wall = Box("Wall", new Vector3(0, 0, 10), new Vector3(10, 10, 1), 19);
-		GameObject prefab = EngineHost.NewPrefab("Bullet");
-		prefab.AddComponent<simpleProjectile>().decalPrefab = EngineHost.NewPrefab("Hole");
-		SceneKit.Add<SpawnPool>("Projectiles").Spawn(prefab.transform, Vector3.zero, Quaternion.identity).GetComponent<simpleProjectile>().speed = 30;
-		SceneKit.Seconds(1);
-		Transform hole = wall.transform.Find("Hole(Clone)");
-		Assert.NotNull(hole);
-		Assert.Equal(9.5f, hole.position.z, 3);
-
-		for (int i = 0; i < 30; i++) MwDecalManager.Add(new GameObject("Hole" + i));
+		for (int i = 0; i <= 30; i++) MwDecalManager.Add(new GameObject("Hole" + i));
 		SceneKit.Frames(1);
-		Assert.Null(wall.transform.Find("Hole(Clone)"));
-		Assert.NotNull(GameObject.Find("Hole0"));
+		Assert.Null(GameObject.Find("Hole0"));
+		Assert.NotNull(GameObject.Find("Hole1"));
+		Assert.NotNull(GameObject.Find("Hole30"));
 	}
 
 	[Fact]

@@ -17,6 +17,9 @@ public abstract class GameTest : IDisposable
 		EngineHost.PersistentDataPath = DataPath;
 	}
 
+	// A device the game's quality check rates by its figures: Medium on the 960 x 640 screen, Low on a far bigger one.
+	protected static void MidRangePhone() { EngineHost.SetDevice("Phone", "Adreno (TM) 305", 512, 4000, 30, 4, 1024); }
+
 	public void Dispose()
 	{
 		EngineHost.Reset();

@@ -100,6 +100,7 @@ public class MapSelectTests : GameTest
 		SaveData.Instance.Load();
 		Assert.Equal(2, SaveData.Instance.CurDifficultyLevel);
 
+		MidRangePhone();
 		EngineHost.SetScreen(4000, 3000);  // a screen this device can only fill at low quality
 		SceneKit.Click(M.mapListTable.transform.Cast<Transform>().First(t => t.name.EndsWith(":3")).gameObject);
 		Click("StagePreviewRoot/BtnStart");

@@ -23,8 +23,8 @@ public class ProfileTests : GameTest
 		Assert.Equal(0, data.CurMachineIndex);
 		Assert.Equal(SaveData.ITEM_ERROR_CODE.SUCCESS, data.CheckReadyToDeploy(data.CurMachine));
 		byte[] file = File.ReadAllBytes(Save0);
-		Assert.DoesNotContain("E3WMC", Encoding.UTF8.GetString(file));
-		Assert.Equal("E3WMC", Encoding.UTF8.GetString(CommonData.Instance.Decrypt(file), 1, 5));
+		Assert.DoesNotContain(CommonData.NEW_HEADER, Encoding.UTF8.GetString(file));
+		Assert.Equal(CommonData.NEW_HEADER, Encoding.UTF8.GetString(CommonData.Instance.Decrypt(file), 1, 5));
 
 		data.Gold = 1234;
 		data.AddCash(56);
@@ -70,7 +70,7 @@ public class ProfileTests : GameTest
 
 		var ms = new MemoryStream();
 		var bw = new BinaryWriter(ms);
-		bw.Write("E3WMC");
+		bw.Write(CommonData.NEW_HEADER);
 		bw.Write(0x8001);
 		bw.Write(5000);
 		File.WriteAllBytes(Save0, CommonData.Instance.Encrypt(ms.ToArray()));

@@ -11,8 +11,8 @@ public class SocialTests : GameTest
 		SocialManager social = SocialManager.Instance;
 		Assert.False(social.IsAuthenticated);
 		Assert.False(CommonData.Instance.IsCloudAvailable);
-		Assert.False(social.ReportProgress("MW3_T800", 100));
-		Assert.False(social.ReportScore(1000, "MW3_INFINITY1_SCORE"));
+		Assert.False(social.ReportProgress("an-achievement", 100));
+		Assert.False(social.ReportScore(1000, "a-board"));
 
 		social.ShowAchievementsUI();
 		Assert.Equal(Localization.instance.Get("MSG_GAME_SERVICES_ARE_DISABLED"), SceneKit.Find("UIMessageBoxContainer/MessageBox/Body").GetComponent<UILabel>().text);

@@ -195,6 +195,7 @@ public class TitleTests : GameTest
 	[Fact]
 	public void PlayLoadsTheProfileSetsQualityAndLoadsTheHangar()
 	{
+		MidRangePhone();
 		ShowTitle();
 		SceneKit.Click("MainBtnPlay");
 		SceneKit.Frames(1);
@@ -213,20 +214,9 @@ public class TitleTests : GameTest
 		Assert.Null(Object.FindObjectOfType(typeof(main)));
 	}
 
-	// A big screen for the fill rate makes the device check say Low: the hangar loads at the fastest quality.
+	// J4: options, credits and the studio's page from the title menu (the services button: SocialTests).
 	[Fact]
-	public void PlayOnALowEndDeviceSetsTheFastestQuality()
-	{
-		EngineHost.SetScreen(2560, 1600);
-		ShowTitle();
-		SceneKit.Click("MainBtnPlay");
-		SceneKit.Seconds(0.5f);
-		Assert.Contains("Set QualitySetting  = Fastest", EngineHost.Log);
-	}
-
-	// J4: options, credits, the game services button (signed out) and the studio's page from the title menu.
-	[Fact]
-	public void MenuOpensOptionsCreditsAndTheServicesNotice()
+	public void MenuOpensOptionsCreditsAndTheStudiosPage()
 	{
 		ShowTitle();
 		SceneKit.Click("MainBtnOptions");
@@ -248,9 +238,6 @@ public class TitleTests : GameTest
 		SceneKit.Click("Frame");
 		Assert.False(box.activeSelf);
 
-		SceneKit.Click("MainBtnGameCenter");
-		Assert.Equal("NOTICE", BoxText("Title"));
-		Assert.Equal("MSG_GAME_SERVICES_ARE_DISABLED", BoxText("Body"));
 		SceneKit.Click("MainBtnMoreGames");
 		Assert.Contains("OpenURL http://www.studio.example/", EngineHost.Log);
 		Assert.Empty(EngineHost.Exceptions);

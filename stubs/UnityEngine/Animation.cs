@@ -79,16 +79,6 @@ namespace UnityEngine
 			}
 		}
 
-		// For scene builders and tests: a clip of the given length.
-		internal void AddClip(string name, float length)
-		{
-			var list = new List<Clip>(clips);
-			list.RemoveAll(c => c.name == name);
-			list.Add(new Clip { name = name, length = length });
-			clips = list.ToArray();
-			this[name].length = length;
-		}
-
 		public void CrossFade(string animation) { CrossFade(animation, 0.3f, PlayMode.StopSameLayer); }
 		public void CrossFade(string animation, float fadeLength, PlayMode mode)
 		{

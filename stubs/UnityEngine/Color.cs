@@ -25,11 +25,9 @@ namespace UnityEngine
 		public static Color black => new Color(0f, 0f, 0f, 1f);
 		public static Color white => new Color(1f, 1f, 1f, 1f);
 		public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
-		internal static Color clear => new Color(0f, 0f, 0f, 0f);
-		// red and green are not in the API list, but the built UIMinimap.2.cs uses them.
+		// red and green are not in the API list, but the game's built minimap uses them.
 		public static Color red => new Color(1f, 0f, 0f, 1f);
 		public static Color green => new Color(0f, 1f, 0f, 1f);
-		internal static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
 
 		public static Color Lerp(Color a, Color b, float t)
 		{

@@ -41,7 +41,7 @@ namespace UnityEngine
 			quitRequested = false;
 			Screen.SetSize(960, 640);
 			Application.platform = RuntimePlatform.LinuxPlayer;
-			SystemInfo.Set("PC", "Adreno (TM) 305", 512, 4000, 30, 4, 1024);
+			SystemInfo.Reset();
 			Input.ResetState();
 		}
 
@@ -84,7 +84,6 @@ namespace UnityEngine
 		}
 		public static void SetKey(string key, bool down) { Input.SetKey(key, down); }
 		public static void SetAxis(string axis, float value) { Input.SetAxis(axis, value); }
-		public static void SetMousePosition(Vector3 position) { Input.SetMousePosition(position); }
 		// The touches on the screen from now on (none when called without any): finger id, phase, movement since the last frame.
 		public static void SetTouches(params (int fingerId, TouchPhase phase, Vector2 delta)[] touches)
 		{

@@ -58,9 +58,7 @@ namespace UnityEngine
 
 		internal static void SetKey(string name, bool down) { sKeys.Set(name, down); }
 		internal static void SetKey(KeyCode key, bool down) { sKeys.Set(KeyName(key), down); }
-		internal static void SetButton(string name, bool down) { sButtons.Set(name, down); }
 		internal static void SetAxis(string name, float value) { sAxes[name] = value; }
-		internal static void SetMousePosition(Vector3 position) { mousePosition = position; }
 		internal static void SetTouches(Touch[] touches) { sTouches = touches != null ? (Touch[])touches.Clone() : new Touch[0]; }
 
 		// Called by the frame loop at the end of each frame.

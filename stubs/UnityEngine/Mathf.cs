@@ -18,13 +18,8 @@ namespace UnityEngine
 		public static float Log(float f) => MathF.Log(f);
 		public static float Pow(float f, float p) => MathF.Pow(f, p);
 		public static float Sin(float f) => MathF.Sin(f);
-		internal static float Cos(float f) => MathF.Cos(f);
-		internal static float Sqrt(float f) => MathF.Sqrt(f);
-		internal static float Floor(float f) => MathF.Floor(f);
 		internal static float Round(float f) => MathF.Round(f);
 		internal static int RoundToInt(float f) => (int)MathF.Round(f);
-		internal static int FloorToInt(float f) => (int)MathF.Floor(f);
-		internal static int CeilToInt(float f) => (int)MathF.Ceiling(f);
 		internal static float Sign(float f) => f >= 0f ? 1f : -1f;
 
 		public static float Max(float a, float b) => a > b ? a : b;
@@ -62,8 +57,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random s_Rng = new System.Random();
-
-		internal static void InitState(int seed) => s_Rng = new System.Random(seed);
 
 		public static float value => (float)s_Rng.NextDouble();
 

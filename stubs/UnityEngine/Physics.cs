@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's physics: box-shaped colliders, simple rigidbodies, a character controller and ray/sphere queries against world bounds.
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -218,19 +219,19 @@ namespace UnityEngine
 			names[2] = "Ignore Raycast";
 			names[4] = "Water";
 			names[5] = "UI";
-			names[17] = "MechColliderGunner";
-			names[19] = "bg static";
-			names[21] = "entityMover";
-			names[22] = "entityCollision";
-			names[23] = "entityNotCollision";
-			names[24] = "bg dynamic";
-			names[30] = "T4MObj";
+			// The game's own layers: Layers.txt beside the program, one "number name" a line.
+			string file = Path.Combine(AppContext.BaseDirectory, "Layers.txt");
+			if (!File.Exists(file)) return names;
+			foreach (string line in File.ReadAllLines(file))
+			{
+				int space = line.IndexOf(' ');
+				if (space > 0) names[int.Parse(line.Substring(0, space))] = line.Substring(space + 1).Trim();
+			}
 			return names;
 		}
 
 		// Exact (case-sensitive) names, as the engine; an unknown name gives -1.
 		public static int NameToLayer(string layerName) { return Array.IndexOf(sNames, layerName); }
-		internal static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? sNames[layer] ?? "" : ""; }
 	}
 
 	public static class Physics

@@ -60,8 +60,6 @@ namespace UnityEngine
 
 		public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
 		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-		internal Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out Color c) ? c : new Color(0f, 0f, 0f, 0f); }
-		internal float GetFloat(string propertyName) { return floats.TryGetValue(propertyName, out float f) ? f : 0f; }
 
 		internal Material Copy()
 		{
@@ -104,7 +102,6 @@ namespace UnityEngine
 			if (colors == null || colors.Length != pixels.Length) throw new ArgumentException("SetPixels: size of data to be set was not correct.");
 			Array.Copy(colors, pixels, colors.Length);
 		}
-		internal Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
 		public void Apply() { applyCount++; }
 	}
 
@@ -317,7 +314,8 @@ namespace UnityEngine
 		public const int NeverSleep = -1;
 	}
 
-	// Figures of a plain mid-range phone (the game rates it Medium); tests may set them.
+	// The device's figures: by default a "PC" model with an Adreno (TM) 305 GPU of 512 MB, a fill rate of 4000,
+	// shader level 30, 4 cores and 1024 MB of memory; EngineHost.SetDevice sets others.
 	public static class SystemInfo
 	{
 		public static string deviceModel { get; internal set; }
@@ -328,7 +326,9 @@ namespace UnityEngine
 		public static int processorCount { get; internal set; }
 		public static int systemMemorySize { get; internal set; }
 
-		static SystemInfo() { Set("PC", "Adreno (TM) 305", 512, 4000, 30, 4, 1024); }
+		static SystemInfo() { Reset(); }
+
+		internal static void Reset() { Set("PC", "Adreno (TM) 305", 512, 4000, 30, 4, 1024); }
 
 		internal static void Set(string model, string gpu, int gpuMemory, int fillrate, int shaderLevel, int cores, int memory)
 		{
