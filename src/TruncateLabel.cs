@@ -69,7 +69,7 @@ public class TruncateLabel : MonoBehaviour
 				do
 				{
 					i++;
-					txt = mText.Substring(i, mText.Length - 1 - i);
+					txt = mText.Substring(i, mText.Length - i);
 					size = mLabel.font.CalculatePrintedSize(txt, mLabel.supportEncoding, mLabel.symbolStyle);
 					size.x *= transform.localScale.x;
 				}				

@@ -313,4 +313,29 @@ public class ControlTests : MechTest
 		EngineHost.SetAxis("Vertical", y);
 		SceneKit.Frames(1);
 	}
+	// J38: Fire1 sends the agent to the ground point under the mouse, seen by the main camera looking down from 10 m.
+	[Fact]
+	public void MouseNavControllerSendsTheAgentToTheClickedGroundPoint()
+	{
+		SceneKit.Make("Ground", typeof(BoxCollider)).transform.localScale = new Vector3(100f, 1f, 100f);
+		GameObject cam = SceneKit.Make("Main Camera", typeof(Camera));
+		cam.tag = "MainCamera";
+		cam.transform.position = new Vector3(0f, 10.5f, 0f);
+		cam.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+		GameObject walker = SceneKit.Make("Walker", typeof(NavMeshAgent), typeof(MouseNavController));
+		SceneKit.Frames(1);
+
+		EngineHost.SetMousePosition(new Vector3(576f, 384f, 0f));  // a fifth of the half-screen right and up
+		SceneKit.Seconds(1f);
+		Assert.Equal(Vector3.zero, walker.transform.position);
+
+		EngineHost.SetButton("Fire1", true);
+		SceneKit.Frames(1);
+		EngineHost.SetButton("Fire1", false);
+		Assert.Contains("SetDestination result True", EngineHost.Log);
+		Assert.Contains("PathResult True", EngineHost.Log);
+		SceneKit.Seconds(3f);
+		float step = 10f * (float)System.Math.Tan(System.Math.PI / 6) * 0.2f;  // 10 m below, a fifth of the way to the 60-degree view's edge
+		Assert.True(Vector3.Distance(new Vector3(1.5f * step, 0.5f, step), walker.transform.position) < 0.01f, walker.transform.position.ToString());
+	}
 }

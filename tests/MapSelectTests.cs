@@ -4,9 +4,6 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// A scene class standing for a stage's low-spec variant, so Application can load "stage3_low".
-public class stage3_low : MonoBehaviour { }
-
 public class MapSelectTests : GameTest
 {
 	mapselect M;
@@ -100,6 +97,7 @@ public class MapSelectTests : GameTest
 		SaveData.Instance.Load();
 		Assert.Equal(2, SaveData.Instance.CurDifficultyLevel);
 
+		EngineHost.SceneBuilders["stage3_low"] = () => SceneKit.Add<stage3>("Stage").enabled = false;  // the low-spec scene holds the stage's script (not run)
 		MidRangePhone();
 		EngineHost.SetScreen(4000, 3000);  // a screen this device can only fill at low quality
 		SceneKit.Click(M.mapListTable.transform.Cast<Transform>().First(t => t.name.EndsWith(":3")).gameObject);

@@ -81,4 +81,81 @@ public class StartTests : GameTest
 		Assert.Equal("idle", label.text);
 		Assert.Empty(EngineHost.Exceptions);
 	}
+	// A font or atlas asset registered under its resource path, named like its file.
+	static T Asset<T>(string path) where T : Component { return SceneKit.Prefab(path).AddComponent<T>(); }
+
+	// J33: the resource set follows the content scale and the tablet check; in the editor the selector can stand aside.
+	[Fact]
+	public void ResourceSelectorPointsTheReferencesAtTheDevicesSet()
+	{
+		UIAtlas reference = Asset<UIAtlas>("GUI/Atlases/Game-Ref");
+		UIFont baseFont = Asset<UIFont>("GUI/Fonts/Play24");
+		foreach (string set in new[] { "SD", "HD", "HD2" })
+		{
+			Asset<UIAtlas>("GUI/Atlases/" + set + "/Game " + set);
+			Asset<UIFont>("GUI/Fonts/" + set + "/Play24 " + set);
+		}
+		void Select() { new GameObject("Selector").AddComponent<ResourceSelector>(); SceneKit.Frames(1); }
+
+		EngineHost.SetPlatform(RuntimePlatform.OSXEditor);
+		Select();
+		Assert.Null(reference.replacement);
+		Assert.Null(baseFont.replacement);
+
+		EngineHost.SetPlatform(RuntimePlatform.Android);
+		Select();
+		Assert.Equal("Game SD", reference.replacement.name);
+		Assert.Equal("Play24 SD", baseFont.replacement.name);
+
+		EngineHost.SetDevice("iPad3,1", "PowerVR SGX 543MP4", 512, 4000, 30, 2, 1024, pad: true, contentsScale: 2f);
+		Select();
+		Assert.Equal("Game HD2", reference.replacement.name);
+		Assert.Equal("Play24 HD2", baseFont.replacement.name);
+	}
+
+	// J44: the 24-point reference fonts take the system language's font, and Localization its language.
+	[Fact]
+	public void FontSelectorGivesTheReferenceFontsTheLanguagesFont()
+	{
+		UIFont reference = Asset<UIFont>("GUI/Fonts/RefFont24");
+		UIFont outline = Asset<UIFont>("GUI/Fonts/RefFont24_Outline");
+		Asset<UIFont>("GUI/Fonts/DPlay24");
+		Asset<UIFont>("GUI/Fonts/NanumGothic24B");
+		void Select() { new GameObject("Fonts").AddComponent<FontSelector>(); SceneKit.Frames(1); }
+
+		EngineHost.SetLanguage(SystemLanguage.Korean);
+		Select();
+		Assert.Equal("NanumGothic24B", reference.replacement.name);
+		Assert.Equal("NanumGothic24B", outline.replacement.name);
+		Assert.Equal("Korean", Localization.instance.currentLanguage);
+
+		EngineHost.SetLanguage(SystemLanguage.English);
+		Select();
+		Assert.Equal("DPlay24", reference.replacement.name);
+		Assert.Equal("English", Localization.instance.currentLanguage);
+	}
+
+	// J36: in "uitest" a click on the test object loads "uitest2" asynchronously, the progress on LabelDebug; elsewhere nothing loads.
+	[Fact]
+	public void ChangeSceneTestLoadsTheOtherTestSceneWithItsProgress()
+	{
+		foreach (string scene in new[] { "uitest", "uitest2", "other" })
+			EngineHost.SceneBuilders[scene] = () => { SceneKit.Add<UILabel>("LabelDebug"); SceneKit.Add<ChangeSceneTest>("Button"); };
+
+		EngineHost.LoadScene("other");
+		SceneKit.Click("Button");
+		SceneKit.Frames(6);
+		Assert.Equal("other", Application.loadedLevelName);
+
+		EngineHost.LoadScene("uitest");
+		UILabel label = SceneKit.Find("LabelDebug").GetComponent<UILabel>();
+		SceneKit.Click("Button");
+		SceneKit.Frames(2);
+		Assert.Equal("LOADING... 30", label.text);
+		SceneKit.Frames(2);
+		Assert.Equal("uitest2", Application.loadedLevelName);
+		SceneKit.Click("Button");
+		SceneKit.Frames(4);
+		Assert.Equal("uitest", Application.loadedLevelName);
+	}
 }

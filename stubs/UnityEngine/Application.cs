@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Application, AsyncOperation and WWW: scene loading by the scene
-// script's name, the data folder, and file URLs read for real.
+// script's name or the scene's registered contents, the data folder, and file URLs read for real.
 using System;
 using System.IO;
 
@@ -16,7 +16,7 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		public static bool isEditor { get { return false; } }
+		public static bool isEditor { get { return platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.WindowsEditor; } }
 		public static bool isPlaying { get { return true; } }
 		public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.LinuxPlayer;
 		public static SystemLanguage systemLanguage { get; internal set; } = SystemLanguage.English;
@@ -32,7 +32,7 @@ namespace UnityEngine
 			}
 		}
 
-		public static bool CanStreamedLevelBeLoaded(string levelName) { return Engine.FindSceneType(levelName) != null; }
+		public static bool CanStreamedLevelBeLoaded(string levelName) { return Engine.FindSceneType(levelName) != null || EngineHost.SceneBuilders.ContainsKey(levelName); }
 		public static void LoadLevel(string name) { Engine.RequestLoad(name, false, null); }
 		public static AsyncOperation LoadLevelAsync(string levelName) { return Load(levelName, false); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string levelName) { return Load(levelName, true); }

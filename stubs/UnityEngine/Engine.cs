@@ -266,7 +266,8 @@ namespace UnityEngine
 		internal static void LoadNow(string scene, bool additive)
 		{
 			Type script = FindSceneType(scene);
-			if (script == null)
+			EngineHost.SceneBuilders.TryGetValue(scene, out Action build);
+			if (script == null && build == null)
 			{
 				Debug.LogError("Level '" + scene + "' (-1) couldn't be loaded because it has not been added to the build settings.");
 				return;
@@ -278,9 +279,9 @@ namespace UnityEngine
 				loadedLevelName = scene;
 			}
 			Debug.Log("Loading scene " + scene + (additive ? " (additive)" : ""));
-			if (EngineHost.SceneBuilders.TryGetValue(scene, out Action build)) build();
+			build?.Invoke();
 			// The scene's contents may hold the scene script already (with its inspector fields set).
-			if (FindLive(script).Count == 0) new GameObject(script.Name).AddComponent(script);
+			if (script != null && FindLive(script).Count == 0) new GameObject(script.Name).AddComponent(script);
 		}
 
 		// One frame: fixed steps (with the physics step), Start, Update, Invoke, coroutines, animation and

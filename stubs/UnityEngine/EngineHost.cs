@@ -41,7 +41,9 @@ namespace UnityEngine
 			quitRequested = false;
 			Screen.SetSize(960, 640);
 			Application.platform = RuntimePlatform.LinuxPlayer;
+			Application.systemLanguage = SystemLanguage.English;
 			SystemInfo.Reset();
+			NativeFunctions.Set(false, 1f);
 			Input.ResetState();
 		}
 
@@ -76,13 +78,20 @@ namespace UnityEngine
 
 		public static void SetScreen(int width, int height) { Screen.SetSize(width, height); }
 		public static void SetPlatform(RuntimePlatform platform) { Application.platform = platform; }
+		public static void SetLanguage(SystemLanguage language) { Application.systemLanguage = language; }
 
-		// The device's figures as SystemInfo gives them (a fill rate below 0: not reported).
-		public static void SetDevice(string model, string gpu, int gpuMemory, int fillrate, int shaderLevel, int cores, int memory)
+		// The device's figures as SystemInfo gives them (a fill rate below 0: not reported), and as the
+		// native bridge gives them: a tablet or not, and the content scale.
+		public static void SetDevice(string model, string gpu, int gpuMemory, int fillrate, int shaderLevel, int cores, int memory,
+			bool pad = false, float contentsScale = 1f)
 		{
 			SystemInfo.Set(model, gpu, gpuMemory, fillrate, shaderLevel, cores, memory);
+			NativeFunctions.Set(pad, contentsScale);
 		}
+		// A key or button set down reads as down in the next frame only, and as held until set up.
 		public static void SetKey(string key, bool down) { Input.SetKey(key, down); }
+		public static void SetButton(string button, bool down) { Input.SetButton(button, down); }
+		public static void SetMousePosition(Vector3 position) { Input.mousePosition = position; }
 		public static void SetAxis(string axis, float value) { Input.SetAxis(axis, value); }
 		// The touches on the screen from now on (none when called without any): finger id, phase, movement since the last frame.
 		public static void SetTouches(params (int fingerId, TouchPhase phase, Vector2 delta)[] touches)

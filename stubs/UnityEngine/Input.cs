@@ -58,6 +58,7 @@ namespace UnityEngine
 
 		internal static void SetKey(string name, bool down) { sKeys.Set(name, down); }
 		internal static void SetKey(KeyCode key, bool down) { sKeys.Set(KeyName(key), down); }
+		internal static void SetButton(string name, bool down) { sButtons.Set(name, down); }
 		internal static void SetAxis(string name, float value) { sAxes[name] = value; }
 		internal static void SetTouches(Touch[] touches) { sTouches = touches != null ? (Touch[])touches.Clone() : new Touch[0]; }
 
@@ -73,7 +74,7 @@ namespace UnityEngine
 			mousePosition = Vector3.zero;
 		}
 
-		public static Vector3 mousePosition { get; private set; }
+		public static Vector3 mousePosition { get; internal set; }
 		public static int touchCount { get { return sTouches.Length; } }
 
 		public static float GetAxisRaw(string axisName) { return sAxes.TryGetValue(axisName, out float v) ? v : 0f; }
