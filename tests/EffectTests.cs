@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using Edelweiss.DecalSystem;
 using Object = UnityEngine.Object;
 
 public class EffectTests : GameTest
@@ -195,5 +196,35 @@ public class EffectTests : GameTest
 		building.transform.position = new Vector3(0, 0, 20);
 		SceneKit.Seconds(1.1f);
 		Assert.Equal(600, shader.maximumLOD);
+	}
+
+	// The scene's decal maker (its decals prefab holding a DS_Decals child), the main camera, a lightmapped building with a mesh
+	// collider and, far off, a terrain.
+	[Fact]
+	public void AnExplosionOnALightmappedMeshLeavesADecalOnThatLightmapAndNoneOnTerrainOrNothing()
+	{
+		SceneKit.Make("Main Camera", typeof(Camera)).tag = "MainCamera";
+		GameObject decals = SceneKit.Prefab("Decals", "mesh");
+		decals.transform.Find("mesh").gameObject.AddComponent<DS_Decals>();
+		SceneKit.Add<ExplosionLightmapDecal>("ExplosionDecal").decalsPrefab = decals;
+		GameObject building = SceneKit.Make("Building", typeof(MeshFilter), typeof(MeshRenderer), typeof(MeshCollider));
+		Mesh mesh = building.GetComponent<MeshFilter>().mesh;
+		mesh.bounds = new Bounds(Vector3.zero, new Vector3(10, 4, 10));
+		building.GetComponent<MeshCollider>().sharedMesh = mesh;
+		building.renderer.lightmapIndex = 2;
+		building.renderer.lightmapTilingOffset = new Vector4(0.5f, 0.5f, 0.25f, 0f);
+		SceneKit.Make("Terrain", typeof(TerrainCollider)).transform.position = new Vector3(2000, 0, 0);
+		SceneKit.Frames(1);
+
+		ExplosionLightmapDecal.instance.MakeDecal(new Vector3(2, 5, 0));
+		ExplosionLightmapDecal.instance.MakeDecal(new Vector3(2000, 5, 0));
+		ExplosionLightmapDecal.instance.MakeDecal(new Vector3(0, 5, 600));
+
+		var made = (DS_Decals[])Object.FindObjectsOfType(typeof(DS_Decals));
+		Assert.Single(made);
+		MeshRenderer decal = made[0].DecalsMeshRenderers[0].MeshRenderer;
+		Assert.Equal(2, decal.lightmapIndex);
+		Assert.Equal(new Vector4(0.5f, 0.5f, 0.25f, 0f), decal.lightmapTilingOffset);
+		Assert.Empty(EngineHost.Exceptions);
 	}
 }

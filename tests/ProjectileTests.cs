@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -24,6 +25,7 @@ public class ProjectileTests : MechTest
 	{
 		GameObject prefab = EngineHost.NewPrefab(typeof(T).Name);
 		if (typeof(T) == typeof(RocketProjectile)) Child(Child(prefab, "body", 0f), "flame", 0f).AddComponent<AnimateMuzzleFlash>();
+		if (typeof(T) == typeof(BeamDefenseProjectile)) Child(prefab, "bulletScale", 0f);
 		T kind = prefab.AddComponent<T>();
 		kind.projectileType = type;
 		kind.decalPrefab = decal;
@@ -223,5 +225,128 @@ public class ProjectileTests : MechTest
 		Explode(Vector3.zero);
 		Assert.Equal(50f, near.curHealth);
 		Assert.NotNull(GameObject.Find("Smoke(Clone)"));
+	}
+
+	// A beam-defence turret on a mech root, its StartGimic fading a lamp; a rocket coming at the mech and a defence beam shot at it.
+	[Fact]
+	public void TheDefenceTurretLightsItsLampWhileEmittingAndItsBeamDownsAnIncomingRocket()
+	{
+		LoadStage();
+		GameObject turret = SceneKit.Make("Turret", typeof(BeamDefenseTurret), typeof(StartGimic));
+		var lamp = new ColorGimic { node = SceneKit.Make("Turret/lamp", typeof(MeshRenderer)), startColor = Color.black, endColor = Color.red, time = 0.2f };
+		turret.GetComponent<StartGimic>().gimicArray = new[] { lamp };
+		SceneKit.Frames(1);
+		turret.SendMessage("EmitWall");
+		SceneKit.Seconds(0.5f);
+		Assert.Equal(Color.red, lamp.tempColor);
+		SceneKit.Seconds(1f);
+		Assert.Equal(Color.black, lamp.tempColor);
+
+		MwHealth mech = Target(new Vector3(0f, 1f, 0f));
+		RocketProjectile rocket = Shoot<RocketProjectile>(new Vector3(0f, 1f, 40f), Vector3.back, target: mech.transform);
+		SceneKit.Seconds(1f);
+		Vector3 muzzle = new Vector3(0f, 1f, 2f);
+		BeamDefenseProjectile beam = Shoot<BeamDefenseProjectile>(muzzle, rocket.transform.position - muzzle, speed: 100f, dist: 40f,
+			target: rocket.transform, type: BaseProjectile.Type.BEAM);
+		SceneKit.Seconds(0.2f);
+		Assert.True(rocket.alreadyKilled);
+		Assert.False(beam.gameObject.activeSelf);
+		Assert.Equal(0, PoolManager.Pools["Projectiles"].Count);
+		Assert.Equal("HitFx(Clone)", PoolManager.Pools["Effect"][0].name);
+		SceneKit.Seconds(2f);
+		Assert.Equal(50f, mech.curHealth);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// A skybot prefab: its sound, the projectile bombing within 20 and the bomb weapon dropping two shells of 15 power each
+	// (30 per second over a 1 s delay); a 50 AP unit off to the side ahead of it.
+	[Fact]
+	public void ASkybotHomesOnItsTargetBombsAndHitsItAndWithoutOneFliesStraightToItsRange()
+	{
+		LoadStage();
+		MwHealth hp = Target(new Vector3(20f, 1f, 50f));
+		hp.transform.localScale = new Vector3(4f, 4f, 4f);
+		GameObject shell = EngineHost.NewPrefab("Shell");
+		shell.AddComponent<simpleProjectile>();
+		GameObject prefab = EngineHost.NewPrefab("Skybot");
+		prefab.AddComponent<AudioSource>().clip = (AudioClip)Resources.Load("Sounds/skybot", typeof(AudioClip));
+		SkybotProjectile kind = prefab.AddComponent<SkybotProjectile>();
+		kind.maxNoise = 0f;
+		kind.bombRange = 20f;
+		MwNormalWeapon bomb = prefab.AddComponent<MwNormalWeapon>();
+		bomb.bulletPrefab = shell;
+		bomb.shellCountPerShot = 2;
+		bomb.coneAngle = 0f;
+		bomb.damagePerSecond = 30f;
+		bomb.fireDelay = 1f;
+		SkybotProjectile Launch(Vector3 from, Transform target)
+		{
+			var s = PoolManager.Pools["Projectiles"].Spawn(prefab.transform, from, Quaternion.identity).GetComponent<SkybotProjectile>();
+			s.speed = 10f;
+			s.dist = 20f;
+			s.target = target;
+			s.shooterInstanceID = 1;
+			return s;
+		}
+		SkybotProjectile bot = Launch(new Vector3(0f, 1f, 0f), hp.transform);
+		bot.dist = 100f;
+		SkybotProjectile stray = Launch(new Vector3(-50f, 1f, 0f), null);
+
+		SceneKit.Seconds(1f);
+		Assert.Equal(0f, Vector3.Distance(new Vector3(-50f, 1f, 10f), stray.transform.position), 3);
+		Assert.Equal(2, PoolManager.Pools["Projectiles"].Count);
+		SceneKit.Seconds(1.2f);
+		Assert.False(stray.gameObject.activeSelf);
+		Assert.Equal(50f, hp.curHealth);
+		SceneKit.Seconds(2.3f);
+		Assert.Equal(20f, hp.curHealth, 3);
+		Assert.True(bot.gameObject.activeSelf);
+		SceneKit.Seconds(1f);
+		Assert.False(bot.gameObject.activeSelf);
+		Assert.Equal(10f, hp.curHealth, 3);
+	}
+
+	// A medium ship: entity info and the weapon act naming its two gun turrets, each a weapon controller over a gun that tracks the
+	// cannon sound; a muzzle flash prefab growing to 1 x 1 x 3 for the "Effect" pool.
+	[Fact]
+	public void AShipSelectsItsTurretGunsAfterTheDelayAndAMuzzleFlashGrowsIdlesShrinksAndGoesBackToItsPool()
+	{
+		LoadStage();
+		GameObject ship = SceneKit.Make("Ship", typeof(MwEntityInfo), typeof(MediumShipWeaponAct));
+		ship.GetComponent<MwEntityInfo>().startGimicList = new List<StartGimic>();
+		var guns = new List<BaseWeapon>();
+		GameObject Turret(string name)
+		{
+			BaseWeapon gun = SceneKit.Add<BaseWeapon>("Ship/" + name + "/gun");
+			gun.gameObject.AddComponent<CannonSoundTracker>();
+			guns.Add(gun);
+			GameObject t = SceneKit.Make("Ship/" + name, typeof(BaseWeaponController));
+			t.GetComponent<BaseWeaponController>().weaponSet = new[] { gun };
+			return t;
+		}
+		ship.GetComponent<MediumShipWeaponAct>().turretList = new[] { Turret("Turret1"), Turret("Turret2") };
+		SceneKit.Frames(1);
+		ship.SendMessage("OnTurnOnMechInGame", 1f);
+		SceneKit.Seconds(0.9f);
+		Assert.DoesNotContain(guns, g => g.IsSelected);
+		SceneKit.Seconds(0.2f);
+		Assert.All(guns, g => Assert.True(g.IsSelected));
+		guns[0].gameObject.SendMessage("CannonTransHit");
+		Assert.True(AudioController.IsPlaying("cannonTrans"));
+
+		GameObject prefab = EngineHost.NewPrefab("Flash");
+		prefab.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
+		MuzzleFlashOnce once = prefab.AddComponent<MuzzleFlashOnce>();
+		once.phase = MuzzleFlashOnce.EPhase.LARGE;
+		once.maxScale = new Vector3(1f, 1f, 3f);
+		Transform flash = PoolManager.Pools["Effect"].Spawn(prefab.transform, Vector3.zero, Quaternion.identity);
+		SceneKit.Frames(1);
+		Assert.Equal(0.1f + 20f / 30f, flash.localScale.x, 3);
+		Assert.Equal(0.1f + 50f / 30f, flash.localScale.z, 3);
+		SceneKit.Frames(2);
+		Assert.Equal(once.maxScale, flash.localScale);
+		SceneKit.Seconds(0.3f);
+		Assert.False(flash.gameObject.activeSelf);
+		Assert.Equal(0, PoolManager.Pools["Effect"].Count);
 	}
 }
