@@ -100,4 +100,30 @@ public class StageRuleTests : GameTest
 	[InlineData("stage1_test", 1, "Turret*10", "Strike*2")]
 	[InlineData("sceneScript", 1, "ally*3", "Strike*6", "Strike")]
 	public void TriggersItemsAndTimersEndTheMission(string scene, int stage, params string[] steps) { Clear(scene, stage, steps); }
+
+	// Stage regions 40 wide, 60 high, 10 deep, their walls (boxes with off-centre colliders) as children; one has no top.
+	[Fact]
+	public void RegionWallsArePlacedAndScaledFromItsSize()
+	{
+		var expected = new (string wall, Vector3 pos, Vector3 scale)[] {
+			("left", new Vector3(0, 5, 30), new Vector3(1, 10, 60)), ("right", new Vector3(40, 5, 30), new Vector3(1, 10, 60)),
+			("top", new Vector3(20, 5, 60), new Vector3(40, 10, 1)), ("bottom", new Vector3(20, 5, 0), new Vector3(40, 10, 1)) };
+		foreach (string region in new[] { "Region", "Open" })
+		{
+			StageRegion r = Add<StageRegion>(region);
+			r.width = 40; r.height = 60; r.depth = 10;
+			var walls = expected.Where(e => region == "Region" || e.wall != "top").ToArray();
+			foreach (var e in walls) Add<BoxCollider>(region + "/" + e.wall).center = new Vector3(0.2f, 0.3f, 0.4f);
+
+			r.UpdateRegion();
+
+			foreach (var e in walls)
+			{
+				Transform w = r.transform.Find(e.wall);
+				Assert.Equal(e.pos, w.localPosition);
+				Assert.Equal(e.scale, w.localScale);
+				Assert.Equal(new Vector3(0.2f, -0.5f, 0.4f), w.GetComponent<BoxCollider>().center);
+			}
+		}
+	}
 }

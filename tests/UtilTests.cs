@@ -216,4 +216,72 @@ public class UtilTests : GameTest
 		Assert.True(other.curHealth < other.maxHealth);
 		Assert.Empty(EngineHost.Exceptions);
 	}
+
+	// Scene helpers: a region box on the layer a walking mech reports touches to (a tinted renderer), a tilted rotor,
+	// a holder of two children and a tremble with three channels.
+	[Fact]
+	public void SceneHelpersFlashSpinEmptyAndShake()
+	{
+		GameObject region = SceneKit.Make("Region", typeof(BoxCollider), typeof(MeshRenderer), typeof(MwRegion));
+		region.layer = (int)LayerEnum.MechColliderGunner;
+		region.transform.position = new Vector3(0, 1, 3);
+		SceneKit.Add<BoxCollider>("Ground").size = new Vector3(50, 1, 50);
+		GameObject mech = new GameObject("Mech");
+		mech.SetActive(false);
+		mech.transform.position = new Vector3(0, 1.5f, 0);
+		mech.AddComponent<CharacterController>();
+		MechMotor motor = mech.AddComponent<MechMotor>();
+		motor.lowPart = SceneKit.Make("Mech/low");
+		motor.highPart = SceneKit.Make("Mech/high");
+		mech.SetActive(true);
+		motor.movementDirection = Vector3.forward;
+		// The mech walks through the region: its tint is full while they touch, then fades at three a second.
+		var colors = typeof(Material).GetField("colors", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		var alpha = new List<float>();
+		for (int i = 0; i < 45; i++)
+		{
+			SceneKit.Frames(1);
+			alpha.Add(((Dictionary<string, Color>)colors.GetValue(region.renderer.material))["_TintColor"].a);
+		}
+		int last = alpha.LastIndexOf(1f);
+		Assert.Equal(0f, alpha[0]);
+		Assert.InRange(last, 1, 30);
+		Assert.Equal(0.6f, alpha[last + 4], 3);
+		Assert.Equal(0f, alpha[44]);
+
+		// The rotor spins one way about its own tilted axis, as fast each second, at a speed between its bounds.
+		MwRotate rotor = SceneKit.Add<MwRotate>("Rotor");
+		rotor.minRot = 60; rotor.maxRot = 120;
+		rotor.transform.rotation = Quaternion.Euler(50, 0, 30);
+		Vector3 axis = rotor.transform.up;
+		SceneKit.Frames(1);
+		Vector3 f0 = rotor.transform.forward;
+		SceneKit.Seconds(1);
+		Vector3 f1 = rotor.transform.forward;
+		SceneKit.Seconds(1);
+		Assert.InRange(Vector3.Angle(f0, f1), 60f, 120f);
+		Assert.True(Vector3.Dot(Vector3.Cross(f0, f1), axis) > 0);
+		Assert.Equal(Vector3.Angle(f0, f1), Vector3.Angle(f1, rotor.transform.forward), 2);
+		Assert.True(Vector3.Angle(axis, rotor.transform.up) < 0.01f);
+
+		// The holder outlives its first child and goes once its last has.
+		GameObject holder = SceneKit.Make("Holder", typeof(IfNoChildrenThenDestroy));
+		GameObject a = SceneKit.Make("Holder/A"), b = SceneKit.Make("Holder/B");
+		Object.Destroy(a);
+		SceneKit.Frames(2);
+		Assert.True(holder != null);
+		Object.Destroy(b);
+		SceneKit.Frames(2);
+		Assert.True(holder == null);
+
+		// The shake is the sum of what the landing, damage and foot channels give for the frame.
+		MwTremble tremble = SceneKit.Add<MwTremble>("Camera");
+		Tremble[] same = { new Tremble(), new Tremble(), new Tremble() };
+		foreach (var (t, i) in new[] { (tremble.landingTremble, 0), (tremble.damageTremble, 1), (tremble.footTremble, 2), (same[0], 0), (same[1], 1), (same[2], 2) })
+			t.StartTremble(new[] { Vector3.up, Vector3.right, Vector3.forward }[i], 20 + 10 * i, 1 + i);
+		SceneKit.Frames(1);
+		Vector3 sum = same[0].Update(Time.deltaTime) + same[1].Update(Time.deltaTime) + same[2].Update(Time.deltaTime);
+		Assert.True(Vector3.Distance(sum, tremble.result) < 1e-5f && sum.x > 0 && sum.y > 0 && sum.z > 0);
+		Assert.Empty(EngineHost.Exceptions);
+	}
 }
