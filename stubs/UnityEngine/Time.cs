@@ -16,6 +16,7 @@ namespace UnityEngine
 			deltaTime = 0f;
 			timeScale = 1f;
 			fixedDeltaTime = 0.02f;
+			realtimeSinceStartup = 0f;
 			frameCount = 0;
 		}
 
