@@ -149,23 +149,30 @@ public class ProjectileTests : MechTest
 		Assert.Equal(40f, hp.curHealth);
 	}
 
+	// A projectile prefab (its kind added by the caller) with its sound and a bomb weapon dropping the given number of shells, 30 power a second over a 1 s delay.
+	static GameObject Bomber(string name, int shells)
+	{
+		GameObject shell = EngineHost.NewPrefab("Shell");
+		shell.AddComponent<simpleProjectile>();
+		GameObject prefab = EngineHost.NewPrefab(name);
+		prefab.AddComponent<AudioSource>().clip = (AudioClip)Resources.Load("Sounds/" + name.ToLowerInvariant(), typeof(AudioClip));
+		MwNormalWeapon bomb = prefab.AddComponent<MwNormalWeapon>();
+		bomb.bulletPrefab = shell;
+		bomb.shellCountPerShot = shells;
+		bomb.coneAngle = 0f;
+		bomb.damagePerSecond = 30f;
+		bomb.fireDelay = 1f;
+		return prefab;
+	}
+
 	[Fact]
 	public void ASpearMissileDivingNearItsTargetBurstsIntoShellsThatHitIt()
 	{
 		LoadStage();
 		MwHealth hp = Target(new Vector3(0f, 1f, 25f));
 		hp.transform.localScale = new Vector3(4f, 4f, 4f);
-		GameObject shell = EngineHost.NewPrefab("Shell");
-		shell.AddComponent<simpleProjectile>();
-		GameObject prefab = EngineHost.NewPrefab("Spear");
-		prefab.AddComponent<AudioSource>().clip = (AudioClip)Resources.Load("Sounds/spear", typeof(AudioClip));
+		GameObject prefab = Bomber("Spear", 3);
 		prefab.AddComponent<SPMissileProjectile>().maxNoise = 0f;
-		MwNormalWeapon bomb = prefab.AddComponent<MwNormalWeapon>();
-		bomb.bulletPrefab = shell;
-		bomb.shellCountPerShot = 3;
-		bomb.coneAngle = 0f;
-		bomb.damagePerSecond = 30f;
-		bomb.fireDelay = 1f;
 		Vector3 from = new Vector3(0f, 20f, 0f);
 		Transform t = PoolManager.Pools["Projectiles"].Spawn(prefab.transform, from, Quaternion.LookRotation(new Vector3(0f, 1f, 25f) - from));
 		var spear = t.GetComponent<SPMissileProjectile>();
@@ -266,19 +273,10 @@ public class ProjectileTests : MechTest
 		LoadStage();
 		MwHealth hp = Target(new Vector3(20f, 1f, 50f));
 		hp.transform.localScale = new Vector3(4f, 4f, 4f);
-		GameObject shell = EngineHost.NewPrefab("Shell");
-		shell.AddComponent<simpleProjectile>();
-		GameObject prefab = EngineHost.NewPrefab("Skybot");
-		prefab.AddComponent<AudioSource>().clip = (AudioClip)Resources.Load("Sounds/skybot", typeof(AudioClip));
+		GameObject prefab = Bomber("Skybot", 2);
 		SkybotProjectile kind = prefab.AddComponent<SkybotProjectile>();
 		kind.maxNoise = 0f;
 		kind.bombRange = 20f;
-		MwNormalWeapon bomb = prefab.AddComponent<MwNormalWeapon>();
-		bomb.bulletPrefab = shell;
-		bomb.shellCountPerShot = 2;
-		bomb.coneAngle = 0f;
-		bomb.damagePerSecond = 30f;
-		bomb.fireDelay = 1f;
 		SkybotProjectile Launch(Vector3 from, Transform target)
 		{
 			var s = PoolManager.Pools["Projectiles"].Spawn(prefab.transform, from, Quaternion.identity).GetComponent<SkybotProjectile>();
