@@ -6,7 +6,9 @@ public static class NativeFunctions
 	static bool sPad;
 	static float sContentsScale;
 
-	static NativeFunctions() { Set(false, 1f); }
+	static NativeFunctions() { Reset(); }
+
+	internal static void Reset() { Set(false, 1f); }
 
 	internal static void Set(bool pad, float contentsScale)
 	{

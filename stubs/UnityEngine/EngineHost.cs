@@ -43,7 +43,7 @@ namespace UnityEngine
 			Application.platform = RuntimePlatform.LinuxPlayer;
 			Application.systemLanguage = SystemLanguage.English;
 			SystemInfo.Reset();
-			NativeFunctions.Set(false, 1f);
+			NativeFunctions.Reset();
 			Input.ResetState();
 		}
 
