@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -71,5 +74,35 @@ public class StoreTests : HangarTest
 		Assert.Null(Box());
 		Assert.Equal(7, SaveData.Instance.Cash);
 		Assert.Equal("7", Text("CurrentCash/Label"));
+	}
+
+	// A store that answers, played by the test alone: the stand-in never raises its events.
+	static FieldInfo Event(string name) { return typeof(MKStoreKit).GetField(name, BindingFlags.NonPublic | BindingFlags.Static); }
+	static T Made<T>() { return (T)Activator.CreateInstance(typeof(T), true); }
+
+	// J37: the example keeps the products the store names and marks the one it reports bought, with its log.
+	[Fact]
+	public void PurchasesExampleMarksTheProductTheStoreReportsBought()
+	{
+		UILabel debug = SceneKit.Add<UILabel>("LabelDebug");
+		SceneKit.Make("Example", typeof(InAppPurchasesExample));
+		SceneKit.Frames(1);
+		var pack = Made<MKStoreKit.Product>();
+		var bought = Made<MKStoreKit.Purchase>();
+		bought.productId = "pack1";
+		bought.status = true;
+		try
+		{
+			((Delegate)Event("productInfoEvent").GetValue(null)).DynamicInvoke(new Dictionary<string, MKStoreKit.Product> { { "pack1", pack } });
+			((Delegate)Event("PurchaseEvent").GetValue(null)).DynamicInvoke(bought);
+		}
+		finally
+		{
+			Event("productInfoEvent").SetValue(null, null);
+			Event("PurchaseEvent").SetValue(null, null);
+		}
+		Assert.Contains("ExampleMKStore PurchaseCompleted pack1 : True", EngineHost.Log);
+		Assert.Equal("ExampleMKStore PurchaseCompleted pack1 : True", debug.text);
+		Assert.True(pack.purchased);
 	}
 }
