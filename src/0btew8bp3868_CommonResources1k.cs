@@ -292,7 +292,7 @@ public class playerWeaponController : BaseWeaponController
 	private void Awake()
 	{
 		base.Awake();
-		int val = LayerMask.NameToLayer("default");
+		int val = LayerMask.NameToLayer("Default");
 		int val2 = LayerMask.NameToLayer("bg static");
 		int val3 = LayerMask.NameToLayer("bg dynamic");
 		this.ecLayer = LayerMask.NameToLayer("entityCollision");
