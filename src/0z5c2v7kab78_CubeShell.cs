@@ -902,6 +902,7 @@ public class BaseWeaponController : MonoBehaviour
 	public virtual float GetAverageWeaponDistance()
 	{
 		float num = 0f;
+		int num2 = 0;
 		BaseWeapon[] array = this.weaponSet;
 		for (int i = 0; i < array.Length; i++)
 		{
@@ -910,9 +911,10 @@ public class BaseWeaponController : MonoBehaviour
 			if (isSelected)
 			{
 				num += baseWeapon.range;
+				num2++;
 			}
 		}
-		return num / (float)this.weaponSet.Length;
+		return num / (float)Mathf.Max(1, num2);
 	}
 	
 	/// <summary>
