@@ -865,7 +865,7 @@ public class BaseStage : MonoBehaviour
                 }
 
                 MwEntityInfo mwEntInfo = wingman.GetComponent<MwEntityInfo>();
-                if (mwEntInfo)
+                if (mwEntInfo && isTurretMode)
                 {
                     mwEntInfo.SetTurretMode();
                 }
