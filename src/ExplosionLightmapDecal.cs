@@ -83,10 +83,12 @@ public class ExplosionLightmapDecal : MonoBehaviour
 		{
 			if (m_DecalsInstances.Count >= 50)
 			{
+				Destroy(m_DecalsInstances[0]);
 				m_DecalsInstances.RemoveAt(0);
 			}
 
 			GameObject go = Instantiate(decalsPrefab) as GameObject;
+			m_DecalsInstances.Add(go);
 			DS_Decals decals = go.GetComponentInChildren<DS_Decals>();
 			
 			m_DecalsMesh.Initialize(decals);
@@ -131,10 +133,10 @@ public class ExplosionLightmapDecal : MonoBehaviour
 
 					m_DecalsMesh.AddProjector(a_DecalsMeshProjector);
 
-					// Both transforms of the hit renderer are passed so the decal system can map
+					// Both transforms of the hit collider are passed so the decal system can map
 					// the collider mesh between its local space and world space.
-					Matrix4x4 _local2WorldMatrix = raycastHit.collider.renderer.transform.worldToLocalMatrix;
-					Matrix4x4 worldMatrix = raycastHit.collider.renderer.transform.localToWorldMatrix;
+					Matrix4x4 _local2WorldMatrix = raycastHit.collider.transform.worldToLocalMatrix;
+					Matrix4x4 worldMatrix = raycastHit.collider.transform.localToWorldMatrix;
 
 					m_DecalsMesh.Add(colliderMesh, _local2WorldMatrix, worldMatrix);
 					m_DecalsMeshCutter.CutDecalsPlanes(m_DecalsMesh);
@@ -142,10 +144,13 @@ public class ExplosionLightmapDecal : MonoBehaviour
 					decals.UpdateDecalsMeshes(m_DecalsMesh);
 
 					// 추가된 부분
-					decals.DecalsMeshRenderers[0].MeshRenderer.lightmapIndex = meshRenderer.lightmapIndex;
-					// Together with the index above, the tiling and offset make the decal sample
-					// the same lightmap region as the surface under it.
-					decals.DecalsMeshRenderers[0].MeshRenderer.lightmapTilingOffset = meshRenderer.lightmapTilingOffset;
+					if (meshRenderer != null)
+					{
+						decals.DecalsMeshRenderers[0].MeshRenderer.lightmapIndex = meshRenderer.lightmapIndex;
+						// Together with the index above, the tiling and offset make the decal sample
+						// the same lightmap region as the surface under it.
+						decals.DecalsMeshRenderers[0].MeshRenderer.lightmapTilingOffset = meshRenderer.lightmapTilingOffset;
+					}
 
 					NextUVRectangleIndex(decals);
 				}
