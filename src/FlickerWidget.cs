@@ -65,7 +65,7 @@ public class FlickerWidget : MonoBehaviour
     void Update()
     {
         if (mPA != null) {
-            mPA.alpha += (sign * alphaDist * Time.fixedDeltaTime / (cycleTime / 2.0f));
+            mPA.alpha += (sign * alphaDist * Time.deltaTime / (cycleTime / 2.0f));
             if (mPA.alpha >= maxAlpha) {
                 mPA.alpha = maxAlpha;
                 sign = -1.0f;
