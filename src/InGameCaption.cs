@@ -82,6 +82,7 @@ public class InGameCaption : MonoBehaviour {
                            )
                        );
         if (time != 0.0f) {
+            CancelInvoke("HideText");
             Invoke("HideText", (time + drawTime));
         }
     }
