@@ -85,6 +85,7 @@ public class InGameMessage : MonoBehaviour
 		Invoke("StartTypeWrite", time_motion);
 		
 		// automatically hide the message if time is not zero
+		CancelInvoke("HideText");
 		if( time != 0.0f ) Invoke("HideText", time + time_motion);
 	}	
 	
