@@ -80,6 +80,13 @@ public class LowPartAnimation : MonoBehaviour
                     item.active = true;
                 }
             }
+            else
+            {
+                foreach (var item in hoveringBoosterSet)
+                {
+                    item.active = false;
+                }
+            }
 
 
             animation.CrossFade(jumpUpAniName, 0.4f, PlayMode.StopAll);
