@@ -19,7 +19,7 @@ public class MwExplosion : MonoBehaviour
     {
         foreach (var item in FXPrefabs)
         {
-            var explosions = item.GetComponents<vp_Explosion>();
+            var explosions = item.GetComponents<MwExplosion>();
             if ( explosions.Length > 0)
             {
                 Debug.LogError("Error: MwExplosion->FXPrefab must not be a MwExplosion (risk of infinite loop).");
@@ -29,33 +29,30 @@ public class MwExplosion : MonoBehaviour
             Instantiate(item, transform.position, transform.rotation);
         }
 
-        if (MaterialImpactManager.Instance.currentQuality != EffQuality.Low)
+        Collider[] colliders = Physics.OverlapSphere(transform.position, Radius);
+        foreach (var hit in colliders)
         {
-            Collider[] colliders = Physics.OverlapSphere(transform.position, Radius);
-            foreach (var hit in colliders)
+            // don't apply to self
+            if (hit == collider)
             {
-                // don't apply to self
-                if (hit == collider)
+                continue;
+            }
+
+            if (hit.rigidbody)
+            {
+                // scale the damage by the % that the collider overlaps the 'splash'
+                var damagePercent = 1 - (Vector3.Distance(transform.position, hit.transform.position)/Radius);
+
+                // add explosion force - 
+                hit.rigidbody.AddExplosionForce(Force, transform.position, Radius, UpForce);
+
+                // fire damage event as well
+                var mwHealth = hit.gameObject.GetComponent<MwHealth>();
+                if (mwHealth != null)
                 {
-                    continue;
-                }
-
-                if (hit.rigidbody)
-                {
-                    // scale the damage by the % that the collider overlaps the 'splash'
-                    var damagePercent = 1 - (Vector3.Distance(transform.position, hit.transform.position)/Radius);
-
-                    // add explosion force - 
-                    hit.rigidbody.AddExplosionForce(Force, transform.position, Radius, UpForce);
-
-                    // fire damage event as well
-                    var mwHealth = hit.gameObject.GetComponent<MwHealth>();
-                    if (mwHealth != null)
-                    {
-                        var dir = (hit.transform.position - transform.position);
-                        dir.Normalize();
-                        mwHealth.OnDamage(damagePercent*Damage, dir, -1);
-                    }
+                    var dir = (hit.transform.position - transform.position);
+                    dir.Normalize();
+                    mwHealth.OnDamage(damagePercent*Damage, dir, -1);
                 }
             }
         }

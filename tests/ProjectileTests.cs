@@ -225,12 +225,12 @@ public class ProjectileTests : MechTest
 	}
 
 	[Fact]
-	public void AtLowQualityAnExplosionOnlyShows()
+	public void AtLowQualityAnExplosionDamagesAsAtAnyOther()
 	{
 		LoadStage(EffQuality.Low);
 		MwHealth near = Target(new Vector3(5f, 0f, 0f), true);
 		Explode(Vector3.zero);
-		Assert.Equal(50f, near.curHealth);
+		Assert.Equal(50f - 10f * (1f - 5f / 15f), near.curHealth, 3);
 		Assert.NotNull(GameObject.Find("Smoke(Clone)"));
 	}
 
