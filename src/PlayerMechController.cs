@@ -34,6 +34,9 @@ public class PlayerMechController : BaseController {
 	[HideInInspector]
 	public bool enableInput = true;
 	public Vector3 cpos = default(Vector3);
+	private Vector3 targetOffsetVelocity;
+	private Vector2 pendingTouchDelta;
+	private bool pendingTouchMoved;
     
 	// 3인칭 1인칭 카메라 전환 버튼 이벤트
 	void OnClickChangeCamera()
@@ -71,6 +74,12 @@ public class PlayerMechController : BaseController {
 		
 		base.Awake();
 		MotorMovementDirection = Vector3.zero;
+		// スキンメッシュなどで、キャラクター位置がずれていて、
+		// 見た目上、キャラクター座標が無かったらとりあず、自分の位置をキャラクターの位置にする
+		if( ! character )
+		{
+	        character = transform;
+		}
 		Vector3 tempFacingDirection = character.forward;
 		tempFacingDirection.Normalize(); 
 		MotorFacingDirection = tempFacingDirection;
@@ -80,13 +89,6 @@ public class PlayerMechController : BaseController {
 	
 		dummyCameraNode = GameObject.Find( "DummyCameraNode" );
 		trembleManager = dummyCameraNode.GetComponent<TrembleManager>();
-	
-		// スキンメッシュなどで、キャラクター位置がずれていて、
-		// 見た目上、キャラクター座標が無かったらとりあず、自分の位置をキャラクターの位置にする
-		if( ! character )
-		{
-	        character = transform;
-		}
 
 		float halfWidth = 0.5f * Screen.width;
 		float halfHeight = 0.5f * Screen.height;
@@ -250,30 +252,13 @@ public class PlayerMechController : BaseController {
 		float maxPitchUpThird = 25;
 		float maxPitchDownThird = -15;
 	    
-		// touch
-    	bool bMovePointerTouchEvent = false;
-		Touch pointerTouch = new Touch();
-    	for(int i=0;i<Input.touchCount;i++)
+		// touch: the deltas LateUpdate gathered since the last fixed step
+    	if( pendingTouchMoved )
     	{
-        	Touch touch = Input.GetTouch(i);
-        	
-        	// NGUI가 사용중인 FingerID 는 넘긴다.
-        	bool bNGUIUsing = false;       
-	       	if(MwUtil.IsNGUIUsingTouchID(touch.fingerId))
-	            bNGUIUsing = true;
-	        
-        	if( ! bNGUIUsing && touch.phase == TouchPhase.Moved)
-        	{
-        		bMovePointerTouchEvent = true;
-        		pointerTouch = touch;
-        		break;
-        	}
-    	}
-    	
-    	if( bMovePointerTouchEvent)
-    	{
-    		deltaX = pointerTouch.deltaPosition.x;
-    		deltaY = pointerTouch.deltaPosition.y;
+    		deltaX = pendingTouchDelta.x;
+    		deltaY = pendingTouchDelta.y;
+    		pendingTouchDelta = Vector2.zero;
+    		pendingTouchMoved = false;
 
 			deltaX *= MwUtil.RemapVal(Options.Instance.AimSensitivity, 0f, 1f, 0.5f, 2f);
 			deltaY *= MwUtil.RemapVal(Options.Instance.AimSensitivity, 0f, 1f, 0.5f, 2f);
@@ -383,8 +368,7 @@ public class PlayerMechController : BaseController {
 			Vector3 pos = character.position - curFacingDirection * distCam;
 			
 			curMovementDirection.y = 0;			  
-			Vector3 currentVelocity = Vector3.zero;
-			targetOffset = Vector3.SmoothDamp( targetOffset , curMovementDirection * -1.5f , ref currentVelocity , 0.15f);
+			targetOffset = Vector3.SmoothDamp( targetOffset , curMovementDirection * -1.5f , ref targetOffsetVelocity , 0.15f);
 			
 			pos = pos + targetOffset;
 			
@@ -423,6 +407,23 @@ public class PlayerMechController : BaseController {
 
 	void LateUpdate () 
 	{
+		if( ! enableInput )
+		{
+			pendingTouchDelta = Vector2.zero;
+			pendingTouchMoved = false;
+			return;
+		}
+		for(int i=0;i<Input.touchCount;i++)
+		{
+			Touch touch = Input.GetTouch(i);
+			// NGUI가 사용중인 FingerID 는 넘긴다.
+			if( ! MwUtil.IsNGUIUsingTouchID(touch.fingerId) && touch.phase == TouchPhase.Moved)
+			{
+				pendingTouchDelta += touch.deltaPosition;
+				pendingTouchMoved = true;
+				break;
+			}
+		}
 	}   	
 
 	void JumpButtonIsPressed()

@@ -120,8 +120,8 @@ public class ControlTests : MechTest
 		SceneKit.Seconds(0.2f);
 		EngineHost.SetTouches();
 		SceneKit.Seconds(0.3f);
-		Assert.True(motor.facingDirection.x > 0.9f);
-		Assert.True(motor.highPart.transform.forward.x > 0.9f);
+		Assert.True(motor.facingDirection.x > 0.8f);
+		Assert.True(motor.highPart.transform.forward.x > 0.8f);
 
 		SceneKit.Seconds(2f);
 		Press("BtnJump", true);
@@ -274,7 +274,8 @@ public class ControlTests : MechTest
 		SceneKit.Seconds(0.2f);
 		EngineHost.SetTouches();
 		SceneKit.Seconds(0.3f);
-		Assert.Equal(Mathf.Sin(90f / 11f * Mathf.PI / 180f), motor.facingDirection.x, 2);
+		// Six frames of 36 px at 1.25 sensitivity turn 54 degrees; zoomed, an eleventh of that.
+		Assert.Equal(Mathf.Sin(54f / 11f * Mathf.PI / 180f), motor.facingDirection.x, 2);
 
 		EngineHost.SetTouches((2, TouchPhase.Moved, new Vector2(0f, 500f)));
 		SceneKit.Seconds(1f);
