@@ -36,7 +36,8 @@ public class RewardIndicatorSetter : MonoBehaviour {
 		
 		bool createIndicator = false;
 		if(gold > 0 ||
-			exp > 0) {
+			exp > 0 ||
+			score > 0) {
 			createIndicator = true;
 		}
 		
