@@ -528,17 +528,24 @@ public class SaveData : MonoBehaviour
             bool isOldHeader = false;
             BinaryReader br = null;
 
-			decryptedData = CommonData.Instance.Decrypt( saveData );
-
-			byte[] headersave = new byte[CommonData.NEW_HEADER.Length];
-			byte[] header = System.Text.Encoding.UTF8.GetBytes(CommonData.NEW_HEADER);
-
-			System.Array.Copy(decryptedData, 1, headersave, 0, CommonData.NEW_HEADER.Length );
-			
-			if(headersave.SequenceEqual(header))
+			try
 			{
-				br = new BinaryReader( new MemoryStream( decryptedData ) );
-				isOldHeader = false;
+				decryptedData = CommonData.Instance.Decrypt( saveData );
+
+				byte[] headersave = new byte[CommonData.NEW_HEADER.Length];
+				byte[] header = System.Text.Encoding.UTF8.GetBytes(CommonData.NEW_HEADER);
+
+				System.Array.Copy(decryptedData, 1, headersave, 0, CommonData.NEW_HEADER.Length );
+			
+				if(headersave.SequenceEqual(header))
+				{
+					br = new BinaryReader( new MemoryStream( decryptedData ) );
+					isOldHeader = false;
+				}
+			}
+			catch (Exception)
+			{
+				br = null;
 			}
 		
             if (br != null)
@@ -549,8 +556,17 @@ public class SaveData : MonoBehaviour
                 }
 
                 // 파일 읽기 실패시 초기화 후 다시 생성
-                if (!LoadStream(br))
+                try
                 {
+                    if (!LoadStream(br))
+                    {
+                        bLoadFail = true;
+                    }
+                }
+                catch (Exception)
+                {
+                    Init();
+                    ItemManager.Instance.InitDefaultShopList();
                     bLoadFail = true;
                 }
 

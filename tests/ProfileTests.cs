@@ -54,7 +54,7 @@ public class ProfileTests : GameTest
 		Assert.Equal(4500, data.GetInfinityScore(1));
 	}
 
-	// A save0 whose header does not decrypt, or one from a newer version, gives the defaults again.
+	// A save0 whose header does not decrypt, one from a newer version, or one cut short gives the defaults again.
 	[Fact]
 	public void DamagedOrNewerSaveFallsBackToDefaults()
 	{
@@ -76,6 +76,20 @@ public class ProfileTests : GameTest
 		File.WriteAllBytes(Save0, CommonData.Instance.Encrypt(ms.ToArray()));
 		SaveData.Instance.Load();
 		Assert.Equal(300, SaveData.Instance.Gold);
+		Assert.Equal(2, SaveData.Instance.MachineCount);
+
+		// Cut short: the data ends after the gold, or the encrypted file in its middle.
+		ms.SetLength(0);
+		bw.Write(CommonData.NEW_HEADER);
+		bw.Write(1);
+		bw.Write(5000);
+		File.WriteAllBytes(Save0, CommonData.Instance.Encrypt(ms.ToArray()));
+		SaveData.Instance.Load();
+		Assert.Equal(300, SaveData.Instance.Gold);
+		Assert.Equal(2, SaveData.Instance.MachineCount);
+		file = File.ReadAllBytes(Save0);
+		File.WriteAllBytes(Save0, file[..(file.Length / 2 + 3)]);
+		SaveData.Instance.Load();
 		Assert.Equal(2, SaveData.Instance.MachineCount);
 	}
 
