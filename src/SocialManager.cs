@@ -46,6 +46,10 @@ public class SocialManager : MonoBehaviour
 
 	private SocialManager()
 	{
+	}
+
+	private void Awake()
+	{
 		Init();
 		InitGPGSIDs();
 	}
