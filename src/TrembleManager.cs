@@ -151,7 +151,7 @@ public class TrembleManager : MonoBehaviour
 	{
 		if (cameraTransform)
 		{
-			if ((pos - cameraTransform.position).sqrMagnitude > maxDistance * maxDistance)
+			if (maxDistance != -1 && (pos - cameraTransform.position).sqrMagnitude > maxDistance * maxDistance)
 			{
 				return;
 			}
@@ -168,7 +168,7 @@ public class TrembleManager : MonoBehaviour
 	{
 		if (cameraTransform)
 		{
-			if ((pos - cameraTransform.position).sqrMagnitude > maxDistance * maxDistance)
+			if (maxDistance != -1 && (pos - cameraTransform.position).sqrMagnitude > maxDistance * maxDistance)
 			{
 				return;
 			}
@@ -234,7 +234,7 @@ public class TrembleManager : MonoBehaviour
 				Vector3 result = atomTremble.tremble.Update(Time.deltaTime);
 
 				float distMultiplier;
-				if (atomTremble.maxDistance != -1)
+				if (atomTremble.maxDistance != -1 && cameraTransform != null)
 				{
 					float dist = Vector3.Distance(atomTremble.pos, cameraTransform.position);
 					if (dist > atomTremble.maxDistance)
