@@ -27,7 +27,7 @@ public class UIButtonFlickerLabel : MonoBehaviour
 		{
 			// sign flips at each bound, and the value is clamped there, so the alpha never leaves
 			// the range 0.5 to 1.
-			mPA.alpha += sign * Time.fixedDeltaTime;
+			mPA.alpha += sign * Time.deltaTime;
 			
 			if( mPA.alpha >= 1f ) 
 			{

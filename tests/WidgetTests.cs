@@ -98,11 +98,11 @@ public class WidgetTests : GameTest
 
 		var alphas = new List<float>();
 		for (int i = 0; i < 120; i++) { SceneKit.Frames(1); alphas.Add(label.alpha); }
-		// 0.02 a frame: down to 0.5, up to 1, down again.
-		Assert.Equal(0.8f, alphas[9], 3);
+		// 1/30 a frame at 30 frames a second: down to 0.5, up to 1, down again.
+		Assert.Equal(2f / 3f, alphas[9], 3);
 		Assert.Equal(0.5f, alphas.Min(), 3);
 		Assert.Equal(1f, alphas.Skip(30).Max(), 3);
-		Assert.True(alphas[40] > alphas[35] && alphas[70] < alphas[65]);
+		Assert.True(alphas[50] > alphas[47] && alphas[40] < alphas[35]);
 		Assert.Equal(1f, background.alpha);
 		Assert.Null(SceneKit.Find("Plain").GetComponentInChildren<UIPanelAlpha>());
 		Assert.Empty(EngineHost.Exceptions);
