@@ -622,13 +622,19 @@ public class UIInventory : MonoBehaviour
 										// Set owner name name
 										SetListItemInUse( mSelectedListItem );
 
-										// Close preview panel.
-										sceneScriptContainer.SendMessage( "OnClosePreviewPanel", false );
+										// Save data.
+										SaveData.Instance.Save();
 
-										// Refresh util slot panel.
-										sceneScriptContainer.SendMessage( "OnRefreshUtilSlotPanel" );
+										if ( sceneScriptContainer != null )
+										{
+											// Close preview panel.
+											sceneScriptContainer.SendMessage( "OnClosePreviewPanel", false );
 
-										sceneScriptContainer.SendMessage( "OnRefreshDashboard" );
+											// Refresh util slot panel.
+											sceneScriptContainer.SendMessage( "OnRefreshUtilSlotPanel" );
+
+											sceneScriptContainer.SendMessage( "OnRefreshDashboard" );
+										}
 									}
 								}
 							} );
@@ -810,8 +816,11 @@ public class UIInventory : MonoBehaviour
 				}
 			}
 
-			sceneScriptContainer.SendMessage( "OnClosePreviewPanel", false );
-			sceneScriptContainer.SendMessage( "OnRefreshDashboard" );
+			if ( sceneScriptContainer != null )
+			{
+				sceneScriptContainer.SendMessage( "OnClosePreviewPanel", false );
+				sceneScriptContainer.SendMessage( "OnRefreshDashboard" );
+			}
 		}
 	}
 
@@ -886,8 +895,11 @@ public class UIInventory : MonoBehaviour
 									break;
 								}
 
-								sceneScriptContainer.SendMessage( "OnRefreshDashboard" );
-								sceneScriptContainer.SendMessage( "RefreshInfoPanel" );
+								if ( sceneScriptContainer != null )
+								{
+									sceneScriptContainer.SendMessage( "OnRefreshDashboard" );
+									sceneScriptContainer.SendMessage( "RefreshInfoPanel" );
+								}
 							}
 						}
 					} );

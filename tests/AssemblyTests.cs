@@ -98,6 +98,7 @@ public class AssemblyTests : HangarTest
 		Assert.Equal(jammer, M(0).listUtilIndices[0]);
 		Button(1);
 		SceneKit.Answer(true);
+		SaveData.Instance.Load();
 		Assert.Equal(new[] { shield, holo, armor }, M(0).listUtilIndices);
 		Assert.Equal("STRIKER", InUse(shield));
 		Assert.Equal("", InUse(jammer));
