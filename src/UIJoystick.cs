@@ -87,6 +87,7 @@ public class UIJoystick : MonoBehaviour
 	{
 		oldStatus = curStatus;
 		UpdateStick();
+		oldDir = stickPosition;
 		curStatus = Status.MOVE;
 	}
 
