@@ -30,6 +30,7 @@ public class UILoadingScreen : MonoBehaviour
 	/// each time a picture is loaded.
 	/// </summary>
 	private Vector2 mImageAnchorOffest = Vector2.zero;
+	private Material mCreatedMaterial = null;
 	
 	public bool IsShow {
 		get;
@@ -168,7 +169,11 @@ public class UILoadingScreen : MonoBehaviour
 		if (mUITexture != null) {
 			if (!string.IsNullOrEmpty(imageName)) {
 				NGUITools.SetActive(mUITexture.gameObject, true);
-				mUITexture.material = new Material(Shader.Find("Unlit/Transparent Colored"));
+				if (mCreatedMaterial != null) {
+					Destroy(mCreatedMaterial);
+				}
+				mCreatedMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
+				mUITexture.material = mCreatedMaterial;
 				mUITexture.mainTexture = Resources.Load("GUI/Images/" + imageName, typeof(Texture2D)) as Texture2D;
 				mUITexture.MakePixelPerfect();
 				
