@@ -81,6 +81,11 @@ public class UIMinimap : MonoBehaviour
 	#region public functions
 	public void ClearAllEntities()
 	{
+		foreach( UISprite mark in mDicEntities.Values )
+		{
+			if( mark != null )
+				Destroy(mark.gameObject);
+		}
 		mDicEntities.Clear();
 	}
 	
@@ -111,7 +116,10 @@ public class UIMinimap : MonoBehaviour
 	
 	public void RemoveEntity( GameObject entity )
 	{
-		// sprite is removed by Destroy if destroy unit, and by deletion of parent object
+		// the marker sprite is destroyed together with the entry
+		UISprite mark;
+		if( mDicEntities.TryGetValue(entity, out mark) && mark != null )
+			Destroy(mark.gameObject);
 		mDicEntities.Remove(entity);
 	}
 	#endregion
@@ -161,6 +169,7 @@ public class UIMinimap : MonoBehaviour
 			// Moves the panel clip opposite to the map, so the clip window follows it.
 			this.mPanelForCulling.clipOffset = new Vector2( -this.mMap.transform.localPosition.x, -this.mMap.transform.localPosition.y );
 			
+			List<GameObject> deadEntities = new List<GameObject>();
 			foreach( KeyValuePair< GameObject, UISprite > kv in this.mDicEntities )
 			{
 				GameObject entity = kv.Key;
@@ -170,6 +179,7 @@ public class UIMinimap : MonoBehaviour
 				if( entity == null )
 				{
 					Destroy(mini.gameObject);
+					deadEntities.Add(entity);
 					continue;
 				}
 				
@@ -234,6 +244,10 @@ public class UIMinimap : MonoBehaviour
 
 				// z of -6 matches the depth set when the marker was created.
 				spr.transform.localPosition = new Vector3(pos.x, pos.z, -6);
+			}
+			foreach( GameObject dead in deadEntities )
+			{
+				this.mDicEntities.Remove(dead);
 			}
 		}
     }
