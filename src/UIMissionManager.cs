@@ -73,7 +73,15 @@ public class UIMissionManager : MonoBehaviour
 	
 	public int GetLastFreeIndex()
 	{
-		return mMissionDescList.Count == 0 ? 1 : mMissionDescList[0].Index + 1;
+		int maxIndex = 0;
+		foreach (MissionDesc md in mMissionDescList)
+		{
+			if (md.Index > maxIndex)
+			{
+				maxIndex = md.Index;
+			}
+		}
+		return maxIndex + 1;
 	}
 	
 	public int GetIndexByMissionName(string missionName)
@@ -306,10 +314,7 @@ public class UIMissionManager : MonoBehaviour
 	
 	public void AddItems(List<MissionDesc> descs)
 	{
-		foreach(MissionDesc missionDesc in descs)
-		{
-			mMissionDescList.Insert(0, missionDesc);
-		}
+		mMissionDescList.InsertRange(0, descs);
 		
 		if (mIsShow)
 		{
@@ -430,31 +435,32 @@ public class UIMissionManager : MonoBehaviour
 	public void ChangeAccomplishment(int index, int accomplishment)
 	{
 		GameObject go = FindItemByIndex(index);	
-		if (go != null)
+		foreach (MissionDesc md in mMissionDescList)
 		{
-			foreach (MissionDesc md in mMissionDescList)
+			if (md.Index == index)
 			{
-				if (md.Index == index)
+				md.Accomplishment = accomplishment;
+				if (go == null)
 				{
-					md.Accomplishment = accomplishment;
-					
-					UILabel uiCounter = MwUtil.FindChildRecursive(go.transform, "LabelCounter").gameObject.GetComponent<UILabel>();
-					if (md.IsShowAccomplishmentCounter)
-					{
-						uiCounter.text = md.Accomplishment.ToString() + "/" + md.AccomplishmentTarget.ToString();					
-					}		
-					
-					if (md.Accomplishment >= md.AccomplishmentTarget)
-					{
-						UILabel uiLabel = MwUtil.FindChildRecursive(go.transform, "LabelName").gameObject.GetComponent<UILabel>();
-						uiLabel.color = new Color(0.5f, 0.5f, 0.5f);
-						uiCounter.color = new Color(0.5f, 0.5f, 0.5f);
-					}	
-					
 					break;
 				}
-			}		
-		}
+				
+				UILabel uiCounter = MwUtil.FindChildRecursive(go.transform, "LabelCounter").gameObject.GetComponent<UILabel>();
+				if (md.IsShowAccomplishmentCounter)
+				{
+					uiCounter.text = md.Accomplishment.ToString() + "/" + md.AccomplishmentTarget.ToString();					
+				}		
+				
+				if (md.Accomplishment >= md.AccomplishmentTarget)
+				{
+					UILabel uiLabel = MwUtil.FindChildRecursive(go.transform, "LabelName").gameObject.GetComponent<UILabel>();
+					uiLabel.color = new Color(0.5f, 0.5f, 0.5f);
+					uiCounter.color = new Color(0.5f, 0.5f, 0.5f);
+				}	
+				
+				break;
+			}
+		}		
 	}
 	
 	void Update () 
