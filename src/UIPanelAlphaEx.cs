@@ -62,7 +62,7 @@ public class UIPanelAlphaEx : MonoBehaviour
 		}
 
         mLastAlpha = Mathf.Clamp01(alpha);
-        mLevel = mLastAlpha > 0.99f ? 2 : (mLastAlpha < 0.01f ? 0 : 1);
+        mLevel = mLastAlpha < 0.01f ? 0 : 2;
 		UpdateAlpha();
 	}
 
