@@ -411,6 +411,7 @@ public class UIPartsInfo : MonoBehaviour
 				float maxWeapon = 0;
 				Bounds weaponBB = MwUtil.RecursiveMeshBB(mPreviewPartWeapon, false);
 				maxWeapon = Mathf.Max(weaponBB.size.x, weaponBB.size.y);
+				maxWeapon = Mathf.Max(maxWeapon, weaponBB.size.z);
 				
 				mPreviewCamera.transform.localPosition = mPreviewRoot.transform.localPosition + new Vector3(0, 0, 10);
 				mPreviewCamera.transform.rotation = Quaternion.LookRotation(mPreviewRoot.transform.position + new Vector3(0, 0, 0) - mPreviewCamera.transform.position);
