@@ -413,7 +413,7 @@ public class UIResearch : MonoBehaviour
 					UIMessageBox.Show("NOTICE", string.Format(Localization.instance.Get("MSG_BUY_GOLD_ITEM_BODY"), price.ToString()), Localization.instance.Get("MSG_YES"), Localization.instance.Get("MSG_NO"), 
 						delegate(bool response) {
 							if (response) {
-								NGUITools.PlaySound(devSound);
+								NGUITools.PlaySound(buySound);
 								SaveData.Instance.Gold -= price;
 								foreach (SItemData sid in item.Items) {
 									SaveData.Instance.AddItemToInventory(sid.type, sid.index);
