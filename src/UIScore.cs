@@ -164,7 +164,7 @@ public class UIScore : MonoBehaviour {
 
                 mPanelAlpha.alpha = mCount4Flicker % 2 == 0 ? 1 : 0;
             }
-            else {
+            else if (mHighlightTimer + dt > 0) {
                 mPanelAlpha.alpha = 1;
             }
 
@@ -200,7 +200,7 @@ public class UIScore : MonoBehaviour {
 
     public void Hide()
     {
-        if (mPanelAlpha.alpha < 1)
+        if (!mIsShow)
             return;
 
         mIsShow = false;

@@ -104,6 +104,15 @@ public class HudTests : GameTest
 		SceneKit.Seconds(2f);
 		Assert.Equal("150", score.scoreLabel.text);
 		Assert.Null(hud.transform.Find("ScoreBall(Clone)"));
+
+		// Hidden while the score flickers, it goes all the same.
+		score.AddScore(10, new Vector3(0, 0, -10));
+		GameObject root = SceneKit.Find("UI Root/Camera/HUDPanel/Score/ScoreRoot");
+		UIPanelAlphaEx alpha = root.GetComponent<UIPanelAlphaEx>();
+		for (int i = 0; i < 30 && alpha.alpha == 1f; i++) SceneKit.Frames(1);
+		score.Hide();
+		SceneKit.Seconds(0.5f);
+		Assert.False(root.activeSelf);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
