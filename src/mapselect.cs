@@ -65,6 +65,8 @@ public class mapselect : MonoBehaviour
 
     bool mIsLoading = false;
 
+    bool mIsHiding = false;
+
     int mSelectedStageIndex = -1;
 
     float mListClipWidth = -1.0f;
@@ -330,6 +332,7 @@ public class mapselect : MonoBehaviour
 
     IEnumerator StartHideUI(string functionName)
     {
+        mIsHiding = true;
         BlockInput.Enable();
         float timeToShow = 0.3f;
         iTween.MoveTo(mGOMainBtnsRoot, iTween.Hash("position", mMainBtnsFrameHidePos, "islocal", true, "time", timeToShow, "easetype", iTween.EaseType.easeOutQuint));
@@ -389,7 +392,7 @@ public class mapselect : MonoBehaviour
                 mPreviewImage.material.SetFloat("_alpha", 1.0f);
             }
 
-            if (Input.GetKeyDown(KeyCode.Escape))
+            if (!mIsHiding && Input.GetKeyDown(KeyCode.Escape))
             {
                 OnToHangarClick(null);
             }
