@@ -35,6 +35,8 @@ public class simpleProjectile : BaseProjectile
     
     protected bool usePool = false;
     
+    System.Collections.Generic.List<GameObject> hiddenChildren = new System.Collections.Generic.List<GameObject>();
+    
 
     static Quaternion localRot = Quaternion.Euler(90, 0, 0);
     
@@ -91,6 +93,12 @@ public class simpleProjectile : BaseProjectile
             particle.enableEmission = true;
         }
         
+        foreach (GameObject child in hiddenChildren)
+        {
+            if (child) child.SetActive(true);
+        }
+        hiddenChildren.Clear();
+        
         startPos = tr.position;
     }
     
@@ -121,6 +129,7 @@ public class simpleProjectile : BaseProjectile
                 }
                 else
                 {
+                    if (childTr.gameObject.activeSelf) hiddenChildren.Add(childTr.gameObject);
                     childTr.gameObject.SetActive(false);
                 }
             }
