@@ -80,6 +80,7 @@ public class stage12 : BaseStage
 	{
 		yield return null;
 		//Round2
+		phase = 1;
 		curSquadSpawnerName = "SquadSpawner";
 		addSquadSpawnMissionString = Localization.instance.Get("MISSION12_OBJECTIVE2");
 		squadInvokeFunctionName = "SquadSpawnDialog";

@@ -93,6 +93,7 @@ public class StageRuleTests : GameTest
 
 	[Theory]
 	[InlineData("stage4", 4, "patrol*3", "@OnTriggerEnter", "@OnRadarTriggerEnter", "~10", "@OnEscapeEnter")]
+	[InlineData("stage12", 12, "@OnTriggerEnter", "walker*8", "@OnRadarTriggerEnter", "~10", "@OnEscapeEnter")]
 	[InlineData("stage11", 11, "walker*3", "walker*3", "#EnterItemTrigger", "#EnterItemTrigger", "#EnterItemTrigger", "#EnterItemTrigger")]
 	[InlineData("stage11", 11, "#EnterItemTrigger", "#EnterItemTrigger", "#EnterItemTrigger", "#EnterItemTrigger", "walker*3", "walker*2", "walker")]
 	[InlineData("stage8", 8, "@aicraftDebriTriggerEnter", "~230")]
