@@ -97,7 +97,7 @@ public class stage3 : BaseStage {
 		
 		yield return new WaitForSeconds(2);
 		
-		InGameCaption.Instance.ShowText(Localization.instance.Get("MISSION21_CAPTION"), 5f);
+		InGameCaption.Instance.ShowText(Localization.instance.Get("MISSION03_CAPTION"), 5f);
 		
 		yield return new WaitForSeconds(6);
 		
