@@ -176,8 +176,18 @@ public class UIMinimap : MonoBehaviour
 	{
 		if (mGOPlayer != null)
 		{
+			List<GameObject> deadEntities = new List<GameObject>();
 			foreach (KeyValuePair<GameObject,MinimapObject> pair in mDicEntities)
 			{
+				// an entity destroyed without RemoveEntity loses its markers and its entry
+				if (pair.Key == null)
+				{
+					Destroy(pair.Value.body);
+					Destroy(pair.Value.arrow);
+					deadEntities.Add(pair.Key);
+					continue;
+				}
+
 				if (pair.Key != mGOPlayer)
 				{
 					GameObject _gameObj = null;
@@ -204,6 +214,10 @@ public class UIMinimap : MonoBehaviour
 					
 					_gameObj.transform.localPosition = new Vector3(_x, _y, _gameObj.transform.localPosition.z);
 				}
+			}
+			foreach (GameObject dead in deadEntities)
+			{
+				mDicEntities.Remove(dead);
 			}
 			
 			if( mGOMainCamera == null )
