@@ -163,8 +163,7 @@ public class BaseWeapon : MonoBehaviour
 		get
 		{
 			float result;
-			bool flag = this.useAccuracyVirtual;
-			if (flag)
+			if (this.useAccuracyVirtual)
 			{
 				result = (float)this.accuracyVirtual;
 			}
@@ -190,8 +189,7 @@ public class BaseWeapon : MonoBehaviour
 
 	public void Start()
 	{
-		bool flag = this.spawnPoint == null;
-		if (flag)
+		if (this.spawnPoint == null)
 		{
 			// Without a spawn point, the weapon's own transform is used and no muzzle light is
 			// looked for.
@@ -200,22 +198,19 @@ public class BaseWeapon : MonoBehaviour
 		else
 		{
 			this.muzzleLight = this.spawnPoint.GetComponent<Light>();
-			bool flag2 = this.muzzleLight;
-			if (flag2)
+			if (this.muzzleLight)
 			{
 				this.muzzleLight.enabled = false;
 			}
 		}
 		// At low quality, the muzzle light is dropped and no persistent loop flash is created.
-		bool flag3 = MaterialImpactManager.Instance && MaterialImpactManager.Instance.currentQuality == EffQuality.Low;
-		if (flag3)
+		if (MaterialImpactManager.Instance && MaterialImpactManager.Instance.currentQuality == EffQuality.Low)
 		{
 			this.muzzleLight = null;
 		}
 		else
 		{
-			bool flag4 = this.muzzleFlashPrefab && this.isMuzzleFlashLoop;
-			if (flag4)
+			if (this.muzzleFlashPrefab && this.isMuzzleFlashLoop)
 			{
 				this.flash = UnityEngine.Object.Instantiate(this.muzzleFlashPrefab, this.spawnPoint.position, Quaternion.identity) as GameObject;
 				// The flash is parented to the muzzle and snapped to its position, and it stays
@@ -226,18 +221,15 @@ public class BaseWeapon : MonoBehaviour
 				this.flash.SetActiveRecursively(false);
 			}
 		}
-		bool flag5 = this.weaponType == BaseWeapon.EWeaponType.BEAM_TYPE;
-		if (flag5)
+		if (this.weaponType == BaseWeapon.EWeaponType.BEAM_TYPE)
 		{
 			this.ammoCount = 100;
 		}
 		// At quality 200 or below, the low prefabs are swapped in. muzzleFlashPrefab is replaced
 		// even when the low one is null, which switches off non-loop flashes.
-		bool flag6 = MaterialImpactManager.Instance != null && (int)MaterialImpactManager.Instance.currentQuality <= 200;
-		if (flag6)
+		if (MaterialImpactManager.Instance != null && (int)MaterialImpactManager.Instance.currentQuality <= 200)
 		{
-			bool flag7 = this.bulletPrefab_low != null;
-			if (flag7)
+			if (this.bulletPrefab_low != null)
 			{
 				this.bulletPrefab = this.bulletPrefab_low;
 			}
@@ -247,8 +239,7 @@ public class BaseWeapon : MonoBehaviour
 		this.isSelected = false;
 		// Puts the weapon straight into its put-away pose: the deactivate clip is set to the
 		// activate clip's length and sampled.
-		bool flag8 = base.animation != null;
-		if (flag8)
+		if (base.animation != null)
 		{
 			base.animation.CrossFade("deactivate");
 			float length = base.animation["activate"].length;
@@ -263,19 +254,16 @@ public class BaseWeapon : MonoBehaviour
 	{
 		// entityInfo is found only here. PlayLoopFX at low quality and MwNormalWeapon read it, so
 		// this must run before either of them.
-		bool flag = this.entityInfo == null;
-		if (flag)
+		if (this.entityInfo == null)
 		{
 			this.entityInfo = base.transform.root.GetComponent<MwEntityInfo>();
-			bool flag2 = this.entityInfo;
-			if (flag2)
+			if (this.entityInfo)
 			{
 				this.isControlPlayer = this.entityInfo.isControlPlayer;
 			}
 		}
 		// The toggle is skipped, with no other effect, while a transition holds ignoreState.
-		bool flag3 = this.isSelected;
-		if (!flag3)
+		if (!this.isSelected)
 		{
 			this.ReverseSelectWeapon();
 		}
@@ -284,8 +272,7 @@ public class BaseWeapon : MonoBehaviour
 	
 	public void FirstWeaponDeactivate()
 	{
-		bool flag = !this.isSelected;
-		if (!flag)
+		if (this.isSelected)
 		{
 			this.ReverseSelectWeapon();
 		}
@@ -295,20 +282,17 @@ public class BaseWeapon : MonoBehaviour
 	public virtual void Update()
 	{
 		Vector3 vector = this.tremble.Update(Time.deltaTime);
-		bool flag = this.isSelected;
-		if (flag)
+		if (this.isSelected)
 		{
 			Quaternion localRotation = base.transform.localRotation;
 			// While the weapon is selected, its local position is overwritten every frame with the
 			// tremble offset, rotated into its local orientation.
 			base.transform.localPosition = localRotation * vector;
 		}
-		bool flag2 = this.curReloadTime > 0f;
-		if (flag2)
+		if (this.curReloadTime > 0f)
 		{
 			this.curReloadTime -= Time.deltaTime;
-			bool flag3 = this.curReloadTime <= 0f;
-			if (flag3)
+			if (this.curReloadTime <= 0f)
 			{
 				this.curReloadTime = 0f;
 				this.curAmmoCount = this.ammoCount;
@@ -335,8 +319,7 @@ public class BaseWeapon : MonoBehaviour
 	
 	public void MakeMuzzleFlashNonLoop()
 	{
-		bool flag = this.muzzleFlashPrefab;
-		if (flag)
+		if (this.muzzleFlashPrefab)
 		{
 			PoolManager.Pools["Effect"].Spawn(this.muzzleFlashPrefab.transform, this.spawnPoint.position, this.spawnPoint.rotation);
 		}
@@ -345,49 +328,40 @@ public class BaseWeapon : MonoBehaviour
 
 	public void FireGroup()
 	{
-		bool flag = this.muzzleFlashPrefab && !this.isMuzzleFlashLoop;
-		if (flag)
+		if (this.muzzleFlashPrefab && !this.isMuzzleFlashLoop)
 		{
 			this.MakeMuzzleFlashNonLoop();
 		}
 		// At low quality, only the player's weapons play one-shot sounds, and there is no camera
 		// shake or recoil.
-		bool flag2 = MaterialImpactManager.Instance.currentQuality == EffQuality.Low;
-		if (flag2)
+		if (MaterialImpactManager.Instance.currentQuality == EffQuality.Low)
 		{
-			bool flag3 = base.audio && !base.audio.loop && this.isControlPlayer;
-			if (flag3)
+			if (base.audio && !base.audio.loop && this.isControlPlayer)
 			{
 				AudioController.Play(base.audio.clip.name, this.spawnPoint.position);
 			}
 		}
 		else
 		{
-			bool flag4 = base.audio && !base.audio.loop;
-			if (flag4)
+			if (base.audio && !base.audio.loop)
 			{
 				AudioController.Play(base.audio.clip.name, this.spawnPoint.position);
 			}
-			bool isControlPlayer = this.isControlPlayer;
-			if (isControlPlayer)
+			if (this.isControlPlayer)
 			{
-				bool flag5 = this.trembleType == BaseWeapon.ETrembleType.WEAK;
-				if (flag5)
+				if (this.trembleType == BaseWeapon.ETrembleType.WEAK)
 				{
 					TrembleManager.instance.AddWeaponFireTest(base.transform.position, 2f, 10f, 0.5f);
 				}
-				bool flag6 = this.trembleType == BaseWeapon.ETrembleType.MEDIUM;
-				if (flag6)
+				if (this.trembleType == BaseWeapon.ETrembleType.MEDIUM)
 				{
 					TrembleManager.instance.AddExplosion(base.transform.position, 0.5f, 10f, 0.5f);
 				}
-				bool flag7 = this.trembleType == BaseWeapon.ETrembleType.STRONG;
-				if (flag7)
+				if (this.trembleType == BaseWeapon.ETrembleType.STRONG)
 				{
 					TrembleManager.instance.AddExplosion(base.transform.position, 1.5f, 10f, 0.5f);
 				}
-				bool flag8 = this.autoWeaponRecoil;
-				if (flag8)
+				if (this.autoWeaponRecoil)
 				{
 					this.tremble.StartTremble(Vector3.up, 30f, 0.3f, 1, 200f, 0.3f);
 				}
@@ -397,16 +371,14 @@ public class BaseWeapon : MonoBehaviour
 				}
 			}
 		}
-		bool flag9 = this.muzzleLight;
-		if (flag9)
+		if (this.muzzleLight)
 		{
 			this.muzzleLight.enabled = true;
 		}
 		// The subclass spawns its projectiles after the effects have played. Energy is then drawn
 		// from the controller stored by OnStartFire.
 		this.Fire();
-		bool flag10 = this.weaponController;
-		if (flag10)
+		if (this.weaponController)
 		{
 			this.weaponController.UseWeaponEnergy(this.useEnerge);
 		}
@@ -418,43 +390,35 @@ public class BaseWeapon : MonoBehaviour
 		// Fires only when the weapon is firing, selected, has ammo above zero and the controller
 		// allows it. During the energy lockout it instead stops the loop effects, and while a
 		// transition holds ignoreState it does nothing.
-		bool flag = !this.firing;
-		if (!flag)
+		if (this.firing)
 		{
-			bool flag2 = !this.isSelected;
-			if (!flag2)
+			if (this.isSelected)
 			{
-				bool flag3 = this.curAmmoCount <= 0;
-				if (!flag3)
+				if (this.curAmmoCount > 0)
 				{
-					bool flag4 = !this.weaponController.IsEnableFire();
-					if (flag4)
+					if (!this.weaponController.IsEnableFire())
 					{
 						this.StopLoopFX();
 					}
 					else
 					{
-						bool ignoreState = this.ignoreState;
-						if (!ignoreState)
+						if (!this.ignoreState)
 						{
-							bool flag5 = this.isMuzzleFlashLoop && this.flash && !this.flash.activeSelf;
-							if (flag5)
+							if (this.isMuzzleFlashLoop && this.flash && !this.flash.activeSelf)
 							{
 								this.PlayLoopFX();
 							}
 							// The comparison is strict and there is at most one check per frame,
 							// so frame rate caps the fire rate. For example, fireDelay 0.01 at 60
 							// fps fires 60 times a second.
-							bool flag6 = Time.time > this.lastFireTime + this.fireDelay;
-							if (flag6)
+							if (Time.time > this.lastFireTime + this.fireDelay)
 							{
 								this.FireGroupCount();
 								this.lastFireTime = Time.time;
 							}
 							else
 							{
-								bool flag7 = this.muzzleLight;
-								if (flag7)
+								if (this.muzzleLight)
 								{
 									// Turning the light off on frames between shots makes the
 									// muzzle light flicker once per shot.
@@ -471,8 +435,7 @@ public class BaseWeapon : MonoBehaviour
 	
 	public void FireGroupCount()
 	{
-		bool flag = this.fireGroupCount == 1;
-		if (flag)
+		if (this.fireGroupCount == 1)
 		{
 			this.FireGroup();
 		}
@@ -497,17 +460,15 @@ public class BaseWeapon : MonoBehaviour
 	/// </summary>
 	public bool ReverseSelectWeapon()
 	{
-		bool flag = this.ignoreState;
 		bool result;
-		if (flag)
+		if (this.ignoreState)
 		{
 			result = false;
 		}
 		else
 		{
 			this.ignoreState = true;
-			bool flag2 = !this.isSelected;
-			if (flag2)
+			if (!this.isSelected)
 			{
 				this.OnSelect();
 			}
@@ -528,8 +489,7 @@ public class BaseWeapon : MonoBehaviour
 	{
 		AudioController.Play("weaponEnable", base.transform.position);
 		float num = 0f;
-		bool flag = base.animation != null;
-		if (flag)
+		if (base.animation != null)
 		{
 			num = base.animation["activate"].length;
 		}
@@ -537,8 +497,7 @@ public class BaseWeapon : MonoBehaviour
 		{
 			num = 0f;
 		}
-		bool flag2 = this.joint && this.joint.animation != null;
-		if (flag2)
+		if (this.joint && this.joint.animation != null)
 		{
 			this.joint.animation.CrossFade("activate");
 			float length = this.joint.animation["activate"].length;
@@ -565,8 +524,7 @@ public class BaseWeapon : MonoBehaviour
 		this.StopLoopFX();
 		AudioController.Play("weaponEnable", base.transform.position);
 		float num = 0f;
-		bool flag = base.animation != null;
-		if (flag)
+		if (base.animation != null)
 		{
 			num = base.animation["deactivate"].length;
 		}
@@ -578,8 +536,7 @@ public class BaseWeapon : MonoBehaviour
 		bool joint = this.joint;
 		if (joint)
 		{
-			bool flag2 = this.joint.animation != null;
-			if (flag2)
+			if (this.joint.animation != null)
 			{
 				float length = this.joint.animation["deactivate"].length;
 				base.Invoke("JointDeactivateAnimation", num);
@@ -599,8 +556,7 @@ public class BaseWeapon : MonoBehaviour
 	
 	public void WeaponActivateAnimation()
 	{
-		bool flag = base.animation != null;
-		if (flag)
+		if (base.animation != null)
 		{
 			base.animation.CrossFade("activate");
 		}
@@ -609,8 +565,7 @@ public class BaseWeapon : MonoBehaviour
 	
 	public void WeaponDeactivateAnimation()
 	{
-		bool flag = base.animation != null;
-		if (flag)
+		if (base.animation != null)
 		{
 			base.animation.CrossFade("deactivate");
 		}
@@ -649,18 +604,15 @@ public class BaseWeapon : MonoBehaviour
 	{
 		this.weaponController = wc;
 		this.firing = true;
-		bool flag = !this.isSelected;
-		if (flag)
+		if (!this.isSelected)
 		{
 			Debug.Log("Not yet select weapon!!!");
 		}
 		else
 		{
-			bool flag2 = this.curAmmoCount != 0;
-			if (flag2)
+			if (this.curAmmoCount != 0)
 			{
-				bool flag3 = !this.weaponController.IsEnableFire();
-				if (!flag3)
+				if (this.weaponController.IsEnableFire())
 				{
 					this.PlayLoopFX();
 				}
@@ -678,26 +630,22 @@ public class BaseWeapon : MonoBehaviour
 	
 	private void PlayLoopFX()
 	{
-		bool flag = this.flash;
-		if (flag)
+		if (this.flash)
 		{
 			this.flash.SetActiveRecursively(true);
 		}
-		bool flag2 = MaterialImpactManager.Instance.currentQuality == EffQuality.Low;
-		if (flag2)
+		if (MaterialImpactManager.Instance.currentQuality == EffQuality.Low)
 		{
 			// The null check on audioPoolObj keeps looping sounds from stacking. At low quality,
 			// only the player's weapons loop a sound.
-			bool flag3 = base.audio && base.audio.loop && this.audioPoolObj == null && this.entityInfo.isControlPlayer;
-			if (flag3)
+			if (base.audio && base.audio.loop && this.audioPoolObj == null && this.entityInfo.isControlPlayer)
 			{
 				this.audioPoolObj = new PoolableReference<AudioObject>(AudioController.Play(base.audio.clip.name, base.transform));
 			}
 		}
 		else
 		{
-			bool flag4 = base.audio && base.audio.loop && this.audioPoolObj == null;
-			if (flag4)
+			if (base.audio && base.audio.loop && this.audioPoolObj == null)
 			{
 				this.audioPoolObj = new PoolableReference<AudioObject>(AudioController.Play(base.audio.clip.name, base.transform));
 			}
@@ -707,27 +655,23 @@ public class BaseWeapon : MonoBehaviour
 	
 	private void StopLoopFX()
 	{
-		bool flag = this.flash;
-		if (flag)
+		if (this.flash)
 		{
 			this.flash.active = false;
 			this.flash.SetActiveRecursively(false);
 		}
-		bool flag2 = base.audio && base.audio.loop && this.audioPoolObj != null;
-		if (flag2)
+		if (base.audio && base.audio.loop && this.audioPoolObj != null)
 		{
 			// The loop fades out over 0.3 s. Clearing the reference lets the next PlayLoopFX start
 			// a new loop.
 			AudioObject audioObject = this.audioPoolObj.Get();
-			bool flag3 = audioObject != null;
-			if (flag3)
+			if (audioObject != null)
 			{
 				audioObject.Stop(0.3f);
 			}
 			this.audioPoolObj = null;
 		}
-		bool flag4 = this.muzzleLight;
-		if (flag4)
+		if (this.muzzleLight)
 		{
 			this.muzzleLight.enabled = false;
 		}
@@ -775,12 +719,10 @@ public class BaseWeaponController : MonoBehaviour
 	{
 		// During lockout, the countdown ends in an instant refill to full. Otherwise energy
 		// regenerates at max / rechargeTime per second; for example, 100 / 5 gives 20 per second.
-		bool flag = this.curRechargeTime > 0f;
-		if (flag)
+		if (this.curRechargeTime > 0f)
 		{
 			this.curRechargeTime -= Time.deltaTime;
-			bool flag2 = this.curRechargeTime <= 0f;
-			if (flag2)
+			if (this.curRechargeTime <= 0f)
 			{
 				this.curRechargeTime = 0f;
 				this.curWeaponEnergy = this.maxWeaponEnergy;
@@ -818,8 +760,7 @@ public class BaseWeaponController : MonoBehaviour
 	public void UseWeaponEnergy(float energy)
 	{
 		this.curWeaponEnergy -= energy;
-		bool flag = this.curWeaponEnergy <= 0f;
-		if (flag)
+		if (this.curWeaponEnergy <= 0f)
 		{
 			this.curRechargeTime = this.weaponEnergyRechargeTime;
 			this.curWeaponEnergy = 0f;
@@ -829,8 +770,7 @@ public class BaseWeaponController : MonoBehaviour
 	
 	public void StartFire()
 	{
-		bool flag = !this.enableInput;
-		if (!flag)
+		if (this.enableInput)
 		{
 			// Unlike the activation loops, this does not skip null entries, so every weaponSet
 			// slot must be filled.
@@ -844,8 +784,7 @@ public class BaseWeaponController : MonoBehaviour
 	
 	public void EndFire()
 	{
-		bool flag = !this.enableInput;
-		if (!flag)
+		if (this.enableInput)
 		{
 			for (int i = 0; i < this.weaponSet.Length; i++)
 			{
@@ -875,8 +814,7 @@ public class BaseWeaponController : MonoBehaviour
 		for (int i = 0; i < array.Length; i++)
 		{
 			BaseWeapon baseWeapon = array[i];
-			bool flag = baseWeapon;
-			if (flag)
+			if (baseWeapon)
 			{
 				baseWeapon.FirstWeaponActivate();
 			}
@@ -890,8 +828,7 @@ public class BaseWeaponController : MonoBehaviour
 		for (int i = 0; i < array.Length; i++)
 		{
 			BaseWeapon baseWeapon = array[i];
-			bool flag = baseWeapon;
-			if (flag)
+			if (baseWeapon)
 			{
 				baseWeapon.FirstWeaponDeactivate();
 			}
@@ -907,8 +844,7 @@ public class BaseWeaponController : MonoBehaviour
 		for (int i = 0; i < array.Length; i++)
 		{
 			BaseWeapon baseWeapon = array[i];
-			bool isSelected = baseWeapon.IsSelected;
-			if (isSelected)
+			if (baseWeapon.IsSelected)
 			{
 				num += baseWeapon.range;
 				num2++;
@@ -928,11 +864,9 @@ public class BaseWeaponController : MonoBehaviour
 		for (int i = 0; i < array.Length; i++)
 		{
 			BaseWeapon baseWeapon = array[i];
-			bool flag = !baseWeapon.IsSelected;
-			if (!flag)
+			if (baseWeapon.IsSelected)
 			{
-				bool ignoreState = baseWeapon.ignoreState;
-				if (!ignoreState)
+				if (!baseWeapon.ignoreState)
 				{
 					Vector3 vector = pos - baseWeapon.transform.position;
 					this.tempQuat.SetLookRotation(vector);
@@ -949,17 +883,15 @@ public class BaseWeaponController : MonoBehaviour
 		// Velocity is taken from a CharacterController first, then a Rigidbody; with neither, the
 		// target is treated as still.
 		CharacterController component = target.GetComponent<CharacterController>();
-		bool flag = component;
 		Vector3 result;
-		if (flag)
+		if (component)
 		{
 			result = component.velocity;
 		}
 		else
 		{
 			Rigidbody component2 = target.GetComponent<Rigidbody>();
-			bool flag2 = component2;
-			if (flag2)
+			if (component2)
 			{
 				result = component2.velocity;
 			}
@@ -980,11 +912,9 @@ public class BaseWeaponController : MonoBehaviour
 		for (int i = 0; i < array.Length; i++)
 		{
 			BaseWeapon baseWeapon = array[i];
-			bool flag = !baseWeapon.IsSelected;
-			if (!flag)
+			if (baseWeapon.IsSelected)
 			{
-				bool ignoreState = baseWeapon.ignoreState;
-				if (!ignoreState)
+				if (!baseWeapon.ignoreState)
 				{
 					Vector3 vector = target.position - baseWeapon.spawnPoint.position;
 					// Flight time is distance / (projectile speed + target speed). For example,
@@ -1009,11 +939,9 @@ public class BaseWeaponController : MonoBehaviour
 		for (int i = 0; i < array.Length; i++)
 		{
 			BaseWeapon baseWeapon = array[i];
-			bool flag = !baseWeapon.IsSelected;
-			if (!flag)
+			if (baseWeapon.IsSelected)
 			{
-				bool ignoreState = baseWeapon.ignoreState;
-				if (!ignoreState)
+				if (!baseWeapon.ignoreState)
 				{
 					// Selected weapons ease toward the local identity rotation, with no
 					// weaponRotQuat applied.
@@ -1031,9 +959,8 @@ public class BaseWeaponController : MonoBehaviour
 		for (int i = 0; i < array.Length; i++)
 		{
 			BaseWeapon baseWeapon = array[i];
-			bool isSelected = baseWeapon.IsSelected;
 			// ignoreState is not checked here, so weapons being put away also ease back.
-			if (!isSelected)
+			if (!baseWeapon.IsSelected)
 			{
 				baseWeapon.transform.localRotation = Quaternion.Slerp(baseWeapon.transform.localRotation, this.tempQuat, 0.2f);
 			}
