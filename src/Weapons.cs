@@ -198,16 +198,14 @@ public class MwNormalWeapon : BaseWeapon
 		// Each shell that gets a target is also added to that target's
 		// MwEntityInfo.projectileList. The target is copied from the owning projectile when there
 		// is one, otherwise it is asked from the searcher on each shell.
-		bool flag3 = this.baseProjectile;
-		if (flag3)
+		if (this.baseProjectile)
 		{
 			simpleProjectile.target = this.baseProjectile.target;
 			bool target = this.baseProjectile.target;
 			if (target)
 			{
 				MwEntityInfo component = this.baseProjectile.target.GetComponent<MwEntityInfo>();
-				bool flag4 = component;
-				if (flag4)
+				if (component)
 				{
 					component.projectileList.Add(simpleProjectile.transform);
 				}
@@ -219,13 +217,11 @@ public class MwNormalWeapon : BaseWeapon
 			if (searcher)
 			{
 				Transform target2 = this.searcher.GetTarget();
-				bool flag5 = target2;
-				if (flag5)
+				if (target2)
 				{
 					simpleProjectile.target = target2;
 					MwEntityInfo component2 = target2.GetComponent<MwEntityInfo>();
-					bool flag6 = component2;
-					if (flag6)
+					if (component2)
 					{
 						component2.projectileList.Add(simpleProjectile.transform);
 					}
@@ -238,14 +234,12 @@ public class MwNormalWeapon : BaseWeapon
 	public override void Update()
 	{
 		base.Update();
-		bool flag = this.rotationNode;
-		if (flag)
+		if (this.rotationNode)
 		{
 			// Rotates the node about its own local Y axis by tempRot degrees per second. This runs
 			// every frame, and after firing ends tempRot shrinks to 0, so the spin stops.
 			this.rotationNode.rotation *= Quaternion.Euler(0f, this.tempRot * Time.deltaTime, 0f);
-			bool flag2 = this.rotState == 2;
-			if (flag2)
+			if (this.rotState == 2)
 			{
 				// For example, rotSpeed 1000 with decRotSpeed 200 slows to rest in 5 seconds. The
 				// Max call keeps the rate from going negative.
@@ -329,13 +323,11 @@ public class playerWeaponController : BaseWeaponController
 		base.Update();
 		bool flag = false;
 		this.AimingWeapon();
-		bool flag2 = flag && !this.oldFire;
-		if (flag2)
+		if (flag && !this.oldFire)
 		{
 			this.StartFire();
 		}
-		bool flag3 = !flag && this.oldFire;
-		if (flag3)
+		if (!flag && this.oldFire)
 		{
 			this.EndFire();
 		}
@@ -356,12 +348,10 @@ public class playerWeaponController : BaseWeaponController
 	/// </summary>
 	private void AimingWeapon()
 	{
-		bool flag = Camera.main == null;
-		if (!flag)
+		if (Camera.main != null)
 		{
 			Transform target = this.searcher.GetTarget();
-			bool flag2 = target;
-			if (flag2)
+			if (target)
 			{
 				base.WeaponPredictAiming(target);
 			}
@@ -379,8 +369,7 @@ public class playerWeaponController : BaseWeaponController
 					if (Physics.Raycast(ray, out raycastHit, 400f, this.mask2))
 					{
 						hitRootID = raycastHit.transform.root.GetInstanceID();
-						bool flag3 = hitRootID != base.transform.root.GetInstanceID();
-						if (flag3)
+						if (hitRootID != base.transform.root.GetInstanceID())
 						{
 							base.WeaponAiming(raycastHit.point);
 						}
