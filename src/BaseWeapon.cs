@@ -184,7 +184,6 @@ public class BaseWeapon : MonoBehaviour
 		// For example, 20 * 0.1 / 1 group gives 2 per group. Dividing by the group count keeps one
 		// fire cycle's total at useOfEnergyPerSecond * fireDelay.
 		this.useEnerge = this.useOfEnergyPerSecond * this.fireDelay / (float)this.fireGroupCount;
-		return;
 	}
 
 	public void Start()
@@ -247,7 +246,6 @@ public class BaseWeapon : MonoBehaviour
 			base.animation["deactivate"].enabled = true;
 			base.animation.Sample();
 		}
-		return;
 	}
 	
 	public void FirstWeaponActivate()
@@ -267,7 +265,6 @@ public class BaseWeapon : MonoBehaviour
 		{
 			this.ReverseSelectWeapon();
 		}
-		return;
 	}
 	
 	public void FirstWeaponDeactivate()
@@ -276,7 +273,6 @@ public class BaseWeapon : MonoBehaviour
 		{
 			this.ReverseSelectWeapon();
 		}
-		return;
 	}
 	
 	public virtual void Update()
@@ -298,7 +294,6 @@ public class BaseWeapon : MonoBehaviour
 				this.curAmmoCount = this.ammoCount;
 			}
 		}
-		return;
 	}
 	
 	private void LateUpdate()
@@ -306,7 +301,6 @@ public class BaseWeapon : MonoBehaviour
 		// Firing runs in LateUpdate, so it happens after every controller's Update has aimed the
 		// weapons that frame.
 		this.ProcessFire();
-		return;
 	}
 
 	public float CurDelayRatio()
@@ -323,7 +317,6 @@ public class BaseWeapon : MonoBehaviour
 		{
 			PoolManager.Pools["Effect"].Spawn(this.muzzleFlashPrefab.transform, this.spawnPoint.position, this.spawnPoint.rotation);
 		}
-		return;
 	}
 
 	public void FireGroup()
@@ -382,7 +375,6 @@ public class BaseWeapon : MonoBehaviour
 		{
 			this.weaponController.UseWeaponEnergy(this.useEnerge);
 		}
-		return;
 	}
 
 	public void ProcessFire()
@@ -430,7 +422,6 @@ public class BaseWeapon : MonoBehaviour
 				}
 			}
 		}
-		return;
 	}
 	
 	public void FireGroupCount()
@@ -451,7 +442,6 @@ public class BaseWeapon : MonoBehaviour
 				num += this.fireBetweenTime;
 			}
 		}
-		return;
 	}
 	
 	/// <summary>
@@ -512,7 +502,6 @@ public class BaseWeapon : MonoBehaviour
 		// until it is fully out.
 		base.Invoke("IgnoreStateOff", num);
 		base.Invoke("WeaponSelectOn", num);
-		return;
 	}
 
 	/// <summary>
@@ -545,13 +534,11 @@ public class BaseWeapon : MonoBehaviour
 		}
 		this.isSelected = false;
 		base.Invoke("IgnoreStateOff", num);
-		return;
 	}
 	
 	public void JointDeactivateAnimation()
 	{
 		this.joint.animation.CrossFade("deactivate");
-		return;
 	}
 	
 	public void WeaponActivateAnimation()
@@ -560,7 +547,6 @@ public class BaseWeapon : MonoBehaviour
 		{
 			base.animation.CrossFade("activate");
 		}
-		return;
 	}
 	
 	public void WeaponDeactivateAnimation()
@@ -569,30 +555,25 @@ public class BaseWeapon : MonoBehaviour
 		{
 			base.animation.CrossFade("deactivate");
 		}
-		return;
 	}
 	
 	public void WeaponSelectOn()
 	{
 		this.isSelected = true;
-		return;
 	}
 	
 	public void IgnoreStateOn()
 	{
 		this.ignoreState = true;
-		return;
 	}
 	
 	public void IgnoreStateOff()
 	{
 		this.ignoreState = false;
-		return;
 	}
 	
 	public virtual void Fire()
 	{
-		return;
 	}
 
 	/// <summary>
@@ -618,14 +599,12 @@ public class BaseWeapon : MonoBehaviour
 				}
 			}
 		}
-		return;
 	}
 
 	public virtual void OnEndFire()
 	{
 		this.firing = false;
 		this.StopLoopFX();
-		return;
 	}
 	
 	private void PlayLoopFX()
@@ -650,7 +629,6 @@ public class BaseWeapon : MonoBehaviour
 				this.audioPoolObj = new PoolableReference<AudioObject>(AudioController.Play(base.audio.clip.name, base.transform));
 			}
 		}
-		return;
 	}
 	
 	private void StopLoopFX()
@@ -675,7 +653,6 @@ public class BaseWeapon : MonoBehaviour
 		{
 			this.muzzleLight.enabled = false;
 		}
-		return;
 	}
 }
 public class BaseWeaponController : MonoBehaviour
@@ -707,12 +684,10 @@ public class BaseWeaponController : MonoBehaviour
 	protected void Awake()
 	{
 		this.curWeaponEnergy = this.maxWeaponEnergy;
-		return;
 	}
 	
 	private void Start()
 	{
-		return;
 	}
 
 	protected void Update()
@@ -733,7 +708,6 @@ public class BaseWeaponController : MonoBehaviour
 			this.curWeaponEnergy += Time.deltaTime * (this.maxWeaponEnergy / this.weaponEnergyRechargeTime);
 			this.curWeaponEnergy = Mathf.Min(this.maxWeaponEnergy, this.curWeaponEnergy);
 		}
-		return;
 	}
 	
 	public bool IsEnableFire()
@@ -765,7 +739,6 @@ public class BaseWeaponController : MonoBehaviour
 			this.curRechargeTime = this.weaponEnergyRechargeTime;
 			this.curWeaponEnergy = 0f;
 		}
-		return;
 	}
 	
 	public void StartFire()
@@ -779,7 +752,6 @@ public class BaseWeaponController : MonoBehaviour
 				this.weaponSet[i].OnStartFire(this);
 			}
 		}
-		return;
 	}
 	
 	public void EndFire()
@@ -791,7 +763,6 @@ public class BaseWeaponController : MonoBehaviour
 				this.weaponSet[i].OnEndFire();
 			}
 		}
-		return;
 	}
 	
 	public void OnFirstWeaponActivate(float time)
@@ -799,13 +770,11 @@ public class BaseWeaponController : MonoBehaviour
 		// The calls are delayed with Invoke by method name, so the private methods below must keep
 		// these names.
 		base.Invoke("FirstWeaponActivate", time);
-		return;
 	}
 	
 	public void OnFirstWeaponDeactivate(float time)
 	{
 		base.Invoke("FirstWeaponDeactivate", time);
-		return;
 	}
 	
 	private void FirstWeaponActivate()
@@ -819,7 +788,6 @@ public class BaseWeaponController : MonoBehaviour
 				baseWeapon.FirstWeaponActivate();
 			}
 		}
-		return;
 	}
 	
 	private void FirstWeaponDeactivate()
@@ -833,7 +801,6 @@ public class BaseWeaponController : MonoBehaviour
 				baseWeapon.FirstWeaponDeactivate();
 			}
 		}
-		return;
 	}
 
 	public virtual float GetAverageWeaponDistance()
@@ -875,7 +842,6 @@ public class BaseWeaponController : MonoBehaviour
 				}
 			}
 		}
-		return;
 	}
 	
 	private Vector3 GetTargetVelocity(Transform target)
@@ -929,7 +895,6 @@ public class BaseWeaponController : MonoBehaviour
 				}
 			}
 		}
-		return;
 	}
 	
 	public void WeaponAmingDefault()
@@ -949,7 +914,6 @@ public class BaseWeaponController : MonoBehaviour
 				}
 			}
 		}
-		return;
 	}
 	
 	public void UnselectedWeaponAmingDefault()
@@ -965,6 +929,5 @@ public class BaseWeaponController : MonoBehaviour
 				baseWeapon.transform.localRotation = Quaternion.Slerp(baseWeapon.transform.localRotation, this.tempQuat, 0.2f);
 			}
 		}
-		return;
 	}
 }

@@ -13,36 +13,30 @@ public class DoNotDesoroyBulletImmediatly : MonoBehaviour
 {
 	public DoNotDesoroyBulletImmediatly()
 	{
-		return;
 	}
 	
 	private void Start()
 	{
-		return;
 	}
 
 	private void Update()
 	{
-		return;
 	}
 }
 public class MachineGunWeapon : BaseWeapon
 {
 	public MachineGunWeapon()
 	{
-		return;
 	}
 
 	private void Start()
 	{
 		base.Start();
-		return;
 	}
 
 	public override void Update()
 	{
 		base.Update();
-		return;
 	}
 
 	public override void Fire()
@@ -75,7 +69,6 @@ public class MachineGunWeapon : BaseWeapon
 				baseProjectile.target = target;
 			}
 		}
-		return;
 	}
 }
 public class MwNormalWeapon : BaseWeapon
@@ -123,7 +116,6 @@ public class MwNormalWeapon : BaseWeapon
 	
 	public MwNormalWeapon()
 	{
-		return;
 	}
 	
 	private void Start()
@@ -143,7 +135,6 @@ public class MwNormalWeapon : BaseWeapon
 		catch (System.Collections.Generic.KeyNotFoundException)
 		{
 		}
-		return;
 	}
 
 	public override void Fire()
@@ -160,7 +151,6 @@ public class MwNormalWeapon : BaseWeapon
 			this.FireShell();
 			i++;
 		}
-		return;
 	}
 	
 	private void FireShell()
@@ -228,7 +218,6 @@ public class MwNormalWeapon : BaseWeapon
 				}
 			}
 		}
-		return;
 	}
 
 	public override void Update()
@@ -247,7 +236,6 @@ public class MwNormalWeapon : BaseWeapon
 				this.tempRot = Mathf.Max(0f, this.tempRot);
 			}
 		}
-		return;
 	}
 
 	public override void OnStartFire(BaseWeaponController wc)
@@ -256,14 +244,12 @@ public class MwNormalWeapon : BaseWeapon
 		// Restarting fire snaps the spin straight back to full speed, with no ramp-up.
 		this.tempRot = this.rotSpeed;
 		this.rotState = 1;
-		return;
 	}
 
 	public override void OnEndFire()
 	{
 		base.OnEndFire();
 		this.rotState = 2;
-		return;
 	}
 }
 public class playerWeaponController : BaseWeaponController
@@ -280,7 +266,6 @@ public class playerWeaponController : BaseWeaponController
 	
 	public playerWeaponController()
 	{
-		return;
 	}
 
 	private void Awake()
@@ -301,20 +286,17 @@ public class playerWeaponController : BaseWeaponController
 		// AimingWeapon calls GetTarget on this whenever a main camera exists, so a
 		// PlayerSearchTarget must be on the same object.
 		this.searcher = base.gameObject.GetComponent<PlayerSearchTarget>();
-		return;
 	}
 
 	private void FireButtonIsPressed()
 	{
 		// Starts fire on the whole weapon set; the call does nothing while enableInput is false.
 		base.StartFire();
-		return;
 	}
 
 	private void FireButtonIsReleased()
 	{
 		base.EndFire();
-		return;
 	}
 
 	private void Update()
@@ -332,12 +314,10 @@ public class playerWeaponController : BaseWeaponController
 			this.EndFire();
 		}
 		this.oldFire = flag;
-		return;
 	}
 
 	private void LateUpdate()
 	{
-		return;
 	}
 	
 	/// <summary>
@@ -384,6 +364,5 @@ public class playerWeaponController : BaseWeaponController
 			// above.
 			base.UnselectedWeaponAmingDefault();
 		}
-		return;
 	}
 }
