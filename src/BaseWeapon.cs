@@ -165,7 +165,7 @@ public class BaseWeapon : MonoBehaviour
 			float result;
 			if (this.useAccuracyVirtual)
 			{
-				result = (float)this.accuracyVirtual;
+				result = this.accuracyVirtual;
 			}
 			else
 			{
@@ -183,7 +183,7 @@ public class BaseWeapon : MonoBehaviour
 		this.curAmmoCount = this.ammoCount;
 		// For example, 20 * 0.1 / 1 group gives 2 per group. Dividing by the group count keeps one
 		// fire cycle's total at useOfEnergyPerSecond * fireDelay.
-		this.useEnerge = this.useOfEnergyPerSecond * this.fireDelay / (float)this.fireGroupCount;
+		this.useEnerge = this.useOfEnergyPerSecond * this.fireDelay / this.fireGroupCount;
 	}
 
 	public void Start()
@@ -817,7 +817,7 @@ public class BaseWeaponController : MonoBehaviour
 				num2++;
 			}
 		}
-		return num / (float)Mathf.Max(1, num2);
+		return num / Mathf.Max(1, num2);
 	}
 	
 	/// <summary>

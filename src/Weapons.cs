@@ -125,8 +125,8 @@ public class MwNormalWeapon : BaseWeapon
 		// A fire cycle's damage is split across all shells and fire groups. For example, 20 * 0.1
 		// / 4 shells / 1 group gives 0.5 per shell, so one cycle still totals 2. Force is split
 		// the same way.
-		this.power = this.damagePerSecond * this.fireDelay / (float)this.shellCountPerShot / (float)this.fireGroupCount;
-		this.force = this.forcePerSecond * this.fireDelay / (float)this.shellCountPerShot / (float)this.fireGroupCount;
+		this.power = this.damagePerSecond * this.fireDelay / this.shellCountPerShot / this.fireGroupCount;
+		this.force = this.forcePerSecond * this.fireDelay / this.shellCountPerShot / this.fireGroupCount;
 		try
 		{
 			// If the pool is absent, spawnPool stays null.
@@ -342,7 +342,7 @@ public class playerWeaponController : BaseWeaponController
 				{
 					// Takes the centre pixel of the screen; for example, a 1280x720 screen gives
 					// (640, 360).
-					Vector3 vector = new Vector3((float)Camera.main.pixelWidth / 2f, (float)Camera.main.pixelHeight / 2f, 0f);
+					Vector3 vector = new Vector3(Camera.main.pixelWidth / 2f, Camera.main.pixelHeight / 2f, 0f);
 					Ray ray = Camera.mainCamera.ScreenPointToRay(vector);
 					RaycastHit raycastHit;
 					int hitRootID = 0;
