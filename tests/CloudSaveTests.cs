@@ -11,7 +11,7 @@ public class CloudSaveTests : GameTest
 
 	static string Box(string part) { return SceneKit.Find("UIMessageBoxContainer/MessageBox/" + part).GetComponent<UILabel>().text; }
 
-	// J7: the panel shows over its dimmer; erase asks first, then deletes save0; close (or the title's Back key) hides both.
+	// The panel shows over its dimmer; erase asks first, then deletes save0; close (or the title's Back key) hides both.
 	[Fact]
 	public void PanelShowsWithDimmerAndEraseAsksThenDeletes()
 	{

@@ -314,7 +314,7 @@ public class ControlTests : MechTest
 		EngineHost.SetAxis("Vertical", y);
 		SceneKit.Frames(1);
 	}
-	// J38: Fire1 sends the agent to the ground point under the mouse, seen by the main camera looking down from 10 m.
+	// Fire1 sends the agent to the ground point under the mouse, seen by the main camera looking down from 10 m.
 	[Fact]
 	public void MouseNavControllerSendsTheAgentToTheClickedGroundPoint()
 	{

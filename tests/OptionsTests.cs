@@ -46,7 +46,7 @@ public class OptionsTests : GameTest
 		return script;
 	}
 
-	// J6: Show fills the panel from Options; OK keeps the panel's values, saves them and tells the scene script.
+	// Show fills the panel from Options; OK keeps the panel's values, saves them and tells the scene script.
 	[Fact]
 	public void OkStoresThePanelSavesAndTellsTheStageListener()
 	{

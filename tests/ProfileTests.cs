@@ -12,7 +12,7 @@ public class ProfileTests : GameTest
 		SaveData.Instance.Load();
 	}
 
-	// J5: the first load gives the defaults and writes an encrypted save0; what the player earns loads back.
+	// The first load gives the defaults and writes an encrypted save0; what the player earns loads back.
 	[Fact]
 	public void FirstLoadWritesEncryptedDefaultsAndProgressLoadsBack()
 	{

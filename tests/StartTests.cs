@@ -18,7 +18,7 @@ public class StartTests : GameTest
 		return (label, button);
 	}
 
-	// J1: off Android the OBB screen says so in the label under the UIRoot and offers no download.
+	// Off Android the OBB screen says so in the label under the UIRoot and offers no download.
 	[Fact]
 	public void ObbCheckOffAndroidShowsTheErrorInTheLabel()
 	{
@@ -32,7 +32,7 @@ public class StartTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// J1 on a device: without storage it says so; without main.obb it offers the download, and after the click
+	// On a device: without storage it says so; without main.obb it offers the download, and after the click
 	// it polls until the file is in the expansion folder, then loads "main" once.
 	[Fact]
 	public void ObbCheckOnAndroidOffersTheDownloadAndLoadsMainOnceTheFileIsThere()
@@ -84,7 +84,7 @@ public class StartTests : GameTest
 	// A font or atlas asset registered under its resource path, named like its file.
 	static T Asset<T>(string path) where T : Component { return SceneKit.Prefab(path).AddComponent<T>(); }
 
-	// J33: the resource set follows the content scale and the tablet check; in the editor the selector can stand aside.
+	// The resource set follows the content scale and the tablet check; in the editor the selector can stand aside.
 	[Fact]
 	public void ResourceSelectorPointsTheReferencesAtTheDevicesSet()
 	{
@@ -113,7 +113,7 @@ public class StartTests : GameTest
 		Assert.Equal("Play24 HD2", baseFont.replacement.name);
 	}
 
-	// J44: the 24-point reference fonts take the system language's font, and Localization its language.
+	// The 24-point reference fonts take the system language's font, and Localization its language.
 	[Fact]
 	public void FontSelectorGivesTheReferenceFontsTheLanguagesFont()
 	{
@@ -135,7 +135,7 @@ public class StartTests : GameTest
 		Assert.Equal("English", Localization.instance.currentLanguage);
 	}
 
-	// J36: in "uitest" a click on the test object loads "uitest2" asynchronously, the progress on LabelDebug; elsewhere nothing loads.
+	// In "uitest" a click on the test object loads "uitest2" asynchronously, the progress on LabelDebug; elsewhere nothing loads.
 	[Fact]
 	public void ChangeSceneTestLoadsTheOtherTestSceneWithItsProgress()
 	{

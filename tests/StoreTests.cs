@@ -80,7 +80,7 @@ public class StoreTests : HangarTest
 	static FieldInfo Event(string name) { return typeof(MKStoreKit).GetField(name, BindingFlags.NonPublic | BindingFlags.Static); }
 	static T Made<T>() { return (T)Activator.CreateInstance(typeof(T), true); }
 
-	// J37: the example keeps the products the store names and marks the one it reports bought, with its log.
+	// The example keeps the products the store names and marks the one it reports bought, with its log.
 	[Fact]
 	public void PurchasesExampleMarksTheProductTheStoreReportsBought()
 	{

@@ -105,7 +105,7 @@ public class TitleTests : GameTest
 		return title;
 	}
 
-	// J2: the boot, the logo, main3d under the loading screen, the title fading in and tap to continue.
+	// The boot, the logo, main3d under the loading screen, the title fading in and tap to continue.
 	[Fact]
 	public void TitleBootShowsLogoLoadsBackdropAndFadesTheTitleIn()
 	{
@@ -160,7 +160,7 @@ public class TitleTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// J3: main3d loads under the title (no logo on a later visit) and runs its opening: path camera, music, cinema mode.
+	// The scene main3d loads under the title (no logo on a later visit) and runs its opening: path camera, music, cinema mode.
 	[Fact]
 	public void BackdropLoadsUnderTheTitleAndPlaysItsOpening()
 	{
@@ -191,7 +191,7 @@ public class TitleTests : GameTest
 
 	static string BoxText(string part) { return SceneKit.Find("UIMessageBoxContainer/MessageBox/" + part).GetComponent<UILabel>().text; }
 
-	// J4: play loads the profile, sets the quality from the device check and loads the hangar behind the loading screen.
+	// Play loads the profile, sets the quality from the device check and loads the hangar behind the loading screen.
 	[Fact]
 	public void PlayLoadsTheProfileSetsQualityAndLoadsTheHangar()
 	{
@@ -214,7 +214,7 @@ public class TitleTests : GameTest
 		Assert.Null(Object.FindObjectOfType(typeof(main)));
 	}
 
-	// J4: options, credits and the studio's page from the title menu (the services button: SocialTests).
+	// Options, credits and the studio's page from the title menu (the services button: SocialTests).
 	[Fact]
 	public void MenuOpensOptionsCreditsAndTheStudiosPage()
 	{
@@ -243,7 +243,7 @@ public class TitleTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// J4: Back closes what is open (message box, options) first; else it asks to exit, and yes quits.
+	// Back closes what is open (message box, options) first; else it asks to exit, and yes quits.
 	[Fact]
 	public void BackKeyClosesPanelsThenAsksToExit()
 	{

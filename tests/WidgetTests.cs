@@ -140,7 +140,7 @@ public class WidgetTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// J46: a label too long for its line gets the ellipsis on its side and fits; a label that fits is left as it is.
+	// A label too long for its line gets the ellipsis on its side and fits; a label that fits is left as it is.
 	[Fact]
 	public void TruncateLabelShortensTheTextToItsLineWithTheEllipsis()
 	{
