@@ -277,13 +277,13 @@ public class BaseWeapon : MonoBehaviour
 	
 	public virtual void Update()
 	{
-		Vector3 vector = this.tremble.Update(Time.deltaTime);
+		Vector3 offset = this.tremble.Update(Time.deltaTime);
 		if (this.isSelected)
 		{
 			Quaternion localRotation = base.transform.localRotation;
 			// While the weapon is selected, its local position is overwritten every frame with the
 			// tremble offset, rotated into its local orientation.
-			base.transform.localPosition = localRotation * vector;
+			base.transform.localPosition = localRotation * offset;
 		}
 		if (this.curReloadTime > 0f)
 		{
@@ -306,9 +306,9 @@ public class BaseWeapon : MonoBehaviour
 	public float CurDelayRatio()
 	{
 		// For example, a shot 0.05 s ago with fireDelay 0.1 gives 0.5; the result is capped at 1.
-		float num = (Time.time - this.lastFireTime) / this.fireDelay;
-		num = Mathf.Min(1f, num);
-		return num;
+		float ratio = (Time.time - this.lastFireTime) / this.fireDelay;
+		ratio = Mathf.Min(1f, ratio);
+		return ratio;
 	}
 	
 	public void MakeMuzzleFlashNonLoop()
@@ -435,11 +435,11 @@ public class BaseWeapon : MonoBehaviour
 			// Groups are spread out over time. For example, 3 groups with fireBetweenTime 0.05
 			// fire at 0, 0.05 and 0.1 s. Invoked groups still run after OnEndFire, because nothing
 			// cancels them.
-			float num = 0f;
+			float delay = 0f;
 			for (int i = 0; i < this.fireGroupCount; i++)
 			{
-				base.Invoke("FireGroup", num);
-				num += this.fireBetweenTime;
+				base.Invoke("FireGroup", delay);
+				delay += this.fireBetweenTime;
 			}
 		}
 	}
@@ -478,21 +478,21 @@ public class BaseWeapon : MonoBehaviour
 	public virtual void OnSelect()
 	{
 		AudioController.Play("weaponEnable", base.transform.position);
-		float num = 0f;
+		float delay = 0f;
 		if (base.animation != null)
 		{
-			num = base.animation["activate"].length;
+			delay = base.animation["activate"].length;
 		}
 		else
 		{
-			num = 0f;
+			delay = 0f;
 		}
 		if (this.joint && this.joint.animation != null)
 		{
 			this.joint.animation.CrossFade("activate");
 			float length = this.joint.animation["activate"].length;
 			base.Invoke("WeaponActivateAnimation", length);
-			num += length;
+			delay += length;
 		}
 		else
 		{
@@ -500,8 +500,8 @@ public class BaseWeapon : MonoBehaviour
 		}
 		// The weapon becomes usable and selected at the same moment, so it cannot aim or fire
 		// until it is fully out.
-		base.Invoke("IgnoreStateOff", num);
-		base.Invoke("WeaponSelectOn", num);
+		base.Invoke("IgnoreStateOff", delay);
+		base.Invoke("WeaponSelectOn", delay);
 	}
 
 	/// <summary>
@@ -512,14 +512,14 @@ public class BaseWeapon : MonoBehaviour
 	{
 		this.StopLoopFX();
 		AudioController.Play("weaponEnable", base.transform.position);
-		float num = 0f;
+		float delay = 0f;
 		if (base.animation != null)
 		{
-			num = base.animation["deactivate"].length;
+			delay = base.animation["deactivate"].length;
 		}
 		else
 		{
-			num = 0f;
+			delay = 0f;
 		}
 		this.WeaponDeactivateAnimation();
 		bool joint = this.joint;
@@ -528,12 +528,12 @@ public class BaseWeapon : MonoBehaviour
 			if (this.joint.animation != null)
 			{
 				float length = this.joint.animation["deactivate"].length;
-				base.Invoke("JointDeactivateAnimation", num);
-				num += length;
+				base.Invoke("JointDeactivateAnimation", delay);
+				delay += length;
 			}
 		}
 		this.isSelected = false;
-		base.Invoke("IgnoreStateOff", num);
+		base.Invoke("IgnoreStateOff", delay);
 	}
 	
 	public void JointDeactivateAnimation()
@@ -779,10 +779,10 @@ public class BaseWeaponController : MonoBehaviour
 	
 	private void FirstWeaponActivate()
 	{
-		BaseWeapon[] array = this.weaponSet;
-		for (int i = 0; i < array.Length; i++)
+		BaseWeapon[] weapons = this.weaponSet;
+		for (int i = 0; i < weapons.Length; i++)
 		{
-			BaseWeapon baseWeapon = array[i];
+			BaseWeapon baseWeapon = weapons[i];
 			if (baseWeapon)
 			{
 				baseWeapon.FirstWeaponActivate();
@@ -792,10 +792,10 @@ public class BaseWeaponController : MonoBehaviour
 	
 	private void FirstWeaponDeactivate()
 	{
-		BaseWeapon[] array = this.weaponSet;
-		for (int i = 0; i < array.Length; i++)
+		BaseWeapon[] weapons = this.weaponSet;
+		for (int i = 0; i < weapons.Length; i++)
 		{
-			BaseWeapon baseWeapon = array[i];
+			BaseWeapon baseWeapon = weapons[i];
 			if (baseWeapon)
 			{
 				baseWeapon.FirstWeaponDeactivate();
@@ -805,19 +805,19 @@ public class BaseWeaponController : MonoBehaviour
 
 	public virtual float GetAverageWeaponDistance()
 	{
-		float num = 0f;
-		int num2 = 0;
-		BaseWeapon[] array = this.weaponSet;
-		for (int i = 0; i < array.Length; i++)
+		float rangeSum = 0f;
+		int selectedCount = 0;
+		BaseWeapon[] weapons = this.weaponSet;
+		for (int i = 0; i < weapons.Length; i++)
 		{
-			BaseWeapon baseWeapon = array[i];
+			BaseWeapon baseWeapon = weapons[i];
 			if (baseWeapon.IsSelected)
 			{
-				num += baseWeapon.range;
-				num2++;
+				rangeSum += baseWeapon.range;
+				selectedCount++;
 			}
 		}
-		return num / Mathf.Max(1, num2);
+		return rangeSum / Mathf.Max(1, selectedCount);
 	}
 	
 	/// <summary>
@@ -827,16 +827,16 @@ public class BaseWeaponController : MonoBehaviour
 	/// </summary>
 	public void WeaponAiming(Vector3 pos)
 	{
-		BaseWeapon[] array = this.weaponSet;
-		for (int i = 0; i < array.Length; i++)
+		BaseWeapon[] weapons = this.weaponSet;
+		for (int i = 0; i < weapons.Length; i++)
 		{
-			BaseWeapon baseWeapon = array[i];
+			BaseWeapon baseWeapon = weapons[i];
 			if (baseWeapon.IsSelected)
 			{
 				if (!baseWeapon.ignoreState)
 				{
-					Vector3 vector = pos - baseWeapon.transform.position;
-					this.tempQuat.SetLookRotation(vector);
+					Vector3 toTarget = pos - baseWeapon.transform.position;
+					this.tempQuat.SetLookRotation(toTarget);
 					this.tempQuat = this.tempQuat * BaseWeaponController.weaponRotQuat;
 					baseWeapon.transform.rotation = Quaternion.Slerp(baseWeapon.transform.rotation, this.tempQuat, 0.2f);
 				}
@@ -848,18 +848,18 @@ public class BaseWeaponController : MonoBehaviour
 	{
 		// Velocity is taken from a CharacterController first, then a Rigidbody; with neither, the
 		// target is treated as still.
-		CharacterController component = target.GetComponent<CharacterController>();
+		CharacterController controller = target.GetComponent<CharacterController>();
 		Vector3 result;
-		if (component)
+		if (controller)
 		{
-			result = component.velocity;
+			result = controller.velocity;
 		}
 		else
 		{
-			Rigidbody component2 = target.GetComponent<Rigidbody>();
-			if (component2)
+			Rigidbody body = target.GetComponent<Rigidbody>();
+			if (body)
 			{
-				result = component2.velocity;
+				result = body.velocity;
 			}
 			else
 			{
@@ -871,25 +871,25 @@ public class BaseWeaponController : MonoBehaviour
 	
 	public void WeaponPredictAiming(Transform target)
 	{
-		Vector3 a = MwUtil.MechCenterPos(target);
+		Vector3 targetCenter = MwUtil.MechCenterPos(target);
 		Vector3 targetVelocity = this.GetTargetVelocity(target);
-		float magnitude = targetVelocity.magnitude;
-		BaseWeapon[] array = this.weaponSet;
-		for (int i = 0; i < array.Length; i++)
+		float targetSpeed = targetVelocity.magnitude;
+		BaseWeapon[] weapons = this.weaponSet;
+		for (int i = 0; i < weapons.Length; i++)
 		{
-			BaseWeapon baseWeapon = array[i];
+			BaseWeapon baseWeapon = weapons[i];
 			if (baseWeapon.IsSelected)
 			{
 				if (!baseWeapon.ignoreState)
 				{
-					Vector3 vector = target.position - baseWeapon.spawnPoint.position;
+					Vector3 toTarget = target.position - baseWeapon.spawnPoint.position;
 					// Flight time is distance / (projectile speed + target speed). For example,
 					// 100 / (50 + 10) is about 1.67 s, and the aim point becomes the mech centre
 					// plus velocity times that time.
-					float num = vector.magnitude / (baseWeapon.speed + magnitude);
-					Vector3 a2 = a + targetVelocity * num;
-					Vector3 vector2 = a2 - baseWeapon.transform.position;
-					this.tempQuat.SetLookRotation(vector2);
+					float flightTime = toTarget.magnitude / (baseWeapon.speed + targetSpeed);
+					Vector3 aimPoint = targetCenter + targetVelocity * flightTime;
+					Vector3 aimDirection = aimPoint - baseWeapon.transform.position;
+					this.tempQuat.SetLookRotation(aimDirection);
 					this.tempQuat = this.tempQuat * BaseWeaponController.weaponRotQuat;
 					baseWeapon.transform.rotation = Quaternion.Slerp(baseWeapon.transform.rotation, this.tempQuat, 0.2f);
 				}
@@ -900,10 +900,10 @@ public class BaseWeaponController : MonoBehaviour
 	public void WeaponAmingDefault()
 	{
 		this.tempQuat.SetLookRotation(Vector3.forward);
-		BaseWeapon[] array = this.weaponSet;
-		for (int i = 0; i < array.Length; i++)
+		BaseWeapon[] weapons = this.weaponSet;
+		for (int i = 0; i < weapons.Length; i++)
 		{
-			BaseWeapon baseWeapon = array[i];
+			BaseWeapon baseWeapon = weapons[i];
 			if (baseWeapon.IsSelected)
 			{
 				if (!baseWeapon.ignoreState)
@@ -919,10 +919,10 @@ public class BaseWeaponController : MonoBehaviour
 	public void UnselectedWeaponAmingDefault()
 	{
 		this.tempQuat.SetLookRotation(Vector3.forward);
-		BaseWeapon[] array = this.weaponSet;
-		for (int i = 0; i < array.Length; i++)
+		BaseWeapon[] weapons = this.weaponSet;
+		for (int i = 0; i < weapons.Length; i++)
 		{
-			BaseWeapon baseWeapon = array[i];
+			BaseWeapon baseWeapon = weapons[i];
 			// ignoreState is not checked here, so weapons being put away also ease back.
 			if (!baseWeapon.IsSelected)
 			{
