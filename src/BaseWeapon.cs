@@ -522,8 +522,7 @@ public class BaseWeapon : MonoBehaviour
 			delay = 0f;
 		}
 		this.WeaponDeactivateAnimation();
-		bool joint = this.joint;
-		if (joint)
+		if (this.joint)
 		{
 			if (this.joint.animation != null)
 			{

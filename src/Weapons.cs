@@ -45,12 +45,10 @@ public class MachineGunWeapon : BaseWeapon
 		// applied after spawnPoint.rotation, so it deviates around the muzzle's own axes. For
 		// example, coneAngle 10 allows up to 10 degrees on both axes.
 		Quaternion localRotation = Quaternion.Euler(UnityEngine.Random.Range(-this.coneAngle, this.coneAngle), UnityEngine.Random.Range(-this.coneAngle, this.coneAngle), 0f);
-		Transform transform;
 		// Pooled objects are reused, so every field the projectile needs is reassigned on each
 		// shot.
-		transform = PoolManager.Pools["Projectiles"].Spawn(this.bulletPrefab.transform, this.spawnPoint.position, this.spawnPoint.rotation * localRotation);
-		GameObject gameObject = transform.gameObject;
-		BaseProjectile baseProjectile = gameObject.GetComponent(typeof(BaseProjectile)) as BaseProjectile;
+		Transform bullet = PoolManager.Pools["Projectiles"].Spawn(this.bulletPrefab.transform, this.spawnPoint.position, this.spawnPoint.rotation * localRotation);
+		BaseProjectile baseProjectile = bullet.gameObject.GetComponent(typeof(BaseProjectile)) as BaseProjectile;
 		// The root instance id is used, so every part of the same mech shares one shooter id.
 		baseProjectile.shooterInstanceID = base.transform.root.GetInstanceID();
 		baseProjectile.isControlPlayerProjectile = this.entityInfo.isControlPlayer;
@@ -60,10 +58,10 @@ public class MachineGunWeapon : BaseWeapon
 		// bullet, which at ten shots a second delivers 20 per second.
 		baseProjectile.power = this.damagePerSecond * this.fireDelay;
 		baseProjectile.force = this.forcePerSecond * this.fireDelay;
-		BaseSearchTarget component = base.transform.root.GetComponent<BaseSearchTarget>();
-		if (component)
+		BaseSearchTarget searcher = base.transform.root.GetComponent<BaseSearchTarget>();
+		if (searcher)
 		{
-			Transform target = component.GetTarget();
+			Transform target = searcher.GetTarget();
 			if (target)
 			{
 				baseProjectile.target = target;
@@ -156,12 +154,10 @@ public class MwNormalWeapon : BaseWeapon
 	private void FireShell()
 	{
 		Quaternion localRotation = Quaternion.Euler(UnityEngine.Random.Range(-this.coneAngle, this.coneAngle), UnityEngine.Random.Range(-this.coneAngle, this.coneAngle), 0f);
-		Transform transform;
-		transform = this.spawnPool.Spawn(this.bulletPrefab.transform, this.spawnPoint.position, this.spawnPoint.rotation * localRotation);
-		simpleProjectile simpleProjectile = transform.GetComponent<simpleProjectile>();
-		bool flag = this.baseProjectile == null;
+		Transform shell = this.spawnPool.Spawn(this.bulletPrefab.transform, this.spawnPoint.position, this.spawnPoint.rotation * localRotation);
+		simpleProjectile projectile = shell.GetComponent<simpleProjectile>();
 		int instanceID;
-		if (flag)
+		if (this.baseProjectile == null)
 		{
 			instanceID = base.transform.root.GetInstanceID();
 		}
@@ -169,51 +165,48 @@ public class MwNormalWeapon : BaseWeapon
 		{
 			instanceID = this.baseProjectile.shooterInstanceID;
 		}
-		simpleProjectile.shooterInstanceID = instanceID;
-		flag = (this.baseProjectile == null);
-		bool flag2;
-		if (flag)
+		projectile.shooterInstanceID = instanceID;
+		bool isControlPlayer;
+		if (this.baseProjectile == null)
 		{
-			flag2 = this.entityInfo.isControlPlayer;
+			isControlPlayer = this.entityInfo.isControlPlayer;
 		}
 		else
 		{
-			flag2 = this.baseProjectile.isControlPlayerProjectile;
+			isControlPlayer = this.baseProjectile.isControlPlayerProjectile;
 		}
-		simpleProjectile.isControlPlayerProjectile = flag2;
-		simpleProjectile.speed = this.speed;
-		simpleProjectile.dist = this.range;
-		simpleProjectile.power = this.power;
-		simpleProjectile.force = this.force;
+		projectile.isControlPlayerProjectile = isControlPlayer;
+		projectile.speed = this.speed;
+		projectile.dist = this.range;
+		projectile.power = this.power;
+		projectile.force = this.force;
 		// Each shell that gets a target is also added to that target's
 		// MwEntityInfo.projectileList. The target is copied from the owning projectile when there
 		// is one, otherwise it is asked from the searcher on each shell.
 		if (this.baseProjectile)
 		{
-			simpleProjectile.target = this.baseProjectile.target;
-			bool target = this.baseProjectile.target;
-			if (target)
+			projectile.target = this.baseProjectile.target;
+			if (this.baseProjectile.target)
 			{
-				MwEntityInfo component = this.baseProjectile.target.GetComponent<MwEntityInfo>();
-				if (component)
+				MwEntityInfo targetInfo = this.baseProjectile.target.GetComponent<MwEntityInfo>();
+				if (targetInfo)
 				{
-					component.projectileList.Add(simpleProjectile.transform);
+					targetInfo.projectileList.Add(projectile.transform);
 				}
 			}
 		}
 		else
 		{
-			bool searcher = this.searcher;
-			if (searcher)
+			if (this.searcher)
 			{
-				Transform target2 = this.searcher.GetTarget();
-				if (target2)
+				Transform searched = this.searcher.GetTarget();
+				if (searched)
 				{
-					simpleProjectile.target = target2;
-					MwEntityInfo component2 = target2.GetComponent<MwEntityInfo>();
-					if (component2)
+					projectile.target = searched;
+					MwEntityInfo searchedInfo = searched.GetComponent<MwEntityInfo>();
+					if (searchedInfo)
 					{
-						component2.projectileList.Add(simpleProjectile.transform);
+						searchedInfo.projectileList.Add(projectile.transform);
 					}
 				}
 			}
@@ -337,13 +330,12 @@ public class playerWeaponController : BaseWeaponController
 			}
 			else
 			{
-				bool main = Camera.main;
-				if (main)
+				if (Camera.main)
 				{
 					// Takes the centre pixel of the screen; for example, a 1280x720 screen gives
 					// (640, 360).
-					Vector3 vector = new Vector3(Camera.main.pixelWidth / 2f, Camera.main.pixelHeight / 2f, 0f);
-					Ray ray = Camera.mainCamera.ScreenPointToRay(vector);
+					Vector3 screenCentre = new Vector3(Camera.main.pixelWidth / 2f, Camera.main.pixelHeight / 2f, 0f);
+					Ray ray = Camera.mainCamera.ScreenPointToRay(screenCentre);
 					RaycastHit raycastHit;
 					int hitRootID = 0;
 					if (Physics.Raycast(ray, out raycastHit, 400f, this.mask2))
