@@ -179,11 +179,9 @@ public class UIMinimap : MonoBehaviour
 			List<GameObject> deadEntities = new List<GameObject>();
 			foreach (KeyValuePair<GameObject,MinimapObject> pair in mDicEntities)
 			{
-				// an entity destroyed without RemoveEntity loses its markers and its entry
+				// an entity destroyed without RemoveEntity is removed, markers and all, after the loop
 				if (pair.Key == null)
 				{
-					Destroy(pair.Value.body);
-					Destroy(pair.Value.arrow);
 					deadEntities.Add(pair.Key);
 					continue;
 				}
@@ -217,7 +215,7 @@ public class UIMinimap : MonoBehaviour
 			}
 			foreach (GameObject dead in deadEntities)
 			{
-				mDicEntities.Remove(dead);
+				RemoveEntity(dead);
 			}
 			
 			if( mGOMainCamera == null )
