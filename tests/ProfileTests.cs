@@ -68,25 +68,23 @@ public class ProfileTests : GameTest
 		Assert.Equal(300, SaveData.Instance.Gold);
 		Assert.Equal(2, SaveData.Instance.MachineCount);
 
-		var ms = new MemoryStream();
-		var bw = new BinaryWriter(ms);
-		bw.Write(CommonData.NEW_HEADER);
-		bw.Write(0x8001);
-		bw.Write(5000);
-		File.WriteAllBytes(Save0, CommonData.Instance.Encrypt(ms.ToArray()));
-		SaveData.Instance.Load();
-		Assert.Equal(300, SaveData.Instance.Gold);
-		Assert.Equal(2, SaveData.Instance.MachineCount);
+		// A save of the given version that ends after its 5000 gold.
+		void LoadsDefaults(int version)
+		{
+			var ms = new MemoryStream();
+			var bw = new BinaryWriter(ms);
+			bw.Write(CommonData.NEW_HEADER);
+			bw.Write(version);
+			bw.Write(5000);
+			File.WriteAllBytes(Save0, CommonData.Instance.Encrypt(ms.ToArray()));
+			SaveData.Instance.Load();
+			Assert.Equal(300, SaveData.Instance.Gold);
+			Assert.Equal(2, SaveData.Instance.MachineCount);
+		}
+		LoadsDefaults(0x8001);
 
 		// Cut short: the data ends after the gold, or the encrypted file in its middle.
-		ms.SetLength(0);
-		bw.Write(CommonData.NEW_HEADER);
-		bw.Write(1);
-		bw.Write(5000);
-		File.WriteAllBytes(Save0, CommonData.Instance.Encrypt(ms.ToArray()));
-		SaveData.Instance.Load();
-		Assert.Equal(300, SaveData.Instance.Gold);
-		Assert.Equal(2, SaveData.Instance.MachineCount);
+		LoadsDefaults(1);
 		file = File.ReadAllBytes(Save0);
 		File.WriteAllBytes(Save0, file[..(file.Length / 2 + 3)]);
 		SaveData.Instance.Load();
