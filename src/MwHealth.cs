@@ -1,11 +1,12 @@
 /*
  * Tracks a unit's health and turns damage into a delayed death, followed by either a respawn at
  * the start pose or a pooled destroy. OnDamage lowers curHealth and records the shooter. When
- * health reaches zero, it sets a one-way flag, schedules Die through Invoke after a random delay,
+ * health reaches zero, it sets a flag, schedules Die through Invoke after a random delay,
  * disables input and starts the dissolve and wait effects. Die hides the object, pays rewards
  * when the recorded shooter is the controlled player, sends DestroyAtHealth to deadReceiveObj,
  * spawns a destroy effect and then schedules Respawn or destroys the object. Respawn keeps
- * retrying until its start sphere is clear, then restores full health and reactivates the unit.
+ * retrying until its start sphere is clear, then restores full health, reactivates the unit and
+ * gives it back its input.
  */
 using UnityEngine;
 using System;
@@ -245,6 +246,7 @@ public class MwHealth : MonoBehaviour
 		// Reactivated only after health, pose and velocities are reset, so the unit comes back
 		// already at its start pose.
 		gameObject.SetActiveRecursively(true);
+		MwUtil.MechEntityInputEnable(gameObject, true, true);
 		
 		if (audio != null) {
 			audio.PlayOneShot(respawnSound);

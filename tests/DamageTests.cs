@@ -245,6 +245,7 @@ public class DamageTests : MechTest
 		Assert.True(unit.activeSelf);
 		Assert.Equal(50f, hp.curHealth);
 		Assert.Equal(new Vector3(0f, 1f, 0f), unit.transform.position);
+		Assert.True(unit.GetComponent<AISearchTarget>().enableSearch);
 		hp.OnDamage(10f, Vector3.forward, -1);
 		Assert.Equal(40f, hp.curHealth);
 	}
