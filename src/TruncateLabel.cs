@@ -50,15 +50,15 @@ public class TruncateLabel : MonoBehaviour
 				string txt;
 				
 				// Each pass drops one more trailing character and remeasures, until the text fits
-				// the remaining width.
+				// the remaining width or nothing is left of it.
 				do
 				{
 					i++;
-					txt = mText.Substring(0, mText.Length - 1 - i);
+					txt = mText.Substring(0, mText.Length - i);
 					size = mLabel.font.CalculatePrintedSize(txt, mLabel.supportEncoding, mLabel.symbolStyle);
 					size.x *= transform.localScale.x;
 				}				
-				while (size.x > tmpWidth) ;
+				while (size.x > tmpWidth && txt.Length > 0) ;
 				
 				mLabel.text = txt + ellipsis;
 				break;
@@ -73,7 +73,7 @@ public class TruncateLabel : MonoBehaviour
 					size = mLabel.font.CalculatePrintedSize(txt, mLabel.supportEncoding, mLabel.symbolStyle);
 					size.x *= transform.localScale.x;
 				}				
-				while (size.x > tmpWidth) ;
+				while (size.x > tmpWidth && txt.Length > 0) ;
 				
 				mLabel.text = ellipsis + txt;
 				break;

@@ -140,7 +140,8 @@ public class WidgetTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// A label too long for its line gets the ellipsis on its side and fits; a label that fits is left as it is.
+	// A label too long for its line gets the ellipsis on its side and fits; a label that fits is left as it is; a line
+	// narrower than the ellipsis keeps the ellipsis alone.
 	[Fact]
 	public void TruncateLabelShortensTheTextToItsLineWithTheEllipsis()
 	{
@@ -159,10 +160,15 @@ public class WidgetTests : GameTest
 		UILabel right = Label("ABCDEFGHIJKLMNOP", TruncateLabel.EllipsisSide.Right);
 		UILabel left = Label("ABCDEFGHIJKLMNOP", TruncateLabel.EllipsisSide.Left);
 		UILabel fits = Label("ABCDEFGHIJ", TruncateLabel.EllipsisSide.Left);
+		UILabel narrowRight = Label("A", TruncateLabel.EllipsisSide.Right);
+		UILabel narrowLeft = Label("ABCDEF", TruncateLabel.EllipsisSide.Left);
+		narrowRight.lineWidth = narrowLeft.lineWidth = 5;
 		SceneKit.Frames(1);
 
 		Assert.Equal("ABCDEFG...", right.text);
 		Assert.Equal("...JKLMNOP", left.text);
 		Assert.Equal("ABCDEFGHIJ", fits.text);
+		Assert.Equal("...", narrowRight.text);
+		Assert.Equal("...", narrowLeft.text);
 	}
 }
