@@ -66,9 +66,9 @@ public class ExplosionLightmapDecal : MonoBehaviour
 			m_UVRectangleIndex = 7;
 	}
 	
-	void Start()
+	void Awake()
 	{
-		// Created in Start, so MakeDecal relies on this object's Start having run first.
+		// Created in Awake, so MakeDecal works in the very frame the instance is made.
 		m_DecalsMesh = new DecalsMesh();
 		m_DecalsMeshCutter = new DecalsMeshCutter();
 	}

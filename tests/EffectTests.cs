@@ -206,7 +206,6 @@ public class EffectTests : GameTest
 		SceneKit.Make("Main Camera", typeof(Camera)).tag = "MainCamera";
 		GameObject decals = SceneKit.Prefab("Decals", "mesh");
 		decals.transform.Find("mesh").gameObject.AddComponent<DS_Decals>();
-		SceneKit.Add<ExplosionLightmapDecal>("ExplosionDecal").decalsPrefab = decals;
 		GameObject building = SceneKit.Make("Building", typeof(MeshFilter), typeof(MeshRenderer), typeof(MeshCollider));
 		Mesh mesh = building.GetComponent<MeshFilter>().mesh;
 		mesh.bounds = new Bounds(Vector3.zero, new Vector3(10, 4, 10));
@@ -216,6 +215,8 @@ public class EffectTests : GameTest
 		SceneKit.Make("Terrain", typeof(TerrainCollider)).transform.position = new Vector3(2000, 0, 0);
 		SceneKit.Frames(1);
 
+		// Made in the very frame of its first decal.
+		SceneKit.Add<ExplosionLightmapDecal>("ExplosionDecal").decalsPrefab = decals;
 		ExplosionLightmapDecal.instance.MakeDecal(new Vector3(2, 5, 0));
 		ExplosionLightmapDecal.instance.MakeDecal(new Vector3(2000, 5, 0));
 		ExplosionLightmapDecal.instance.MakeDecal(new Vector3(0, 5, 600));
