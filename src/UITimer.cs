@@ -172,6 +172,8 @@ public class UITimer : MonoBehaviour
 	public void Pause()
 	{
         mIsStopped = true;
+		if (mCount4Flicker % 2 != 0)
+			mPanelAlpha.alpha = 1.0f;
         if (onPause != null)
         {
             onPause();
@@ -191,6 +193,8 @@ public class UITimer : MonoBehaviour
 	{
 		CurrentTime = 0.0f;
         mIsStopped = true;
+		if (mCount4Flicker % 2 != 0)
+			mPanelAlpha.alpha = 1.0f;
 		
         if (onStop != null)
         {

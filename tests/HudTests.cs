@@ -64,7 +64,7 @@ public class HudTests : GameTest
 		timer.onEnd = () => ended++;
 
 		timer.Start(72);
-		timer.WarningTime = 10;
+		timer.WarningTime = 10.02f;  // ends on a dark flicker
 		SceneKit.Frames(1);
 		Assert.Equal("01:11", timer.timerLabel.text);
 		Assert.Equal(1f, panel.alpha);
@@ -75,10 +75,19 @@ public class HudTests : GameTest
 		SceneKit.Frames(1);
 		Assert.NotEqual(before, panel.alpha);
 
+		// Paused or ended in a dark flicker, it shows again, and it hides.
+		while (panel.alpha > 0f) SceneKit.Frames(1);
+		timer.Pause();
+		Assert.Equal(1f, panel.alpha);
+		timer.Resume();
 		SceneKit.Seconds(10);
 		Assert.Equal("00:00", timer.timerLabel.text);
 		Assert.Equal(1, warned);
 		Assert.Equal(1, ended);
+		Assert.Equal(1f, panel.alpha);
+		timer.Hide();
+		SceneKit.Seconds(0.5f);
+		Assert.False(panel.gameObject.activeSelf);
 	}
 
 	[Fact]
